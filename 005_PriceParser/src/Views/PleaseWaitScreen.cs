@@ -1,0 +1,48 @@
+/*
+ * A borderless, transparent splash window that the user can drag with the left mouse button.
+ * CloseSplashScreen starts the board storyboard, which fades LayoutRoot from opaque to invisible
+ * over 0.3 seconds, and OnAnimationCompleted then unhooks itself and closes the window.
+ */
+using System;
+using System.Windows;
+using System.Windows.Input;
+using DevExpress.Xpf.Core;
+
+namespace PriceParser.Views;
+
+/// <summary>
+/// Interaction logic for PleaseWaitScreen.xaml
+/// </summary>
+public partial class PleaseWaitScreen : Window, DevExpress.Xpf.Core.ISplashScreen
+{
+    public PleaseWaitScreen()
+    {
+        InitializeComponent();
+        board.Completed += OnAnimationCompleted;
+    }
+
+    public void Progress(double value)
+    {
+    }
+
+    public void CloseSplashScreen()
+    {
+        board.Begin(this);
+    }
+
+    public void SetProgressState(bool isIndeterminate)
+    {
+    }
+
+    private void OnAnimationCompleted(object sender, EventArgs e)
+    {
+        board.Completed -= OnAnimationCompleted;
+        Close();
+    }
+
+    private void splashWindow_MouseLeftButtonDown(object sender, MouseButtonEventArgs e)
+    {
+        base.OnMouseLeftButtonDown(e);
+        DragMove();
+    }
+}
