@@ -90,10 +90,8 @@ namespace PriceParser.DBSQLite
                     p.SavedInDB = true;
                     if (p.ID == 0)
                     {
+                        // Insert sets the new ID on the caller's own object.
                         ret = db.Insert(p);
-                        // The ID is written back onto the caller's own object, here set from
-                        // Insert's return value.
-                        p.ID = ret; // O objecto original.
                     }
                     else
                     {
@@ -179,9 +177,11 @@ namespace PriceParser.DBSQLite
         public int InsertProductDetails(ProductDetail pd)
         {
             using var db = new SQLiteConnection(Path, SQLiteOpenFlags.Create | SQLiteOpenFlags.ReadWrite | SQLiteOpenFlags.FullMutex, true);
+            // A new row returns its new ID, which Insert has set on the object.
             if (pd.ID == 0)
             {
-                return db.Insert(pd);
+                db.Insert(pd);
+                return pd.ID;
             }
             else
             {
@@ -327,8 +327,8 @@ namespace PriceParser.DBSQLite
         #region ExportsToAmazonData
 
         /// <summary>
-        /// Stores one export record with its data already compressed by the caller; returns -1 on
-        /// any failure instead of throwing.
+        /// Stores one export record with its data already compressed by the caller; returns the new
+        /// row's ID, or -1 on any failure instead of throwing.
         /// </summary>
         public int InsertExportToAmazonData(byte[] compressedData, DateTime date, string CustomerID, string MarketplaceID, string FeedSubmissionID, int Status)
         {
@@ -346,7 +346,8 @@ namespace PriceParser.DBSQLite
 
                 using (var db = new SQLiteConnection(Path, SQLiteOpenFlags.Create | SQLiteOpenFlags.ReadWrite | SQLiteOpenFlags.FullMutex, true))
                 {
-                    return db.Insert(exp);
+                    db.Insert(exp);
+                    return exp.ID;
                 }
             }
             catch (Exception)

@@ -186,7 +186,6 @@ namespace PriceParser.DBSQLite
                 if (le.ID == 0)
                 {
                     ret = db.Insert(le);
-                    le.ID = ret; // O objecto original.
                 }
                 else
                 {
@@ -307,7 +306,7 @@ namespace PriceParser.DBSQLite
         }
 
         /// <summary>
-        /// ID zero inserts and writes the returned value back as the ID; other IDs are updated.
+        /// ID zero inserts, which sets the new ID on the object; other IDs are updated.
         /// Returns the last result, or -1 for an empty list.
         /// </summary>
         public int InsertUpdateAllActions(IList<ActionLogEntry> logEntries)
@@ -319,7 +318,6 @@ namespace PriceParser.DBSQLite
                 if (le.ID == 0)
                 {
                     ret = db.Insert(le);
-                    le.ID = ret; // O objecto original.
                 }
                 else
                 {
@@ -368,7 +366,6 @@ namespace PriceParser.DBSQLite
                 if (ale.ID == 0)
                 {
                     ret = db.Insert(ale);
-                    ale.ID = ret; // O objecto original.
                 }
                 else
                 {

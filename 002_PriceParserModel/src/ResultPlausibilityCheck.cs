@@ -1,0 +1,27 @@
+/*
+ * One finding of the plausibility check of a product's min, middle and max prices.
+ */
+namespace PriceParser.Model
+{
+    public class ResultPlausibilityCheck
+    {
+        public ResultTypsPlausibilityCheck Typ { get; set; }
+        public string Asin { get; set; }
+        public string Sku { get; set; }
+        public string Name { get; set; }
+        public string Comment { get; set; }
+    }
+
+    /// <summary>
+    /// Weight of a finding; Fehler and warning are the German and lower-case names of Error and
+    /// Warning under which some callers read them.
+    /// </summary>
+    public enum ResultTypsPlausibilityCheck
+    {
+        Info,
+        Warning,
+        Error,
+        Fehler = Error,
+        warning = Warning
+    }
+}
