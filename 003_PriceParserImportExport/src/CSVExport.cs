@@ -240,9 +240,7 @@ namespace PriceParser.ImportExport
                         newProduct.Category = product.Category;
                         newProduct.cSellerSKU = product.cSellerSKU;
                         newProduct.Differenzpreis = product.Differenzpreis;
-                        // The target and source property names differ on this line. The copy takes
-                        // the new-price percentage value.
-                        newProduct.DifferenzpreisInProzent = product.DifferenzpreisInProzentNewPrice;
+                        newProduct.DifferenzpreisInProzent = product.DifferenzpreisInProzent;
                         newProduct.DifferenzpreisNewPrice = product.DifferenzpreisNewPrice;
                         newProduct.LowestPrice = product.LowestPrice;
                         newProduct.LowestPriceShipping = product.LowestPriceShipping;

@@ -1,10 +1,8 @@
 namespace PriceParser;
 
-using Microsoft.WindowsAPICodePack.Shell;
 using System.ComponentModel;
 using System.Windows;
 using System.Windows.Controls;
-using DevExpress.Mvvm.UI;
 using DevExpress.Xpf.Core;
 using WPFLocalizeExtension.Engine;
 using PriceParser.ViewModels;

@@ -71,9 +71,4 @@ namespace PriceParser.Model.Enums
     {
         Error = 1
     }
-
-    public enum LizenzTyp
-    {
-        lizenzFrei
-    }
 }

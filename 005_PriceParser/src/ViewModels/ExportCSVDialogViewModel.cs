@@ -7,8 +7,6 @@
  * selection, and CheckInput gathers localized messages for an empty path, profile or separator.
  */
 using DevExpress.Mvvm;
-using Microsoft.WindowsAPICodePack.Dialogs;
-using PriceParserV5.Views;
 using System;
 using System.Collections.Generic;
 using System.Collections.ObjectModel;
@@ -27,8 +25,6 @@ using System.Windows.Media.Media3D;
 using System.Windows.Media.TextFormatting;
 using WPFLocalizeExtension.Engine;
 using DevExpress.Xpf.LayoutControl;
-using PriceParser.Dialogs;
-using WPFLocalizeExtension.Extensions;
 using System.Runtime.CompilerServices;
 
 namespace PriceParser.ViewModels
@@ -165,7 +161,6 @@ namespace PriceParser.ViewModels
                     new Model.ExportCSVProfile{ ID = -3, CanBeSaved = false, ProfileName = "Amazon ohne Anzahl", SeparatorChar = "Tabulator",
                         ExportAll = true,
                         ProductSKU = true,
-                        ProductQuantity = true,
                         ProductNewPrice = true,
                     },
                     new Model.ExportCSVProfile{ ID = -4, CanBeSaved = false, ProfileName = "Alle Daten", SeparatorChar = ";",

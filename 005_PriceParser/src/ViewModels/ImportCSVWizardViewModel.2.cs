@@ -6,9 +6,7 @@ using System.Windows;
 using DevExpress.Xpf.Bars;
 using DevExpress.Xpf.Docking;
 using DevExpress.Xpf.Grid;
-using PriceParser.ImportExport.ImportCSV;
 using PriceParser.Model;
-using PriceParserV5.Commands;
 using DynamicObject = PriceParser.Model.DynamicObject;
 
 namespace PriceParser.ViewModels

@@ -1,4 +1,3 @@
-using DevExpress.Data.Async;
 using DevExpress.Xpf.Core;
 using DevExpress.Xpf.Editors.Settings;
 using DevExpress.Xpf.Grid;

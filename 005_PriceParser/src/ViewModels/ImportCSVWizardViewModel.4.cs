@@ -1,13 +1,11 @@
 using System.ComponentModel;
 
-using Microsoft.WindowsAPICodePack.Dialogs;
 
 using DevExpress.Mvvm;
 using DevExpress.Xpf.Core;
 
 using FikaAmazonAPI.Utils;
 
-using PriceParser.Database;
 using PriceParser.Helpers;
 using PriceParser.Model;
 

@@ -3,31 +3,16 @@ using System.Windows.Forms;
 using System.Dynamic;
 using System.Collections.ObjectModel;
 using System.Linq.Expressions;
-using DevExpress.Spreadsheet;
-using DevExpress.XtraSpreadsheet.Model;
-using DevExpress.Xpf.Editors.Popups;
-using DevExpress.Xpf.Editors.Helpers;
-using DevExpress.Data;
-using DevExpress.Utils;
 using DevExpress.Xpf.Ribbon;
 using DevExpress.Xpf.Docking;
 using DevExpress.Xpf.Grid;
 using DevExpress.Xpf.Editors;
 using IOPath = System.IO.Path;
-using CommonParameter = PriceParser.CustomScript.Model.CommonParameter;
-using DevExpress.Xpf.Dialogs;
 using static System.Net.Mime.MediaTypeNames;
 using System.Windows.Media.Media3D;
-using DevExpress.Data.Access;
-using DevExpress.Office.History;
-using PriceParser.ImportExport.CustomFormat;
 using PriceParser.Helpers;
 using PriceParser.Model;
-using PriceParser.Database.Tables;
-using PriceParser.Parser.TestParse;
-using DevExpress.Mvvm.Native;
 using DevExpress.Xpf.NavBar;
-using StringsResource = PriceParser.Resources.Language.Resources;
 
 namespace PriceParser.ViewModels
 {

@@ -1,7 +1,6 @@
 using DevExpress.Mvvm;
 using DevExpress.Xpf.Core;
 using Microsoft.Win32;
-using PriceParser.Database;
 using PriceParser.Model;
 using System;
 using System.ComponentModel;

@@ -1,5 +1,4 @@
 using System.ComponentModel;
-using PriceParser.Models;
 
 namespace PriceParser.ViewModels
 {

@@ -3,7 +3,6 @@ using DevExpress.Xpf.Editors;
 using DevExpress.Xpf.Grid;
 using DevExpress.Xpf.LayoutControl;
 using Microsoft.Win32;
-using Microsoft.WindowsAPICodePack.Dialogs;
 using PriceParser.DBSQLite;
 using PriceParser.Helpers;
 using PriceParser.Model;
@@ -13,7 +12,6 @@ using WPFLocalizeExtension.Engine;
 using System.ComponentModel;
 using System.Windows;
 using System.Windows.Input;
-using PriceParser.Extensions;
 
 
 namespace PriceParser.ViewModels

@@ -5,7 +5,6 @@ using FikaAmazonAPI;
 using FikaAmazonAPI.AmazonSpApiSDK.Models.Feeds;
 using PriceParser.ImportExport;
 using PriceParser.Model;
-using PriceParser.Properties;
 using PriceParser.Views;
 using System;
 using System.Collections.Concurrent;

@@ -9,7 +9,6 @@
  * import reloads from the database before the view is refreshed.
  */
 using FikaAmazonAPI;
-using Microsoft.Extensions.Logging;
 using Microsoft.Win32;
 using PriceParser.DBSQLite;
 using PriceParser.Helpers;
@@ -369,6 +368,7 @@ namespace PriceParser.ViewModels
                 {
                     // This run uses ctsProject for the wait screen, not the ctsOther of the wizard
                     // import.
+                    ctsProject = new CancellationTokenSource();
                     waitScreen = new WaitScreen(ref ctsProject);
                     waitScreen.Owner = Application.Current.MainWindow;
                     waitScreen.Show();
@@ -387,7 +387,7 @@ namespace PriceParser.ViewModels
             }
             else
             {
-                MessageBox.Show(resourceManager.GetString("CSVImportNoOpenedProject"), resourceManager.GetString("Attention"), MessageBoxButton.OK, MessageBoxImage.Error);
+                MessageBox.Show(rmloc.GetString("CSVImportNoOpenedProject"), rmloc.GetString("Attention"), MessageBoxButton.OK, MessageBoxImage.Error);
             }
         }
 

@@ -1,11 +1,9 @@
-using DevExpress.Mvvm.Native;
 using FikaAmazonAPI;
 using Microsoft.Win32;
 using PriceParser;
 using PriceParser.DBSQLite;
 using PriceParser.Helpers;
 using PriceParser.ImportExport;
-using PriceParser.License;
 using PriceParser.Model;
 using PriceParser.Model.Enums;
 using PriceParser.Parser;
@@ -75,17 +73,17 @@ namespace PriceParser.ViewModels
                 string exportPath = exportDialog.ViewModel.ExportPath;
 
                 // The negative profile IDs pick the built-in formats. -2 is the marketplace price
-                // file and -3 is the same file with quantities. -1 is the stock text file and -4
+                // file with quantities and -3 is the same file without them. -1 is the stock text file and -4
                 // is the standard export. An ID of 0 or more is a user-defined profile, and any
                 // other negative ID writes no file, although the log entry below is still written.
                 if (profile.ID == -2)
                 {
-                    File.WriteAllText(exportPath, csvExport.ExportAmazon(true, PriceParser.Helpers.UseFullMethods.GetMarketplaceID(OpenedProject.Settings.Marketplace), false, profile.ExportWithQuotationMarks), Encoding.UTF8);
+                    File.WriteAllText(exportPath, csvExport.ExportAmazon(true, PriceParser.Helpers.UseFullMethods.GetMarketplaceID(OpenedProject.Settings.Marketplace), true, profile.ExportWithQuotationMarks), Encoding.UTF8);
                 }
 
                 if (profile.ID == -3)
                 {
-                    File.WriteAllText(exportPath, csvExport.ExportAmazon(true, PriceParser.Helpers.UseFullMethods.GetMarketplaceID(OpenedProject.Settings.Marketplace), true, profile.ExportWithQuotationMarks), Encoding.UTF8);
+                    File.WriteAllText(exportPath, csvExport.ExportAmazon(true, PriceParser.Helpers.UseFullMethods.GetMarketplaceID(OpenedProject.Settings.Marketplace), false, profile.ExportWithQuotationMarks), Encoding.UTF8);
                 }
 
                 if (profile.ID == -1)
@@ -158,10 +156,8 @@ namespace PriceParser.ViewModels
 
                     if (ExportAll0NewPriceAsWithOldPrice)
                     {
-                        // This call passes ExportAll0NewPriceAsWithMyPrice as the flag and not the
-                        // old-price option, so it behaves like the next branch whenever both
-                        // options are on.
-                        productsToExport = CSVExport.GetListProductsForExportAll0NewPriceAsMyPrice(Products, OpenedProjectSettings, ExportAll0NewPriceAsWithMyPrice);
+                        // Zero new prices are exported with the old price, MyPrice.
+                        productsToExport = CSVExport.GetListProductsForExportAll0NewPriceAsMyPrice(Products, OpenedProjectSettings, ExportAll0NewPriceAsWithOldPrice);
                     }
 
                     if (ExportAll0NewPriceAsWithMyPrice)
@@ -234,9 +230,7 @@ namespace PriceParser.ViewModels
                         string message = PriceParser.Helpers.UseFullMethods.ByteArrayToString(PriceParser.Helpers.UseFullMethods.Decompress(selectedExport.ExportData));
 
                         StringBuilder sb = new StringBuilder();
-                        // The header line ends with a stray semicolon and separates its fields
-                        // with a tab, while the data rows use semicolons.
-                        sb.Append("sku" + "\t" + "price" + ";").AppendLine();
+                        sb.Append("sku" + ";" + "price").AppendLine();
                         // Splitting on both CR and LF with empty entries removed handles either
                         // line ending without producing blank rows.
                         string[] lines = message.Split(System.Environment.NewLine.ToCharArray(), StringSplitOptions.RemoveEmptyEntries);
@@ -251,11 +245,11 @@ namespace PriceParser.ViewModels
                             var items = lines[i].Split(sepchar);
                             decimal newPrice = 0;
 
-                            // The price culture follows the stored marketplace. The UK marketplace
-                            // is parsed with en-GB, where "12.50" means 12.5. Every other
-                            // marketplace is parsed with de-DE, where "12,50" means 12.5. If
-                            // parsing fails, the price is written as 0.
-                            if (selectedExport.MarketplaceID.Trim() == Marketplaces.MarketplaceEngland)
+                            // The price culture follows the stored marketplace, as the upload was
+                            // written: the UK and USA marketplaces are parsed with en-GB, where
+                            // "12.50" means 12.5. Every other marketplace is parsed with de-DE,
+                            // where "12,50" means 12.5. If parsing fails, the price is written as 0.
+                            if (selectedExport.MarketplaceID.Trim() == Marketplaces.MarketplaceEngland || selectedExport.MarketplaceID.Trim() == Marketplaces.MarketplaceUSA)
                             {
                                 decimal.TryParse(items[1],
                                 NumberStyles.Number, CultureInfo.GetCultureInfo("en-GB"), out newPrice);

@@ -6,7 +6,6 @@ using PriceParser.ImportExport;
 using PriceParser.Model;
 using PriceParser.Resources;
 using PriceParser.Views;
-using BelnoTo.Model.SptApi;
 using System;
 using System.Collections;
 using System.Collections.Generic;
@@ -22,10 +21,8 @@ using System.Threading.Tasks;
 using System.Windows;
 using System.Windows.Shapes;
 using System.Windows.Threading;
-using Microsoft.Extensions.Logging;
 using Path = System.IO.Path;
 using Task = System.Threading.Tasks.Task;
-using PriceParser.Views.Controls.ProductDetails;
 using FikaAmazonAPI;
 using WPFLocalizeExtension.Engine;
 
@@ -84,9 +81,8 @@ namespace PriceParser.ViewModels
                                 count++;
                             }
                         }
-                        // For a NewPrice of 0, MyPrice is appended through default string
-                        // conversion, so it follows the current thread culture rather than the
-                        // marketplace format used for NewPrice.
+                        // For a NewPrice of 0, MyPrice is appended in the marketplace format used
+                        // for NewPrice.
                         if (ExportAll0NewPriceAsWithOldPrice == true)
                         {
                             if (item.NewPrice != 0)
@@ -97,7 +93,7 @@ namespace PriceParser.ViewModels
                             else
                             {
                                 product.NewPrice = item.MyPrice;
-                                sb.Append(item.cSellerSKU + "\t" + item.MyPrice + Environment.NewLine);
+                                sb.Append(item.cSellerSKU + "\t" + item.MyPrice.ToString("F", CultureInfo.CreateSpecificCulture(Marketplace == Marketplaces.MarketplaceEngland || Marketplace == Marketplaces.MarketplaceUSA ? "en-GB" : "de-DE")) + Environment.NewLine);
                             }
                             count++;
                         }
@@ -111,9 +107,8 @@ namespace PriceParser.ViewModels
                             else
                             {
                                 string myPrice = "";
-                                // Unlike the NewPrice formatting above, only England gets en-GB
-                                // here. The USA falls through to de-DE.
-                                if (Marketplace == Marketplaces.MarketplaceEngland)
+                                // As the NewPrice formatting above, England and the USA get en-GB.
+                                if (Marketplace == Marketplaces.MarketplaceEngland || Marketplace == Marketplaces.MarketplaceUSA)
                                 {
                                     myPrice = item.MyPrice.ToString("F", CultureInfo.CreateSpecificCulture("en-GB"));
                                 }
@@ -493,11 +488,12 @@ namespace PriceParser.ViewModels
         }
 
         /// <summary>
-        /// Only clears the flag. The worker loop checks ctsAutoProcess, not AutoProcessOn.
+        /// Clears the flag and cancels ctsAutoProcess, which the worker loop checks.
         /// </summary>
         public void StopAutoProcess()
         {
             AutoProcessOn = false;
+            ctsAutoProcess?.Cancel();
         }
         #endregion
 

@@ -23,6 +23,7 @@ using System.Windows.Threading;
 using BelnoTo.Licensing;
 using BelnoTo.Administration.App;
 using BelnoTo.Model.Administration;
+using PriceParser.Views;
 using WPFLocalizeExtension.Engine;
 
 
@@ -236,15 +237,15 @@ namespace PriceParser.ViewModels
         }
 
         /// <summary>
-        /// With allProjects set, exports from every auto-process project are appended to whatever
-        /// ExportsToAmazonDataList already holds. Otherwise the list is replaced with the opened
-        /// project's exports.
+        /// With allProjects set, the list is rebuilt from the exports of every auto-process
+        /// project. Otherwise the list is replaced with the opened project's exports.
         /// </summary>
         public void LoadExportsToAmazonDataList(bool allProjects)
         {
             PriceParserDB PriceParserDB;
             if (allProjects)
             {
+                ExportsToAmazonDataList = new ObservableCollection<ExportToAmazonData>();
                 foreach (var project in AutoProcessProjects)
                 {
                     try
@@ -377,8 +378,8 @@ namespace PriceParser.ViewModels
             OpenedProjectSettings.ColumnActiveVisibleIndex = ColumnActiveIndex;
             OpenedProjectSettings.ColumnDifferenzpreisIndex = ColumnDifferenzpreisIndex;
             OpenedProjectSettings.ColumnDifferenzpreisInProzentIndex = ColumnDifferenzpreisInProzentIndex;
-            OpenedProjectSettings.ColumnDifferenzpreisNewPriceIndex = ColumnDifferenzpreisIndex;
-            OpenedProjectSettings.ColumnDifferenzpreisInProzentNewPriceIndex = ColumnDifferenzpreisIndex;
+            OpenedProjectSettings.ColumnDifferenzpreisNewPriceIndex = ColumnDifferenzpreisNewPriceIndex;
+            OpenedProjectSettings.ColumnDifferenzpreisInProzentNewPriceIndex = ColumnDifferenzpreisInProzentNewPriceIndex;
             OpenedProjectSettings.ColumnSalesRankIndex = ColumnSalesRankIndex;
             OpenedProjectSettings.ColumnCommissionIndex = ColumnCommissionIndex;
             

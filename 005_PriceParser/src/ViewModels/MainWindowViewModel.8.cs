@@ -8,7 +8,6 @@
  * announced by hand through OnPropertyChanged.
  */
 using System;
-using PriceParser.Database;
 using PriceParser.Helpers;
 using PriceParser.ImportExport;
 using PriceParser.Model;
@@ -627,16 +626,14 @@ namespace PriceParser.ViewModels
 
         /// <summary>
         /// The continuation handles success and failure alike, so awaiting it does not rethrow an
-        /// import error and true is returned even then; false comes only when creating the importer
-        /// or starting the task throws.
+        /// import error and true is returned even then; false comes only when starting the task
+        /// throws.
         /// </summary>
         private async Task<bool> ImportAmazonDataAsync(PriceParser.Model.Enums.ImportMode importAmazonMode)
         {
             try
             {
-                AmazonProductImporter impTest = new AmazonProductImporter(Products, OpenedProjectPath);
-
-                var backgroundWork = Task.Run(() => impTest.ImportTrackedProducts(Model.Enums.LizenzTyp.lizenzFrei, System.Windows.MessageBoxButton.YesNoCancel, importAmazonMode));
+                var backgroundWork = Task.Run(() => ImportDataFromAmazon(importAmazonMode));
                 await backgroundWork.ContinueWith((tsk) =>
                 {
                     // Faulted and cancelled runs are both logged with the task's exception.

@@ -350,8 +350,6 @@ namespace PriceParser.ViewModels
 
         public ObservableCollection<Product> Products { get; set; }
 
-        public ObservableCollection<ProductDetail> ProductDetails { get; set; }
-
 
         public ProductDetail SelectedProductdetails
         {

@@ -15,6 +15,11 @@ namespace PriceParser.Views;
 /// </summary>
 public partial class PleaseWaitScreen : Window, DevExpress.Xpf.Core.ISplashScreen
 {
+    /// <summary>
+    /// The fade-out storyboard, kept in the window's resources under the key "board".
+    /// </summary>
+    private System.Windows.Media.Animation.Storyboard board => (System.Windows.Media.Animation.Storyboard)Resources["board"];
+
     public PleaseWaitScreen()
     {
         InitializeComponent();
@@ -28,6 +33,14 @@ public partial class PleaseWaitScreen : Window, DevExpress.Xpf.Core.ISplashScree
     public void CloseSplashScreen()
     {
         board.Begin(this);
+    }
+
+    /// <summary>
+    /// Shows a text on the screen; callable from any thread.
+    /// </summary>
+    public void SetInfoText(string text)
+    {
+        Dispatcher.Invoke(() => InfoText.Text = text);
     }
 
     public void SetProgressState(bool isIndeterminate)

@@ -24,6 +24,11 @@ public partial class WaitScreen : ThemedWindow, DevExpress.Xpf.Core.ISplashScree
     /// </summary>
     private CancellationTokenSource CTS;
 
+    /// <summary>
+    /// The fade-out storyboard, kept in the window's resources under the key "board".
+    /// </summary>
+    private System.Windows.Media.Animation.Storyboard board => (System.Windows.Media.Animation.Storyboard)Resources["board"];
+
     public WaitScreen(ref CancellationTokenSource cts)
     {
         try
