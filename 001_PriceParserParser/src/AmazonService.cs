@@ -15,7 +15,6 @@ using FikaAmazonAPI.AmazonSpApiSDK.Models.Reports;
 using FikaAmazonAPI.ConstructFeed;
 using FikaAmazonAPI.ConstructFeed.BaseXML;
 using FikaAmazonAPI.ConstructFeed.Messages;
-using FikaAmazonAPI.ConstructFeed.Xml;
 using FikaAmazonAPI.Parameter.Report;
 using FikaAmazonAPI.Services;
 using FikaAmazonAPI.Utils;
@@ -355,19 +354,19 @@ namespace PriceParser.Parser
                 case 5:
                     return BaseCurrencyCode.GBP.ToString();
                 case 6:
-                    return BaseCurrencyCode.DKK.ToString();
+                    return BaseCurrencyCode.USD.ToString();
                 case 7:
-                    return BaseCurrencyCode.SEK.ToString();
+                    return BaseCurrencyCode.AUD.ToString();
                 case 8:
-                    return BaseCurrencyCode.PLN.ToString();
-                case 9:
-                    return BaseCurrencyCode.JPY.ToString();
-                case 10:
                     return BaseCurrencyCode.BRL.ToString();
-                case 11:
-                    return BaseCurrencyCode.CNY.ToString();
-                case 12:
+                case 9:
                     return BaseCurrencyCode.CAD.ToString();
+                case 10:
+                    return BaseCurrencyCode.CNY.ToString();
+                case 11:
+                    return BaseCurrencyCode.INR.ToString();
+                case 12:
+                    return BaseCurrencyCode.JPY.ToString();
                 case 13:
                     return BaseCurrencyCode.MXN.ToString();
                 case 14:
@@ -377,9 +376,9 @@ namespace PriceParser.Parser
                 case 16:
                     return BaseCurrencyCode.EUR.ToString();
                 case 17:
-                    return BaseCurrencyCode.AUD.ToString();
+                    return BaseCurrencyCode.SEK.ToString();
                 case 18:
-                    return BaseCurrencyCode.SGD.ToString();
+                    return BaseCurrencyCode.PLN.ToString();
                 case 19:
                     return BaseCurrencyCode.EUR.ToString();
                 default:

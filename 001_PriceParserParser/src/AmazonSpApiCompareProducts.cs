@@ -447,8 +447,7 @@ public class AmazonSpApiCompareProducts
                             // This flag must be set before CalculateNewPrice, because
                             // CalculatePriceDifference reads it to choose between the FBA and the
                             // standard margin.
-                            if (cheapestOffer?.IsFulfilledByAmazon == true)
-                                mapping.Product.LowestPriceSellerFBA = true;
+                            mapping.Product.LowestPriceSellerFBA = cheapestOffer?.IsFulfilledByAmazon == true;
                             if (cheapestOffer != null)
                                 CalculateNewPrice(mapping, cheapestOffer);
                         }
@@ -561,7 +560,7 @@ public class AmazonSpApiCompareProducts
         // The preferred pass returns the first FBA competitor that passes the filters. If none is
         // found, the second loop takes the first competitor of any type. Both passes rely on the
         // order of the offer list and never compare prices.
-        if (_projectSettings.StandardWithStandardWhenNoFBA ||
+        if ((!mapping.Product.FBA && _projectSettings.StandardWithStandardWhenNoFBA) ||
             (mapping.Product.FBA && _projectSettings.FBAOnlyFBAElseStandard))
         {
             for (var i = 0; i < mapping.ProductPricingOffersResponse.Body.Payload.Offers.Count; i++)

@@ -1,4 +1,5 @@
 using BelnoTo.Database;
+using BelnoTo.Licensing;
 using PriceParser.DBSQLite;
 using PriceParser.Model;
 using Xunit;
@@ -118,5 +119,11 @@ public class DatabaseTests
         var first = TrialDb.GetTrial(path).StartTrial;
         TrialDb.Init(path);
         Assert.Equal(first, TrialDb.GetTrial(path).StartTrial);
+
+        TrialManager.CheckTrialStartDate();
+        var trialStart = TrialManager.TrialStart;
+        TrialManager.CheckTrialStartDate();
+        Assert.Equal(trialStart, TrialManager.TrialStart);
+        Assert.True(trialStart + TrialManager.TrialPeriod > DateTime.Now);
     }
 }

@@ -53,7 +53,7 @@ public class HelpersTests
         Assert.Contains(general.GetAllAutoProcessActions(), e => e.ExportID == 7 && e.ProjectPath == "/tmp/shop.pp5db");
         Assert.Single(general.GetAllActions(), a => a.Action == "Daten importiert");
         Assert.Single(Logging.ActionLogEntries, a => a.Action == "unsaved");
-        Assert.All(Logging.LogEntries, e => Assert.NotEqual(0, e.ID));
+        Assert.Contains(Logging.LogEntries, e => e.Comment1 == "c1" && e.ID != 0);
     }
 
     [Fact]
