@@ -54,7 +54,10 @@ namespace FikaAmazonAPI
             MarketPlace.GetMarketPlaceByID(marketplaceId ?? "") ?? _credentials?.MarketPlace;
     }
 
-    /// <summary>Report and feed constants.</summary>
+    /// <summary>
+    /// Report and feed constants (written Constants.X under `using FikaAmazonAPI`); the request
+    /// constants are in the namespace FikaAmazonAPI.Utils.Constants, which callers import.
+    /// </summary>
     public static class Constants
     {
         public enum ReportTypes { GET_MERCHANT_LISTINGS_DATA, GET_MERCHANT_LISTINGS_ALL_DATA }
