@@ -200,102 +200,102 @@ public partial class MainWindow
         // Each marketplace ID maps to its own country domain, and the seller ID is carried in the
         // hyperlink's TargetName. If the ID matches no branch, nothing is opened, but the click is
         // still marked handled.
-        if (marketplace == Resources.Marketplaces.MarketplaceGermany)
+        if (marketplace == PriceParser.Resources.Marketplaces.MarketplaceGermany)
         {
             System.Diagnostics.Process.Start(new System.Diagnostics.ProcessStartInfo("https://www.amazon.de/sp?seller=" + ((System.Windows.Documents.Hyperlink)sender).TargetName) { UseShellExecute = true });
         }
 
-        if (marketplace == Resources.Marketplaces.MarketplaceFrance)
+        if (marketplace == PriceParser.Resources.Marketplaces.MarketplaceFrance)
         {
             System.Diagnostics.Process.Start(new System.Diagnostics.ProcessStartInfo("https://www.amazon.fr/sp?seller=" + ((System.Windows.Documents.Hyperlink)sender).TargetName) { UseShellExecute = true });
         }
 
-        if (marketplace == Resources.Marketplaces.MarketplaceEngland)
+        if (marketplace == PriceParser.Resources.Marketplaces.MarketplaceEngland)
         {
             System.Diagnostics.Process.Start(new System.Diagnostics.ProcessStartInfo("https://www.amazon.co.uk/sp?seller=" + ((System.Windows.Documents.Hyperlink)sender).TargetName) { UseShellExecute = true });
         }
 
-        if (marketplace == Resources.Marketplaces.MarketplaceSpain)
+        if (marketplace == PriceParser.Resources.Marketplaces.MarketplaceSpain)
         {
             System.Diagnostics.Process.Start(new System.Diagnostics.ProcessStartInfo("https://www.amazon.es/sp?seller=" + ((System.Windows.Documents.Hyperlink)sender).TargetName) { UseShellExecute = true });
         }
 
-        if (marketplace == Resources.Marketplaces.MarketplaceItaly)
+        if (marketplace == PriceParser.Resources.Marketplaces.MarketplaceItaly)
         {
             System.Diagnostics.Process.Start(new System.Diagnostics.ProcessStartInfo("https://www.amazon.it/sp?seller=" + ((System.Windows.Documents.Hyperlink)sender).TargetName) { UseShellExecute = true });
         }
 
-        if (marketplace == Resources.Marketplaces.MarketplaceUSA)
+        if (marketplace == PriceParser.Resources.Marketplaces.MarketplaceUSA)
         {
             System.Diagnostics.Process.Start(new System.Diagnostics.ProcessStartInfo("https://www.amazon.com/sp?seller=" + ((System.Windows.Documents.Hyperlink)sender).TargetName) { UseShellExecute = true });
         }
 
-        if (marketplace == Resources.Marketplaces.MarketplaceNetherlands)
+        if (marketplace == PriceParser.Resources.Marketplaces.MarketplaceNetherlands)
         {
             System.Diagnostics.Process.Start(new System.Diagnostics.ProcessStartInfo("https://www.amazon.nl/sp?seller=" + ((System.Windows.Documents.Hyperlink)sender).TargetName) { UseShellExecute = true });
         }
 
-        if (marketplace == Resources.Marketplaces.MarketplaceSweden)
+        if (marketplace == PriceParser.Resources.Marketplaces.MarketplaceSweden)
         {
             System.Diagnostics.Process.Start(new System.Diagnostics.ProcessStartInfo("https://www.amazon.se/sp?seller=" + ((System.Windows.Documents.Hyperlink)sender).TargetName) { UseShellExecute = true });
         }
 
-        if (marketplace == Resources.Marketplaces.MarketplaceAustralia)
+        if (marketplace == PriceParser.Resources.Marketplaces.MarketplaceAustralia)
         {
             System.Diagnostics.Process.Start(new System.Diagnostics.ProcessStartInfo("https://www.amazon.com.au/sp?seller=" + ((System.Windows.Documents.Hyperlink)sender).TargetName) { UseShellExecute = true });
         }
 
-        if (marketplace == Resources.Marketplaces.MarketplaceBrazil)
+        if (marketplace == PriceParser.Resources.Marketplaces.MarketplaceBrazil)
         {
             System.Diagnostics.Process.Start(new System.Diagnostics.ProcessStartInfo("https://www.amazon.com.br/sp?seller=" + ((System.Windows.Documents.Hyperlink)sender).TargetName) { UseShellExecute = true });
         }
 
-        if (marketplace == Resources.Marketplaces.MarketplaceCanada)
+        if (marketplace == PriceParser.Resources.Marketplaces.MarketplaceCanada)
         {
             System.Diagnostics.Process.Start(new System.Diagnostics.ProcessStartInfo("https://www.amazon.ca/sp?seller=" + ((System.Windows.Documents.Hyperlink)sender).TargetName) { UseShellExecute = true });
         }
 
-        if (marketplace == Resources.Marketplaces.MarketplaceChina)
+        if (marketplace == PriceParser.Resources.Marketplaces.MarketplaceChina)
         {
             System.Diagnostics.Process.Start(new System.Diagnostics.ProcessStartInfo("https://www.amazon.cn/sp?seller=" + ((System.Windows.Documents.Hyperlink)sender).TargetName) { UseShellExecute = true });
         }
 
-        if (marketplace == Resources.Marketplaces.MarketplaceIndia)
+        if (marketplace == PriceParser.Resources.Marketplaces.MarketplaceIndia)
         {
             System.Diagnostics.Process.Start(new System.Diagnostics.ProcessStartInfo("https://www.amazon.in/sp?seller=" + ((System.Windows.Documents.Hyperlink)sender).TargetName) { UseShellExecute = true });
         }
 
-        if (marketplace == Resources.Marketplaces.MarketplaceJapan)
+        if (marketplace == PriceParser.Resources.Marketplaces.MarketplaceJapan)
         {
             System.Diagnostics.Process.Start(new System.Diagnostics.ProcessStartInfo("https://www.amazon.co.jp/sp?seller=" + ((System.Windows.Documents.Hyperlink)sender).TargetName) { UseShellExecute = true });
         }
 
-        if (marketplace == Resources.Marketplaces.MarketplaceMexico)
+        if (marketplace == PriceParser.Resources.Marketplaces.MarketplaceMexico)
         {
             System.Diagnostics.Process.Start(new System.Diagnostics.ProcessStartInfo("https://www.amazon.com.mx/sp?seller=" + ((System.Windows.Documents.Hyperlink)sender).TargetName) { UseShellExecute = true });
         }
 
-        if (marketplace == Resources.Marketplaces.MarketplaceTurkey)
+        if (marketplace == PriceParser.Resources.Marketplaces.MarketplaceTurkey)
         {
             System.Diagnostics.Process.Start(new System.Diagnostics.ProcessStartInfo("https://www.amazon.com.tr/sp?seller=" + ((System.Windows.Documents.Hyperlink)sender).TargetName) { UseShellExecute = true });
         }
 
-        if (marketplace == Resources.Marketplaces.MarketplaceUnitedArabEmirates)
+        if (marketplace == PriceParser.Resources.Marketplaces.MarketplaceUnitedArabEmirates)
         {
             System.Diagnostics.Process.Start(new System.Diagnostics.ProcessStartInfo("https://www.amazon.ae/sp?seller=" + ((System.Windows.Documents.Hyperlink)sender).TargetName) { UseShellExecute = true });
         }
 
-        if (marketplace == Resources.Marketplaces.MarketplacePoland)
+        if (marketplace == PriceParser.Resources.Marketplaces.MarketplacePoland)
         {
             System.Diagnostics.Process.Start(new System.Diagnostics.ProcessStartInfo("https://www.amazon.pl/sp?seller=" + ((System.Windows.Documents.Hyperlink)sender).TargetName) { UseShellExecute = true });
         }
 
-        if (marketplace == Resources.Marketplaces.MarketplaceBelgium)
+        if (marketplace == PriceParser.Resources.Marketplaces.MarketplaceBelgium)
         {
             System.Diagnostics.Process.Start(new System.Diagnostics.ProcessStartInfo("https://www.amazon.com.be/sp?seller=" + ((System.Windows.Documents.Hyperlink)sender).TargetName) { UseShellExecute = true });
         }
 
-        if (marketplace == Resources.Marketplaces.MarketplaceIreland)
+        if (marketplace == PriceParser.Resources.Marketplaces.MarketplaceIreland)
         {
             System.Diagnostics.Process.Start(new System.Diagnostics.ProcessStartInfo("https://www.amazon.ie/sp?seller=" + ((System.Windows.Documents.Hyperlink)sender).TargetName) { UseShellExecute = true });
         }
@@ -321,102 +321,102 @@ public partial class MainWindow
 
         // TargetName holds the product identifier that is appended to the offer-listing path of
         // the matching country store.
-        if (marketplace == Resources.Marketplaces.MarketplaceGermany)
+        if (marketplace == PriceParser.Resources.Marketplaces.MarketplaceGermany)
         {
             System.Diagnostics.Process.Start(new System.Diagnostics.ProcessStartInfo("https://www.amazon.de/gp/offer-listing/" + ((System.Windows.Documents.Hyperlink)sender).TargetName) { UseShellExecute = true });
         }
 
-        if (marketplace == Resources.Marketplaces.MarketplaceFrance)
+        if (marketplace == PriceParser.Resources.Marketplaces.MarketplaceFrance)
         {
             System.Diagnostics.Process.Start(new System.Diagnostics.ProcessStartInfo("https://www.amazon.fr/gp/offer-listing/" + ((System.Windows.Documents.Hyperlink)sender).TargetName) { UseShellExecute = true });
         }
 
-        if (marketplace == Resources.Marketplaces.MarketplaceEngland)
+        if (marketplace == PriceParser.Resources.Marketplaces.MarketplaceEngland)
         {
             System.Diagnostics.Process.Start(new System.Diagnostics.ProcessStartInfo("https://www.amazon.co.uk/gp/offer-listing/" + ((System.Windows.Documents.Hyperlink)sender).TargetName) { UseShellExecute = true });
         }
 
-        if (marketplace == Resources.Marketplaces.MarketplaceSpain)
+        if (marketplace == PriceParser.Resources.Marketplaces.MarketplaceSpain)
         {
             System.Diagnostics.Process.Start(new System.Diagnostics.ProcessStartInfo("https://www.amazon.es/gp/offer-listing/" + ((System.Windows.Documents.Hyperlink)sender).TargetName) { UseShellExecute = true });
         }
 
-        if (marketplace == Resources.Marketplaces.MarketplaceItaly)
+        if (marketplace == PriceParser.Resources.Marketplaces.MarketplaceItaly)
         {
             System.Diagnostics.Process.Start(new System.Diagnostics.ProcessStartInfo("https://www.amazon.it/gp/offer-listing/" + ((System.Windows.Documents.Hyperlink)sender).TargetName) { UseShellExecute = true });
         }
 
-        if (marketplace == Resources.Marketplaces.MarketplaceUSA)
+        if (marketplace == PriceParser.Resources.Marketplaces.MarketplaceUSA)
         {
             System.Diagnostics.Process.Start(new System.Diagnostics.ProcessStartInfo("https://www.amazon.com/gp/offer-listing/" + ((System.Windows.Documents.Hyperlink)sender).TargetName) { UseShellExecute = true });
         }
 
-        if (marketplace == Resources.Marketplaces.MarketplaceNetherlands)
+        if (marketplace == PriceParser.Resources.Marketplaces.MarketplaceNetherlands)
         {
             System.Diagnostics.Process.Start(new System.Diagnostics.ProcessStartInfo("https://www.amazon.nl/gp/offer-listing/" + ((System.Windows.Documents.Hyperlink)sender).TargetName) { UseShellExecute = true });
         }
 
-        if (marketplace == Resources.Marketplaces.MarketplaceSweden)
+        if (marketplace == PriceParser.Resources.Marketplaces.MarketplaceSweden)
         {
             System.Diagnostics.Process.Start(new System.Diagnostics.ProcessStartInfo("https://www.amazon.se/gp/offer-listing/" + ((System.Windows.Documents.Hyperlink)sender).TargetName) { UseShellExecute = true });
         }
 
-        if (marketplace == Resources.Marketplaces.MarketplaceAustralia)
+        if (marketplace == PriceParser.Resources.Marketplaces.MarketplaceAustralia)
         {
             System.Diagnostics.Process.Start(new System.Diagnostics.ProcessStartInfo("https://www.amazon.com.au/gp/offer-listing/" + ((System.Windows.Documents.Hyperlink)sender).TargetName) { UseShellExecute = true });
         }
 
-        if (marketplace == Resources.Marketplaces.MarketplaceBrazil)
+        if (marketplace == PriceParser.Resources.Marketplaces.MarketplaceBrazil)
         {
             System.Diagnostics.Process.Start(new System.Diagnostics.ProcessStartInfo("https://www.amazon.com.br/gp/offer-listing/" + ((System.Windows.Documents.Hyperlink)sender).TargetName) { UseShellExecute = true });
         }
 
-        if (marketplace == Resources.Marketplaces.MarketplaceCanada)
+        if (marketplace == PriceParser.Resources.Marketplaces.MarketplaceCanada)
         {
             System.Diagnostics.Process.Start(new System.Diagnostics.ProcessStartInfo("https://www.amazon.ca/gp/offer-listing/" + ((System.Windows.Documents.Hyperlink)sender).TargetName) { UseShellExecute = true });
         }
 
-        if (marketplace == Resources.Marketplaces.MarketplaceChina)
+        if (marketplace == PriceParser.Resources.Marketplaces.MarketplaceChina)
         {
             System.Diagnostics.Process.Start(new System.Diagnostics.ProcessStartInfo("https://www.amazon.cn/gp/offer-listing/" + ((System.Windows.Documents.Hyperlink)sender).TargetName) { UseShellExecute = true });
         }
 
-        if (marketplace == Resources.Marketplaces.MarketplaceIndia)
+        if (marketplace == PriceParser.Resources.Marketplaces.MarketplaceIndia)
         {
             System.Diagnostics.Process.Start(new System.Diagnostics.ProcessStartInfo("https://www.amazon.in/gp/offer-listing/" + ((System.Windows.Documents.Hyperlink)sender).TargetName) { UseShellExecute = true });
         }
 
-        if (marketplace == Resources.Marketplaces.MarketplaceJapan)
+        if (marketplace == PriceParser.Resources.Marketplaces.MarketplaceJapan)
         {
             System.Diagnostics.Process.Start(new System.Diagnostics.ProcessStartInfo("https://www.amazon.co.jp/gp/offer-listing/" + ((System.Windows.Documents.Hyperlink)sender).TargetName) { UseShellExecute = true });
         }
 
-        if (marketplace == Resources.Marketplaces.MarketplaceMexico)
+        if (marketplace == PriceParser.Resources.Marketplaces.MarketplaceMexico)
         {
             System.Diagnostics.Process.Start(new System.Diagnostics.ProcessStartInfo("https://www.amazon.com.mx/gp/offer-listing/" + ((System.Windows.Documents.Hyperlink)sender).TargetName) { UseShellExecute = true });
         }
 
-        if (marketplace == Resources.Marketplaces.MarketplaceTurkey)
+        if (marketplace == PriceParser.Resources.Marketplaces.MarketplaceTurkey)
         {
             System.Diagnostics.Process.Start(new System.Diagnostics.ProcessStartInfo("https://www.amazon.com.tr/gp/offer-listing/" + ((System.Windows.Documents.Hyperlink)sender).TargetName) { UseShellExecute = true });
         }
 
-        if (marketplace == Resources.Marketplaces.MarketplaceUnitedArabEmirates)
+        if (marketplace == PriceParser.Resources.Marketplaces.MarketplaceUnitedArabEmirates)
         {
             System.Diagnostics.Process.Start(new System.Diagnostics.ProcessStartInfo("https://www.amazon.ae/gp/offer-listing/" + ((System.Windows.Documents.Hyperlink)sender).TargetName) { UseShellExecute = true });
         }
 
-        if (marketplace == Resources.Marketplaces.MarketplacePoland)
+        if (marketplace == PriceParser.Resources.Marketplaces.MarketplacePoland)
         {
             System.Diagnostics.Process.Start(new System.Diagnostics.ProcessStartInfo("https://www.amazon.pl/gp/offer-listing/" + ((System.Windows.Documents.Hyperlink)sender).TargetName) { UseShellExecute = true });
         }
 
-        if (marketplace == Resources.Marketplaces.MarketplaceBelgium)
+        if (marketplace == PriceParser.Resources.Marketplaces.MarketplaceBelgium)
         {
             System.Diagnostics.Process.Start(new System.Diagnostics.ProcessStartInfo("https://www.amazon.com.be/gp/offer-listing/" + ((System.Windows.Documents.Hyperlink)sender).TargetName) { UseShellExecute = true });
         }
 
-        if (marketplace == Resources.Marketplaces.MarketplaceIreland)
+        if (marketplace == PriceParser.Resources.Marketplaces.MarketplaceIreland)
         {
             System.Diagnostics.Process.Start(new System.Diagnostics.ProcessStartInfo("https://www.amazon.ie/gp/offer-listing/" + ((System.Windows.Documents.Hyperlink)sender).TargetName) { UseShellExecute = true });
         }

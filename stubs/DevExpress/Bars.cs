@@ -18,16 +18,9 @@ namespace DevExpress.Xpf.Bars
         }
     }
 
-    /// <summary>A bar check item: a WPF toggle button (bindable IsChecked) that raises ItemClick when clicked.</summary>
+    /// <summary>A bar check item: a WPF toggle button with a bindable IsChecked.</summary>
     public class BarCheckItem : ToggleButton
     {
-        public event ItemClickEventHandler ItemClick;
-
-        protected override void OnClick()
-        {
-            base.OnClick();
-            ItemClick?.Invoke(this, new ItemClickEventArgs());
-        }
     }
 
     /// <summary>A bar item hosting an editor; EditValue is bindable and its change raises EditValueChanged.</summary>

@@ -38,8 +38,35 @@ namespace DevExpress.Xpf.Controls
         public event System.ComponentModel.CancelEventHandler Cancel;
     }
 
+    /// <summary>A wizard page; AllowNext, AllowBack and AllowFinish (bindable) say which steps it allows.</summary>
     public class WizardPage : HeaderedContentControl
     {
+        public static readonly DependencyProperty AllowNextProperty =
+            DependencyProperty.Register(nameof(AllowNext), typeof(bool), typeof(WizardPage), new PropertyMetadata(true));
+
+        public static readonly DependencyProperty AllowBackProperty =
+            DependencyProperty.Register(nameof(AllowBack), typeof(bool), typeof(WizardPage), new PropertyMetadata(true));
+
+        public static readonly DependencyProperty AllowFinishProperty =
+            DependencyProperty.Register(nameof(AllowFinish), typeof(bool), typeof(WizardPage), new PropertyMetadata(false));
+
+        public bool AllowNext
+        {
+            get => (bool)GetValue(AllowNextProperty);
+            set => SetValue(AllowNextProperty, value);
+        }
+
+        public bool AllowBack
+        {
+            get => (bool)GetValue(AllowBackProperty);
+            set => SetValue(AllowBackProperty, value);
+        }
+
+        public bool AllowFinish
+        {
+            get => (bool)GetValue(AllowFinishProperty);
+            set => SetValue(AllowFinishProperty, value);
+        }
     }
 }
 

@@ -22,8 +22,6 @@ namespace DevExpress.Xpf.Core
             DependencyProperty.RegisterAttached("ThemeName", typeof(string), typeof(ThemeManager));
 
         public static void SetThemeName(DependencyObject element, string value) => element.SetValue(ThemeNameProperty, value);
-
-        public static string GetThemeName(DependencyObject element) => (string)element.GetValue(ThemeNameProperty);
     }
 
     /// <summary>A window that can be shown as a splash screen.</summary>

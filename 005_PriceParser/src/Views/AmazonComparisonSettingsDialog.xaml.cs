@@ -30,6 +30,7 @@ namespace PriceParser.Views
 
         private void ButtonSave_Click(object sender, RoutedEventArgs e)
         {
+            ((AmazonComparisonSettingsDialogViewModel)DataContext).SaveCommand.Execute(null);
             DialogResult = true;
         }
 

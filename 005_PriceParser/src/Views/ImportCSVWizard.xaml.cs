@@ -86,7 +86,7 @@ namespace PriceParser.Views
 
         private void CSVImportWiz_Finished(object sender, CancelEventArgs e)
         {
-            
+            DialogResult = true;
         }
 
        
