@@ -5,7 +5,6 @@ using System.Windows;
 using System.Windows.Controls;
 using DevExpress.Xpf.Core;
 using WPFLocalizeExtension.Engine;
-using PriceParser.ViewModels;
 using PriceParser.Model;
 using System.Resources;
 using System.Globalization;

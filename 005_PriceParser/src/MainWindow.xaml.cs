@@ -12,7 +12,6 @@ using DevExpress.Xpf.Core;
 using DevExpress.Xpf.Docking;
 using DevExpress.Xpf.Ribbon;
 using DevExpress.Xpf.Bars;
-using DevExpress.Xpf.Editors;
 using PriceParser.Model;
 using WPFLocalizeExtension.Engine;
 using DevExpress.Xpf.Grid;

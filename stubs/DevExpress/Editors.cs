@@ -3,7 +3,6 @@ using System.Collections;
 using System.Collections.ObjectModel;
 using System.Windows;
 using System.Windows.Controls;
-using DevExpress.Xpf.Editors.Settings;
 
 namespace DevExpress.Xpf.Editors
 {

@@ -24,7 +24,6 @@ using System.Windows.Media.Converters;
 using System.Windows.Media.Media3D;
 using System.Windows.Media.TextFormatting;
 using WPFLocalizeExtension.Engine;
-using DevExpress.Xpf.LayoutControl;
 using System.Runtime.CompilerServices;
 
 namespace PriceParser.ViewModels

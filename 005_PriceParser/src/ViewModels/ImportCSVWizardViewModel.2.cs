@@ -6,7 +6,6 @@ using System.Windows;
 using DevExpress.Xpf.Bars;
 using DevExpress.Xpf.Docking;
 using DevExpress.Xpf.Grid;
-using PriceParser.Model;
 using DynamicObject = PriceParser.Model.DynamicObject;
 
 namespace PriceParser.ViewModels

@@ -1,7 +1,5 @@
-using DevExpress.Xpf.Core;
 using DevExpress.Xpf.Editors.Settings;
 using DevExpress.Xpf.Grid;
-using PriceParser.Model;
 using System;
 using System.Collections.Generic;
 using System.Collections.ObjectModel;

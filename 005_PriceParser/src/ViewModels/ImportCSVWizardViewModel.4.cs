@@ -1,7 +1,6 @@
 using System.ComponentModel;
 
 
-using DevExpress.Mvvm;
 using DevExpress.Xpf.Core;
 
 using FikaAmazonAPI.Utils;
@@ -9,7 +8,6 @@ using FikaAmazonAPI.Utils;
 using PriceParser.Helpers;
 using PriceParser.Model;
 
-using BelnoTo.Model;
 
 namespace PriceParser.ViewModels
 {

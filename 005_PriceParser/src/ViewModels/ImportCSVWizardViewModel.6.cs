@@ -1,4 +1,3 @@
-using DevExpress.Mvvm;
 using DevExpress.Xpf.Core;
 using Microsoft.Win32;
 using PriceParser.Model;

@@ -1,10 +1,8 @@
 using DevExpress.Mvvm;
 using DevExpress.Xpf.Editors;
 using DevExpress.Xpf.Grid;
-using DevExpress.Xpf.LayoutControl;
 using Microsoft.Win32;
 using PriceParser.DBSQLite;
-using PriceParser.Helpers;
 using PriceParser.Model;
 using System.Collections.ObjectModel;
 using System.Resources;

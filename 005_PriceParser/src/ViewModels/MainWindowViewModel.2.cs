@@ -1,4 +1,3 @@
-using DevExpress.Mvvm;
 using FikaAmazonAPI;
 using PriceParser.Helpers;
 using PriceParser.Model;

@@ -1,7 +1,6 @@
 using DevExpress.Mvvm;
 using DevExpress.Xpf.Core;
 using DevExpress.Xpf.Grid;
-using FikaAmazonAPI;
 using FikaAmazonAPI.AmazonSpApiSDK.Models.Feeds;
 using PriceParser.ImportExport;
 using PriceParser.Model;

@@ -1,4 +1,3 @@
-using FikaAmazonAPI;
 using Microsoft.Win32;
 using PriceParser;
 using PriceParser.DBSQLite;
@@ -9,7 +8,6 @@ using PriceParser.Model.Enums;
 using PriceParser.Parser;
 using PriceParser.Resources;
 using PriceParser.Views;
-using BelnoTo.Model;
 using System;
 using System.Collections.Generic;
 using System.Collections.ObjectModel;

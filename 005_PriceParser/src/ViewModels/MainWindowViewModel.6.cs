@@ -1,4 +1,3 @@
-using DevExpress.Xpf.Docking;
 using Microsoft.Win32;
 using PriceParser.DBSQLite;
 using PriceParser.Helpers;

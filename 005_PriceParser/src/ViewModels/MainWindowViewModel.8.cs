@@ -9,7 +9,6 @@
  */
 using System;
 using PriceParser.Helpers;
-using PriceParser.ImportExport;
 using PriceParser.Model;
 using PriceParser.Parser;
 using BelnoTo.Model.Administration;

@@ -4,7 +4,6 @@ using System.Windows.Controls;
 using DevExpress.Xpf.Core;
 using PriceParser.Model;
 using PriceParser.ViewModels;
-using PriceParserV5;
 
 namespace PriceParser.Views
 {

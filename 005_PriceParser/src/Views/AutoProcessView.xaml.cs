@@ -11,9 +11,7 @@ using System.Windows.Threading;
 using DevExpress.Xpf.Ribbon;
 using FikaAmazonAPI;
 using PriceParser.Helpers;
-using PriceParser.Model;
 using PriceParser.ViewModels;
-using PriceParserV5;
 using WPFLocalizeExtension.Engine;
 
 namespace PriceParser.Views

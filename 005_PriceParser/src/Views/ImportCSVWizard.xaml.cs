@@ -3,7 +3,6 @@ using System.ComponentModel;
 using System.Windows;
 using System.Windows.Controls;
 using DevExpress.Xpf.Controls;
-using DevExpress.Xpf.Core;
 using DevExpress.Xpf.Editors;
 using PriceParser.Helpers;
 using PriceParser.Model;

@@ -6,7 +6,6 @@
 using System;
 using System.Windows;
 using System.Windows.Input;
-using DevExpress.Xpf.Core;
 
 namespace PriceParser.Views;
 
