@@ -18,6 +18,9 @@ namespace PriceParser
         protected override void OnStartup(StartupEventArgs e)
         {
             base.OnStartup(e);
+            // The logs are written from worker threads too; views bind them under their own lock.
+            foreach (System.Collections.IEnumerable log in new System.Collections.IEnumerable[] { Logging.LogEntries, Logging.ActionLogEntries, Logging.AutoProcessActionLogEntries })
+                System.Windows.Data.BindingOperations.EnableCollectionSynchronization(log, log);
             string arg = e.Args.FirstOrDefault();
             if (string.IsNullOrEmpty(arg) || arg == "Log")
             {

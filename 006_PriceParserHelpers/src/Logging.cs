@@ -9,13 +9,11 @@ namespace PriceParser.Helpers
 {
     /// <summary>
     /// Error log, action log and auto-process log of the program, kept in memory for the views and
-    /// stored in the general database. Writers may be worker threads: every change of the
-    /// collections happens under one lock.
+    /// stored in the general database. Writers may be worker threads: every change of a
+    /// collection happens under a lock on that collection, which a view can share for its binding.
     /// </summary>
     public static class Logging
     {
-        private static readonly object Lock = new object();
-
         public static ObservableCollection<LogEntry> LogEntries { get; } = new ObservableCollection<LogEntry>();
         public static ObservableCollection<ActionLogEntry> ActionLogEntries { get; } = new ObservableCollection<ActionLogEntry>();
         public static ObservableCollection<AutoProcessActionLogEntry> AutoProcessActionLogEntries { get; } = new ObservableCollection<AutoProcessActionLogEntry>();
@@ -26,7 +24,7 @@ namespace PriceParser.Helpers
         /// </summary>
         public static void InitializeLog()
         {
-            lock (Lock)
+            lock (LogEntries) lock (ActionLogEntries) lock (AutoProcessActionLogEntries)
             {
                 SaveLog();
                 var db = new PriceParserDBGeneral(true);
@@ -41,7 +39,7 @@ namespace PriceParser.Helpers
         /// </summary>
         public static void SaveLog()
         {
-            lock (Lock)
+            lock (LogEntries) lock (ActionLogEntries) lock (AutoProcessActionLogEntries)
             {
                 var db = new PriceParserDBGeneral(false);
                 db.InsertAllNewErrors(LogEntries.Where(e => e.ID == 0).ToList());
@@ -69,7 +67,7 @@ namespace PriceParser.Helpers
                 Comment2 = c2,
                 Comment3 = c3
             };
-            lock (Lock) LogEntries.Add(entry);
+            lock (LogEntries) LogEntries.Add(entry);
         }
 
         public static void WriteLog(Exception ex, LogTyp typ, string project = "", string c1 = "", string c2 = "", string c3 = "")
@@ -81,7 +79,7 @@ namespace PriceParser.Helpers
         public static void WriteLog(string action, string project, string comment)
         {
             var entry = new ActionLogEntry { TimeStamp = DateTime.Now, Action = action, Project = project, Comment = comment };
-            lock (Lock) ActionLogEntries.Add(entry);
+            lock (ActionLogEntries) ActionLogEntries.Add(entry);
         }
 
         /// <summary>
@@ -90,7 +88,7 @@ namespace PriceParser.Helpers
         public static void WriteLog(string projectName, string projectPath, string comment, int exportID)
         {
             var entry = new AutoProcessActionLogEntry { TimeStamp = DateTime.Now, Project = projectName, ProjectPath = projectPath, Comment = comment, ExportID = exportID };
-            lock (Lock) AutoProcessActionLogEntries.Add(entry);
+            lock (AutoProcessActionLogEntries) AutoProcessActionLogEntries.Add(entry);
         }
 
         private static void Reload<T>(ObservableCollection<T> target, ObservableCollection<T> stored)
