@@ -39,7 +39,6 @@ namespace PriceParser
                 return;
             }
 
-            Logging.InitializeLog();
             MainWindow = new AutoProcessView(null);
             MainWindow.Closed += (s, a) => Logging.SaveLog();
             MainWindow.Show();

@@ -6,7 +6,6 @@
 using System;
 using System.ComponentModel;
 using System.IO;
-using FikaAmazonAPI;
 using Microsoft.Win32;
 using PriceParser.DBSQLite;
 using PriceParser.Helpers;
@@ -102,22 +101,12 @@ namespace PriceParser.ViewModels
                 OpenedProjectName = Path.GetFileNameWithoutExtension(path);
                 OpenedProjectSettings.ProjectName = OpenedProjectName;
                 Title = "PRICEPARSER - " + OpenedProjectName;
-                CurrencySymbol = OpenedProjectSettings.CurrencySymbol ?? "€";
-                AmazonConnection = new AmazonConnection(new AmazonCredential
-                {
-                    AccessKey = "YOUR_AWS_ACCESS_KEY",
-                    SecretKey = "YOUR_AWS_SECRET_KEY",
-                    RoleArn = "YOUR_AWS_ROLE_ARN",
-                    ClientId = "YOUR_LWA_CLIENT_ID",
-                    ClientSecret = "YOUR_LWA_CLIENT_SECRET",
-                    RefreshToken = OpenedProjectSettings.AuthToken,
-                    MarketPlace = FikaAmazonAPI.Utils.MarketPlace.GetMarketPlaceByID(UseFullMethods.GetMarketplaceID(OpenedProjectSettings.Marketplace))
-                });
-
                 ResetProjektdetailsOnView();
                 ClearProductDetails();
                 LoadColumnIndex();
                 LoadColumnVisibility();
+                // The marketplace's setter sets the currency symbol and, through
+                // SaveProjectSettings, the Amazon connection for the project's marketplace.
                 SelectMarketplace(OpenedProjectSettings.Marketplace);
 
                 var settings = OpenedProjectSettings;
