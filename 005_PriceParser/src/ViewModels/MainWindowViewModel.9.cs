@@ -20,8 +20,9 @@ namespace PriceParser.ViewModels
 
         /// <summary>
         /// Creates a project file with the settings a new project needs to compare at once
-        /// (marketplace Germany, the Amazon parse method, the first strategy of each group and the
-        /// seller filters new product details get) and opens it.
+        /// (marketplace Germany, the Amazon parse method, the first strategy of each group, the
+        /// seller filters new product details get, every grid column visible, the first export
+        /// option ExportNo0NewPrice and shipping taken from Amazon) and opens it.
         /// </summary>
         private void NewProject()
         {
@@ -44,9 +45,36 @@ namespace PriceParser.ViewModels
                 ConsiderDeliveryTime3To7 = true,
                 ConsiderRating98To100 = true,
                 ConsiderRating95To97 = true,
-                ConsiderSellerJustLaunched = true
+                ConsiderSellerJustLaunched = true,
+                ExportNo0NewPrice = true,
+                ColumnNoVisible = true,
+                ColumnSKUVisible = true,
+                ColumnNameVisible = true,
+                ColumnASINVisible = true,
+                ColumnCategoryVisible = true,
+                ColumnConditionVisible = true,
+                ColumnSubConditionVisible = true,
+                ColumnQuantityVisible = true,
+                ColumnHasProductDetailsVisible = true,
+                ColumnFBAVisible = true,
+                ColumnMyPriceVisible = true,
+                ColumnMyShippingVisible = true,
+                ColumnLowestPriceVisible = true,
+                ColumnLowestPriceShippingVisible = true,
+                ColumnSellerVisible = true,
+                ColumnSoleSellerVisible = true,
+                ColumnPriceAdjustmentVisible = true,
+                ColumnNewPriceVisible = true,
+                ColumnBuyBoxVisible = true,
+                ColumnActiveVisible = true,
+                ColumnDifferenzpreisVisible = true,
+                ColumnDifferenzpreisInProzentVisible = true,
+                ColumnDifferenzpreisNewPriceVisible = true,
+                ColumnDifferenzpreisInProzentNewPriceVisible = true,
+                ColumnSalesRankVisible = true,
+                ColumnCommissionVisible = true
             });
-            db.InsertShipping(new Shipping());
+            db.InsertShipping(new Shipping { ShippingAPIChecked = true });
             OpenProject(sfd.FileName);
         }
 
