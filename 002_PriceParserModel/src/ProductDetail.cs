@@ -20,6 +20,9 @@ namespace PriceParser.Model
 
         /// <summary>
         /// A price rule for one product with its prices; the seventh argument is the fixed price.
+        /// It gets the defaults the program gives a new rule: optimised with the global settings,
+        /// "€" for both price-difference types, sellers with 98/95 percent, just launched, 0 and 3
+        /// days considered, and price rule 1.
         /// </summary>
         public ProductDetail(string asin, string sku, decimal minPrice, decimal maxPrice, decimal middlePrice, decimal purchasePrice, decimal fixedPrice = 0)
         {
@@ -30,6 +33,16 @@ namespace PriceParser.Model
             MiddlePrice = middlePrice;
             PurchasePrice = purchasePrice;
             FixedPrice = fixedPrice;
+            OptimizeProduct = true;
+            UseGlobalSettings = true;
+            PriceDifferenceStandardType = "€";
+            PriceDifferenceFBAType = "€";
+            ConsiderSeller98Percent = true;
+            ConsiderSeller95Percent = true;
+            ConsiderSellerJustLaunched = true;
+            ConsiderSeller0Days = true;
+            ConsiderSeller3Days = true;
+            PriceRule = 1;
         }
 
         [PrimaryKey, AutoIncrement]

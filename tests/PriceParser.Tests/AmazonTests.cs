@@ -58,10 +58,11 @@ public class AmazonTests
         ConsiderSellerJustLaunched = true, ExportNo0NewPrice = true
     };
 
+    /// <summary>A product with a price rule made from prices, as the price-rule import and the min/max dialog make it.</summary>
     private static Product WithDetails(string sku, string asin, decimal min = 10, decimal max = 20, bool fba = false) => new()
     {
         cSellerSKU = sku, Asin = asin, Condition = "New", FBA = fba,
-        ProductDetails = new ProductDetail { MinPrice = min, MaxPrice = max, MiddlePrice = 15, OptimizeProduct = true, UseGlobalSettings = true }
+        ProductDetails = new ProductDetail(asin, sku, min, max, 15, 0)
     };
 
     /// <summary>Runs the comparison as the view models do and returns the reported steps.</summary>
