@@ -306,12 +306,16 @@ namespace PriceParser.ViewModels
                 // the update, so the stored row matches what the user sees.
                 if (this.SelectedProfile.ID > 0)
                 {
+                    int savedID = this.SelectedProfile.ID;
                     this.SelectedProfile.SeparatorChar = this.SelectedSeparatorChar;
                     this.UpdateProfile();
                     this.db.UpdateImportCSVProfile(this.SelectedProfile);
                     this.Profiles = db.GetImportCSVProfiles();
                     this.LoadStandardProfiles();
                     OnPropertyChanged(x => x.Profiles);
+                    // The new list does not hold the old object, so the view clears its selection:
+                    // the stored profile is selected again from the new list.
+                    this.SelectedProfile = this.Profiles.First(x => x.ID == savedID);
                 }
                 // These checks run one after another without else. The ID tested here is the one
                 // on SelectedProfile after the reload above.

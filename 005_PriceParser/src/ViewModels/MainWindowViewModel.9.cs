@@ -95,19 +95,21 @@ namespace PriceParser.ViewModels
         }
 
         /// <summary>
-        /// The auto-process's project load: e.Argument is the AutoProcessProject; no dialog.
+        /// The auto-process's project load: e.Argument is the AutoProcessProject; no dialog. A
+        /// project that cannot be loaded throws, so the auto-process logs and skips it.
         /// </summary>
         private void DoWorkOpenProject(object sender, DoWorkEventArgs e)
         {
-            OpenProject(((AutoProcessProject)e.Argument).ProjectPath);
+            OpenProject(((AutoProcessProject)e.Argument).ProjectPath, true);
         }
 
         /// <summary>
         /// Builds the open project from its file: products with their details, the settings row
         /// (one object under OpenedProject.Settings and OpenedProjectSettings), shipping, the
-        /// marketplace and the Amazon connection, and sets the view from the settings.
+        /// marketplace and the Amazon connection, and sets the view from the settings. A failure
+        /// is logged, unless letFailureThrough hands it on to the caller.
         /// </summary>
-        private void OpenProject(string path)
+        private void OpenProject(string path, bool letFailureThrough = false)
         {
             try
             {
@@ -160,7 +162,7 @@ namespace PriceParser.ViewModels
                 OnPropertyChanged(nameof(Title));
                 Logging.WriteLog("Projekt geöffnet", path, "Anzahl Produkte: " + Products.Count + Environment.NewLine + "Anzahl Produktdetails: " + ProductDetails.Count + Environment.NewLine + "Marktplatz: " + OpenedProjectSettings.Marketplace);
             }
-            catch (Exception ex)
+            catch (Exception ex) when (!letFailureThrough)
             {
                 Logging.WriteLog(ex, 1, path, "Projekt öffnen");
             }
