@@ -17,7 +17,7 @@ namespace PriceParserV5
             set => this[nameof(Language)] = value;
         }
 
-        [UserScopedSetting, DefaultSettingValue("")]
+        [UserScopedSetting, DefaultSettingValue("LightGray")]
         public string Theme
         {
             get => (string)this[nameof(Theme)];

@@ -540,6 +540,7 @@ namespace PriceParser.ViewModels
                         Products = db.GetProducts();
                         OnPropertyChanged("Products");
                         OpenedProject.Products = Products;
+                        ModelHelper.AssignDetailsToProduct(Products, ProductDetails);
 
 
                         if (b)

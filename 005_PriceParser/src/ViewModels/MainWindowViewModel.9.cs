@@ -116,6 +116,7 @@ namespace PriceParser.ViewModels
                 PriceParserDB db = new PriceParserDB(path);
                 OpenedProjectPath = path;
                 OpenedProject = new Project { ProjectPath = path };
+                ResetProjektdetailsOnView();
                 LoadProducts(db);
                 LoadProductDetails(db);
                 ModelHelper.AssignDetailsToProduct(Products, ProductDetails);
@@ -131,7 +132,6 @@ namespace PriceParser.ViewModels
                 OpenedProjectName = Path.GetFileNameWithoutExtension(path);
                 OpenedProjectSettings.ProjectName = OpenedProjectName;
                 Title = "PRICEPARSER - " + OpenedProjectName;
-                ResetProjektdetailsOnView();
                 ClearProductDetails();
                 LoadColumnIndex();
                 LoadColumnVisibility();
@@ -214,7 +214,8 @@ namespace PriceParser.ViewModels
         }
 
         /// <summary>
-        /// Saves the open project, copies its file to a new one chosen by the user and opens that.
+        /// Saves the open project, copies its file to a new one chosen by the user and opens that;
+        /// the open project's own file chosen, it is saved and nothing is copied.
         /// </summary>
         private void SaveAsProject()
         {
@@ -224,7 +225,8 @@ namespace PriceParser.ViewModels
             if (sfd.ShowDialog() != true)
                 return;
             SaveProject();
-            File.Copy(OpenedProjectPath, sfd.FileName, true);
+            if (!string.Equals(Path.GetFullPath(OpenedProjectPath), Path.GetFullPath(sfd.FileName), StringComparison.OrdinalIgnoreCase))
+                File.Copy(OpenedProjectPath, sfd.FileName, true);
             OpenProject(sfd.FileName);
         }
     }
