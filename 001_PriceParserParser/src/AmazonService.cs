@@ -30,7 +30,8 @@ namespace PriceParser.Parser
         /// <summary>
         /// Requests a listings report for one marketplace, polls until its document exists, then
         /// parses each tab-separated row after the header into a product. Rows that throw are
-        /// written to the console and skipped, so the result can be partial.
+        /// written to the console and skipped, so the result can be partial. Cancelling the token
+        /// source while the report is being prepared returns null.
         /// </summary>
         public static ObservableCollection<Product> ImportDataFromAmazon(AmazonConnection amazonConnection, ProjectSettings projectSettings, int marketplaceId,
             BackgroundWorker bgw, ref CancellationTokenSource cts, string openProjectPath, ImportMode importMode)
@@ -65,9 +66,9 @@ namespace PriceParser.Parser
                 var text = string.Empty;
                 bool reportFinished = false;
                 var counter = 0;
-                // Polls every 5 seconds with no upper limit. The loop ends only when a document ID
-                // appears or when the status is FATAL, and the cancellation source is never
-                // checked here.
+                // Polls every 5 seconds until a document ID appears. A report that ends FATAL,
+                // CANCELLED (e.g. no data) or DONE without a document gets none, so the import
+                // fails; cancelling the token source ends the wait.
                 while (!reportFinished)
                 {
                     var status = amazonConnection.Reports.GetReport(reportId);
@@ -79,14 +80,15 @@ namespace PriceParser.Parser
                         text = amazonConnection.Reports.GetReportFile(status.ReportDocumentId, false);
                         break;
                     }
-                    if (status.ProcessingStatus == FikaAmazonAPI.AmazonSpApiSDK.Models.Reports.Report.ProcessingStatusEnum.FATAL)
+                    if (status.ProcessingStatus is Report.ProcessingStatusEnum.FATAL or Report.ProcessingStatusEnum.CANCELLED or Report.ProcessingStatusEnum.DONE)
                     {
                         bgw?.ReportProgress(100, new SetWaitScreen("Fehler", "Fehler beim abrufen der Daten", "", 100, false, true));
                         throw new Exception("Error with Generate report");
                     }
                     bgw?.ReportProgress(35, new SetWaitScreen("Import ASINs von Amazon", "Anfrage wird von Amazon bearbeitet seit " + counter + " Sekunden", "", 35, false, true));
                     counter += 5;
-                    Thread.Sleep(5000);
+                    if (cts.Token.WaitHandle.WaitOne(5000))
+                        return null;
                 }
                 bgw?.ReportProgress(90, new SetWaitScreen("Import ASINs von Amazon", "Daten wurden heruntergeladen. Daten werden ins Programm geladen...", "", 90, false, true));
                 ObservableCollection<Product> products = new ObservableCollection<Product>();
@@ -276,7 +278,7 @@ namespace PriceParser.Parser
         }
         /// <summary>
         /// Submits one batch as a JSON listings feed and blocks until a result document ID appears,
-        /// checking every 10 seconds with no timeout.
+        /// checking every 10 seconds. A feed that ends CANCELLED, FATAL or DONE without one throws.
         /// </summary>
         private static void SubmitPriceMessageBatch(AmazonConnection amazonConnection, string sellerId,
             List<PriceMessage> batch)
@@ -292,6 +294,10 @@ namespace PriceParser.Parser
             FikaAmazonAPI.AmazonSpApiSDK.Models.Feeds.Feed status = amazonConnection.Feed.GetFeed(feedId);
             while (status.ResultFeedDocumentId == null)
             {
+                if (status.ProcessingStatus is FikaAmazonAPI.AmazonSpApiSDK.Models.Feeds.Feed.ProcessingStatusEnum.CANCELLED or
+                    FikaAmazonAPI.AmazonSpApiSDK.Models.Feeds.Feed.ProcessingStatusEnum.FATAL or
+                    FikaAmazonAPI.AmazonSpApiSDK.Models.Feeds.Feed.ProcessingStatusEnum.DONE)
+                    throw new Exception("Error with Feed " + feedId + ": " + status.ProcessingStatus);
                 Thread.Sleep(10000);
                 status = amazonConnection.Feed.GetFeed(feedId);
             }

@@ -36,13 +36,17 @@ namespace FikaAmazonAPI.Services
             return feedId;
         }
 
-        /// <summary>A stored feed is processed at once; its result document is the stored feed.</summary>
+        /// <summary>
+        /// A stored feed is processed at once; its result document is the stored feed. With a feed
+        /// status in the data, the feed ends in that status without a result document.
+        /// </summary>
         public Feed GetFeed(string feedId)
         {
-            MarketData.Load();
+            var status = MarketData.Load().FeedStatus;
             if (!File.Exists(FeedPath(feedId)))
                 throw new ArgumentException("Unknown feed " + feedId);
-            return new Feed { ResultFeedDocumentId = feedId };
+            return status != null ? new Feed { ProcessingStatus = Enum.Parse<Feed.ProcessingStatusEnum>(status) }
+                : new Feed { ProcessingStatus = Feed.ProcessingStatusEnum.DONE, ResultFeedDocumentId = feedId };
         }
 
         /// <summary>The text of the stored feed document.</summary>
@@ -59,6 +63,9 @@ namespace FikaAmazonAPI.AmazonSpApiSDK.Models.Feeds
     /// <summary>State of a submitted feed.</summary>
     public class Feed
     {
+        public enum ProcessingStatusEnum { CANCELLED, DONE, FATAL, INPROGRESS }
+
+        public ProcessingStatusEnum? ProcessingStatus { get; set; }
         public string? ResultFeedDocumentId { get; set; }
     }
 }

@@ -1,7 +1,8 @@
 /*
  * Stand-in for the FikaAmazonAPI SP-API client, answering from the local data file: the file's
  * format and its loading. The environment variable PRICEPARSER_AMAZON_DATA names a JSON file
- * holding the seller's id, own listings, competitor offers per ASIN and images per ASIN.
+ * holding the seller's id, own listings, competitor offers per ASIN and images per ASIN, and
+ * optionally the status that every report or feed ends in (e.g. CANCELLED).
  */
 using System.Text.Json;
 
@@ -20,6 +21,10 @@ namespace FikaAmazonAPI.Helpers
         public Dictionary<string, List<OfferData>> Offers { get; set; } = new();
         /// <summary>Image links by ASIN.</summary>
         public Dictionary<string, List<string>> Images { get; set; } = new();
+        /// <summary>Status every report ends with instead of DONE, e.g. "CANCELLED" (no document).</summary>
+        public string? ReportStatus { get; set; }
+        /// <summary>Status every feed ends with instead of DONE, e.g. "CANCELLED" (no result document).</summary>
+        public string? FeedStatus { get; set; }
 
         /// <summary>
         /// Reads the file the variable names, on every call. Without the variable there is no

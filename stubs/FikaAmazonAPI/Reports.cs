@@ -49,13 +49,16 @@ namespace FikaAmazonAPI.Services
             return id;
         }
 
-        /// <summary>DONE with a document id for a known report, FATAL for an unknown one.</summary>
+        /// <summary>
+        /// DONE with a document id for a known report (or the data's report status, without a
+        /// document), FATAL for an unknown one.
+        /// </summary>
         public Report GetReport(string reportId)
         {
-            MarketData.Load();
-            return _reports.ContainsKey(reportId)
-                ? new Report { ProcessingStatus = Report.ProcessingStatusEnum.DONE, ReportDocumentId = DocumentPrefix + reportId }
-                : new Report { ProcessingStatus = Report.ProcessingStatusEnum.FATAL };
+            var status = MarketData.Load().ReportStatus;
+            return !_reports.ContainsKey(reportId) ? new Report { ProcessingStatus = Report.ProcessingStatusEnum.FATAL }
+                : status != null ? new Report { ProcessingStatus = Enum.Parse<Report.ProcessingStatusEnum>(status) }
+                : new Report { ProcessingStatus = Report.ProcessingStatusEnum.DONE, ReportDocumentId = DocumentPrefix + reportId };
         }
 
         /// <summary>Writes the report into the temp folder and returns the file's path.</summary>
@@ -103,7 +106,7 @@ namespace FikaAmazonAPI.AmazonSpApiSDK.Models.Reports
     /// <summary>State of a requested report.</summary>
     public class Report
     {
-        public enum ProcessingStatusEnum { DONE, FATAL }
+        public enum ProcessingStatusEnum { CANCELLED, DONE, FATAL, INPROGRESS }
 
         public ProcessingStatusEnum? ProcessingStatus { get; set; }
         public string? ReportDocumentId { get; set; }

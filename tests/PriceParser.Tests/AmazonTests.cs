@@ -28,11 +28,14 @@ public class AmazonTests
     private static object Offer(string sellerId, decimal price, decimal shipping = 0, bool fba = false, int hours = 0, double? rating = null) =>
         new { sellerId, price, shipping, fba, shippingMaxHours = hours, feedbackRating = rating };
 
-    /// <summary>Writes the marketplace data file and points the stand-in at it and at a fresh feeds folder.</summary>
-    private static void UseData(object[] listings, Dictionary<string, object[]> offers = null)
+    /// <summary>
+    /// Writes the marketplace data file and points the stand-in at it and at a fresh feeds folder;
+    /// a report or feed status makes every report or feed end in it, without a document.
+    /// </summary>
+    private static void UseData(object[] listings, Dictionary<string, object[]> offers = null, string reportStatus = null, string feedStatus = null)
     {
         var path = TestEnvironment.NewFile(".json");
-        File.WriteAllText(path, JsonSerializer.Serialize(new { sellerId = Seller, listings, offers = offers ?? new() }));
+        File.WriteAllText(path, JsonSerializer.Serialize(new { sellerId = Seller, listings, offers = offers ?? new(), reportStatus, feedStatus }));
         Environment.SetEnvironmentVariable("PRICEPARSER_AMAZON_DATA", path);
         Environment.SetEnvironmentVariable("PRICEPARSER_AMAZON_FEEDS", TestEnvironment.NewFile(""));
     }
@@ -59,10 +62,10 @@ public class AmazonTests
     };
 
     /// <summary>A product with a price rule made from prices, as the price-rule import and the min/max dialog make it.</summary>
-    private static Product WithDetails(string sku, string asin, decimal min = 10, decimal max = 20, bool fba = false) => new()
+    private static Product WithDetails(string sku, string asin, decimal min = 10, decimal max = 20, bool fba = false, decimal middle = 15) => new()
     {
         cSellerSKU = sku, Asin = asin, Condition = "New", FBA = fba,
-        ProductDetails = new ProductDetail(asin, sku, min, max, 15, 0)
+        ProductDetails = new ProductDetail(asin, sku, min, max, middle, 0)
     };
 
     /// <summary>Runs the comparison as the view models do and returns the reported steps.</summary>
@@ -175,6 +178,39 @@ public class AmazonTests
         var compact = Import(2, ImportMode.AmazonImportNew);
         Assert.Equal(new[] { "B1", "B2", "B3" }, compact.Select(p => p.Asin));
         Assert.Equal(("SKU-2", 9.99m, 3, true), (compact[1].cSellerSKU, compact[1].MyPrice, compact[1].Quantity, compact[1].FBA));
+    }
+
+    [Fact]
+    public void ImportEndsOnACancelledReportAndWhenCancelled()
+    {
+        var cts = new CancellationTokenSource();
+        Task<ObservableCollection<Product>> Import() => Task.Run(() =>
+            AmazonService.ImportDataFromAmazon(Connection(), Settings(), 1, null, ref cts, TestEnvironment.Root, ImportMode.AmazonImportNew));
+
+        // Amazon cancels a report that has no data: no document will come, the import fails.
+        UseData(new[] { Listing("SKU-1", "B1", 5m) }, reportStatus: "CANCELLED");
+        var cancelledReport = Import();
+        Assert.Equal(0, Task.WaitAny(cancelledReport, Task.Delay(10_000)));
+        Assert.True(cancelledReport.IsFaulted);
+
+        // Cancel on the wait screen ends the wait for a report still in progress; nothing is imported.
+        UseData(new[] { Listing("SKU-1", "B1", 5m) }, reportStatus: "INPROGRESS");
+        cts.Cancel();
+        var cancelled = Import();
+        Assert.Equal(0, Task.WaitAny(cancelled, Task.Delay(10_000)));
+        Assert.Null(cancelled.Result);
+    }
+
+    [Fact]
+    public void ExportFailsWhenAmazonCancelsTheFeed()
+    {
+        UseData(Array.Empty<object>(), feedStatus: "CANCELLED");
+        var products = new ObservableCollection<Product> { new() { cSellerSKU = "A", MyPrice = 12.50m, NewPrice = 11.80m, Synchronize = true } };
+
+        var export = Task.Run(() => AmazonService.ExportToAmazon(Connection(), Settings(), Seller, "", products));
+
+        Assert.Equal(0, Task.WaitAny(export, Task.Delay(10_000)));
+        Assert.True(export.IsFaulted);
     }
 
     [Fact]
