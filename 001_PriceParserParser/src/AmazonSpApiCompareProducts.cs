@@ -249,9 +249,10 @@ public class AmazonSpApiCompareProducts
             var pd = product.ProductDetails;
             // If Min, Max and Middle are all equal, or Min equals Max and Middle is 0, the price
             // is fixed at MinPrice. Example: Min=Max=10 and Middle=0 with MyPrice 12 gives
-            // NewPrice 10.
-            if ((pd.MinPrice == pd.MaxPrice && pd.MinPrice == pd.MiddlePrice && product.MyPrice != pd.MinPrice) ||
-                (pd.MinPrice == pd.MaxPrice && pd.MiddlePrice == 0 && product.MyPrice != pd.MinPrice))
+            // NewPrice 10. A MinPrice of 0 means no limits are set, so nothing is fixed.
+            if (pd.MinPrice != 0 &&
+                ((pd.MinPrice == pd.MaxPrice && pd.MinPrice == pd.MiddlePrice && product.MyPrice != pd.MinPrice) ||
+                (pd.MinPrice == pd.MaxPrice && pd.MiddlePrice == 0 && product.MyPrice != pd.MinPrice)))
             {
                 product.NewPrice = pd.MinPrice;
                 product.Synchronize = true;
@@ -498,7 +499,7 @@ public class AmazonSpApiCompareProducts
                 (p.ProductDetails.UseProductSpecificSettings && p.ProductDetails.MiddlePriceOnSoleSeller))
             {
                 // When MiddlePrice is 0, it is treated as unset and the rule falls back to
-                // MinPrice.
+                // MinPrice, unless that is unset (0) too.
                 if (p.ProductDetails.MiddlePrice != 0)
                 {
                     if (p.MyPrice != p.ProductDetails.MiddlePrice)
@@ -509,7 +510,7 @@ public class AmazonSpApiCompareProducts
                 }
                 else
                 {
-                    if (p.MyPrice != p.ProductDetails.MinPrice)
+                    if (p.ProductDetails.MinPrice != 0 && p.MyPrice != p.ProductDetails.MinPrice)
                     {
                         p.NewPrice = p.ProductDetails.MinPrice;
                         p.Synchronize = true;
@@ -529,10 +530,10 @@ public class AmazonSpApiCompareProducts
         }
 
         // The lower clamp applies only when the product is not already marked for sync. The upper
-        // clamp always applies, so a MaxPrice of 0 forces any positive NewPrice down to 0.
+        // clamp applies whenever a MaxPrice is set; a MaxPrice of 0 is unset.
         if (p.ProductDetails != null && p.NewPrice < p.ProductDetails.MinPrice && p.NewPrice != 0 && !p.Synchronize)
             p.NewPrice = p.ProductDetails.MinPrice;
-        if (p.ProductDetails != null && p.NewPrice > p.ProductDetails.MaxPrice)
+        if (p.ProductDetails != null && p.ProductDetails.MaxPrice != 0 && p.NewPrice > p.ProductDetails.MaxPrice)
             p.NewPrice = p.ProductDetails.MaxPrice;
     }
 
@@ -798,15 +799,15 @@ public class AmazonSpApiCompareProducts
                 var synchronize = true;
                 var priceDifference = CalculatePriceDifference(p);
                 // The new price is the competitor's total minus my shipping minus the margin, then
-                // clamped to Min and Max. Example: 13 - 2 - 0.10 = 10.90, and with Min 11 this
-                // becomes 11.
+                // clamped to Min and Max (a Max of 0 is unset). Example: 13 - 2 - 0.10 = 10.90,
+                // and with Min 11 this becomes 11.
                 var newPrice = Math.Round(lowestPriceWithShipping - p.MyShipping - priceDifference, 2);
                 var newPriceOriginal = newPrice;
                 var minimumPrice = p.ProductDetails.MinPrice;
                 var maximumPrice = p.ProductDetails.MaxPrice;
                 if (newPrice < minimumPrice)
                     newPrice = minimumPrice;
-                if (newPrice > maximumPrice)
+                if (maximumPrice != 0 && newPrice > maximumPrice)
                     newPrice = maximumPrice;
 
                 if (newPrice == p.MyPrice)

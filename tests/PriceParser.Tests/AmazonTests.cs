@@ -129,6 +129,27 @@ public class AmazonTests
     }
 
     [Fact]
+    public void ComparisonTakesAPriceLimitOf0AsUnset()
+    {
+        UseData(new[] { Listing("none", "B1", 12m), Listing("solemin", "B2", 12m), Listing("solemiddle", "B3", 12m), Listing("nomax", "B4", 12m) },
+            new() { ["B4"] = new[] { Offer("C1", 11m) } });
+        var none = WithDetails("none", "B1", min: 0, max: 0, middle: 0);
+        var soleMin = WithDetails("solemin", "B2", max: 0);
+        soleMin.ProductDetails.UseProductSpecificSettings = soleMin.ProductDetails.MinPriceOnSoleSeller = true;
+        var soleMiddle = WithDetails("solemiddle", "B3", min: 0, max: 0, middle: 0);
+        soleMiddle.ProductDetails.UseProductSpecificSettings = soleMiddle.ProductDetails.MiddlePriceOnSoleSeller = true;
+        var noMax = WithDetails("nomax", "B4", min: 5, max: 0);
+
+        Assert.Equal(-1, Compare(none, soleMin, soleMiddle, noMax).Last());
+
+        // No price is synced as 0: a rule without limits changes nothing, a missing maximum cuts nothing.
+        Assert.Equal((0m, false), (none.NewPrice, none.Synchronize));
+        Assert.Equal((10m, true), (soleMin.NewPrice, soleMin.Synchronize)); // sole seller: the minimum
+        Assert.Equal((0m, false), (soleMiddle.NewPrice, soleMiddle.Synchronize));
+        Assert.Equal((10.90m, true), (noMax.NewPrice, noMax.Synchronize)); // 11 - 0.10
+    }
+
+    [Fact]
     public void ComparisonAsksGetPricingWhenTheOwnOfferIsNotAmongTheFirst20()
     {
         UseData(new[] { Listing("own", "B1", 25m, 2m) },
