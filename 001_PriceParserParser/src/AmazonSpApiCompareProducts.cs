@@ -423,7 +423,8 @@ public class AmazonSpApiCompareProducts
                         }
                         catch (Exception e)
                         {
-                            Console.WriteLine(e.ToString());
+                            Logging.WriteLog(e, 2, _openProjectPath, "Fehler beim Abrufen der Produktdaten für den Vergleich",
+                                "ASIN: " + mapping.Product.Asin, "SKU: " + mapping.Product.cSellerSKU);
                         }
                     }
 
