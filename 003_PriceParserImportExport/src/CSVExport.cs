@@ -45,6 +45,9 @@ namespace PriceParser.ImportExport
 
             foreach (Product item in Products)
             {
+                // Where this product's row starts, so that a product that fails leaves no part of
+                // its row behind.
+                int rowStart = sb.Length;
                 try
                 {
                     // Field values go into the row as they are, with no escaping. Numbers take the
@@ -65,19 +68,20 @@ namespace PriceParser.ImportExport
                     {
                         if (withQuotationMarks)
                         {
-                            // OptimizeProduct and UseFixedPrice are checked on their own. When
-                            // both are set, both blocks are appended to the same row. When neither
-                            // is set, three empty fields are written instead.
+                            // The three detail columns are MinPrice, MaxPrice and FixedPrice.
+                            // OptimizeProduct fills the first two and UseFixedPrice the third; the
+                            // optimize block leaves the FixedPrice field open when a fixed price
+                            // follows. When neither is set, three empty fields are written instead.
                             if (item.ProductDetails.OptimizeProduct)
                             {
-                                sb.Append(";\"" + item.ProductDetails.MinPrice + "\";\"" + item.ProductDetails.MaxPrice + "\";\"" + item.ProductDetails.MiddlePrice + "\";\"\"");
+                                sb.Append(";\"" + item.ProductDetails.MinPrice + "\";\"" + item.ProductDetails.MaxPrice + "\";\"" + (item.ProductDetails.UseFixedPrice ? "" : "\""));
                             }
 
                             if (item.ProductDetails.UseFixedPrice)
                             {
                                 // Math.Round with two digits uses round-half-to-even by default,
                                 // so a midpoint such as 2.125 becomes 2.12, not 2.13.
-                                sb.Append(";\"\";\"\";\"" + Math.Round(item.ProductDetails.FixedPrice, 2) + "\"");
+                                sb.Append((item.ProductDetails.OptimizeProduct ? "" : ";\"\";\"\";\"") + Math.Round(item.ProductDetails.FixedPrice, 2) + "\"");
                             }
                             if (!item.ProductDetails.UseFixedPrice && !item.ProductDetails.OptimizeProduct)
                                 sb.Append(";\"\";\"\";\"\"");
@@ -86,14 +90,15 @@ namespace PriceParser.ImportExport
                         {
                             if (item.ProductDetails.OptimizeProduct)
                             {
-                                sb.Append(";" + item.ProductDetails.MinPrice + ";" + item.ProductDetails.MaxPrice + ";" + item.ProductDetails.MiddlePrice + ";");
+                                sb.Append(";" + item.ProductDetails.MinPrice + ";" + item.ProductDetails.MaxPrice + ";");
                             }
 
                             if (item.ProductDetails.UseFixedPrice)
                             {
-                                // The two leading empty fields keep the fixed price in the third
-                                // detail column, where the header puts FixedPrice.
-                                sb.Append(";;;" + Math.Round(item.ProductDetails.FixedPrice, 2));
+                                // Without the optimize block, two leading empty fields keep the
+                                // fixed price in the third detail column, where the header puts
+                                // FixedPrice.
+                                sb.Append((item.ProductDetails.OptimizeProduct ? "" : ";;;") + Math.Round(item.ProductDetails.FixedPrice, 2));
                             }
                             if (!item.ProductDetails.UseFixedPrice && !item.ProductDetails.OptimizeProduct)
                                 sb.Append(";;;");
@@ -104,11 +109,12 @@ namespace PriceParser.ImportExport
                         sb.Append(";\"\";\"\";\"\"");
 
                     // The line break is only added after the whole row has been built. A product
-                    // handled by the catch gets no line break of its own.
+                    // handled by the catch has its partial row removed.
                     sb.AppendLine();
                 }
                 catch (Exception ex)
                 {
+                    sb.Length = rowStart;
                     // Trace output goes to whatever listeners the process has set up. With no
                     // listener attached, these messages are not kept anywhere.
                     Trace.WriteLine(DateTime.Now);

@@ -119,6 +119,34 @@ public class ImportExportTests
     }
 
     [Fact]
+    public void StandardExportPutsMinMaxAndFixedPriceUnderTheirColumns()
+    {
+        var products = new ObservableCollection<Product>
+        {
+            new Product { cSellerSKU = "opt", HasProductDetails = true, ProductDetails = new ProductDetail { OptimizeProduct = true, MinPrice = 8m, MaxPrice = 12m, MiddlePrice = 10m } },
+            new Product { cSellerSKU = "both", HasProductDetails = true, ProductDetails = new ProductDetail { OptimizeProduct = true, MinPrice = 8m, MaxPrice = 12m, UseFixedPrice = true, FixedPrice = 9.5m } },
+        };
+        var export = new CSVExport(products);
+        string[] lines = Lines(export.Export(Marketplaces.MarketplaceGermany, false));
+        Assert.Equal(new[] { "8", "12", "" }, lines[1].Split(';')[22..]);
+        Assert.Equal(new[] { "8", "12", "9,5" }, lines[2].Split(';')[22..]);
+
+        string[] quoted = Lines(export.Export(Marketplaces.MarketplaceGermany, true));
+        Assert.Equal(new[] { "\"8\"", "\"12\"", "\"\"" }, quoted[1].Split(';')[22..]);
+        Assert.Equal(new[] { "\"8\"", "\"12\"", "\"9,5\"" }, quoted[2].Split(';')[22..]);
+    }
+
+    [Fact]
+    public void StandardExportLeavesOutAProductThatFailsWithoutTouchingTheNextRow()
+    {
+        var products = TwoProducts();
+        products.Insert(1, new Product { cSellerSKU = "broken", HasProductDetails = true });
+        string[] lines = Lines(new CSVExport(products).Export(Marketplaces.MarketplaceGermany, false));
+        Assert.Equal(new[] { "A-1", "B-2", "" }, lines[1..].Select(l => l.Split(';')[0]));
+        Assert.Equal(25, lines[2].Split(';').Length);
+    }
+
+    [Fact]
     public void ShortExportStartsWithTheCountLineThatTheDetailsImportSkips()
     {
         string text = new CSVExport(TwoProducts()).Export2();
