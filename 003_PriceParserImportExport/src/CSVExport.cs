@@ -22,6 +22,13 @@ namespace PriceParser.ImportExport
         /// </summary>
         public ObservableCollection<Product> Products;
 
+        /// <summary>
+        /// Separator and quote mark of the running export; MakeValueCsvFriendly reads them to put a
+        /// text into the standard CSV form.
+        /// </summary>
+        private string Seperator = ";";
+        private string AnschlagCharacter = "";
+
         public CSVExport(ObservableCollection<Product> products)
         {
             Products = products;
@@ -35,6 +42,8 @@ namespace PriceParser.ImportExport
         public string Export(string Marketplace, bool withQuotationMarks)
         {
             StringBuilder sb = new StringBuilder();
+            Seperator = ";";
+            AnschlagCharacter = withQuotationMarks ? "\"" : "";
 
             // The quoted and unquoted headers must list the same columns in the same order as the
             // row code below. A parser that reads by position depends on this.
@@ -50,15 +59,15 @@ namespace PriceParser.ImportExport
                 int rowStart = sb.Length;
                 try
                 {
-                    // Field values go into the row as they are, with no escaping. Numbers take the
-                    // current culture's formatting, so under a culture with a decimal comma, 12.5
-                    // is written as "12,5".
+                    // Name and seller take the standard CSV form; the other field values go into
+                    // the row as they are. Numbers take the current culture's formatting, so under
+                    // a culture with a decimal comma, 12.5 is written as "12,5".
                     if (withQuotationMarks)
-                        sb.Append("\"" + item.cSellerSKU + "\";\"" + item.Asin + "\";\"" + item.Name + "\";\"" + item.MyPrice + "\";\"" + item.MyShipping + "\";\"" + item.LowestPrice + "\";\"" + item.LowestPriceShipping + "\";\"" + item.NewPrice + "\";\"" + item.Verkaeufer + "\";\"" +
+                        sb.Append("\"" + item.cSellerSKU + "\";\"" + item.Asin + "\";\"" + MakeValueCsvFriendly(item.Name) + "\";\"" + item.MyPrice + "\";\"" + item.MyShipping + "\";\"" + item.LowestPrice + "\";\"" + item.LowestPriceShipping + "\";\"" + item.NewPrice + "\";\"" + MakeValueCsvFriendly(item.Verkaeufer) + "\";\"" +
                             item.Quantity+ "\";\"" + item.Condition + "\";\"" + item.SubCondition +"\";\"" + item.FBA + "\";\"" + item.SoleSeller + "\";\"" + item.Differenzpreis + "\";\"" + item.DifferenzpreisInProzent + "\";\"" + item.DifferenzpreisNewPrice + "\";\"" + item.DifferenzpreisInProzentNewPrice + "\";\"" + item.PriceAdjustment + "\";\"" +
                             item.SalesRank + "\";\"" + item.Commission + "\";\"" + item.HasProductDetails + "\"");
                     else
-                        sb.Append(item.cSellerSKU + ";" + item.Asin + ";" + item.Name + ";" + item.MyPrice + ";" + item.MyShipping + ";" + item.LowestPrice + ";" + item.LowestPriceShipping + ";" + item.NewPrice + ";" + item.Verkaeufer + ";" + item.Quantity + ";" + item.Condition + ";" + item.SubCondition + ";" + item.FBA + ";" + item.SoleSeller + ";" + item.Differenzpreis + ";" + item.DifferenzpreisInProzent + ";" + item.DifferenzpreisNewPrice + ";" + item.DifferenzpreisInProzentNewPrice + ";" + item.PriceAdjustment + ";" + item.SalesRank + ";" + item.Commission + ";" + item.HasProductDetails);
+                        sb.Append(item.cSellerSKU + ";" + item.Asin + ";" + MakeValueCsvFriendly(item.Name) + ";" + item.MyPrice + ";" + item.MyShipping + ";" + item.LowestPrice + ";" + item.LowestPriceShipping + ";" + item.NewPrice + ";" + MakeValueCsvFriendly(item.Verkaeufer) + ";" + item.Quantity + ";" + item.Condition + ";" + item.SubCondition + ";" + item.FBA + ";" + item.SoleSeller + ";" + item.Differenzpreis + ";" + item.DifferenzpreisInProzent + ";" + item.DifferenzpreisNewPrice + ";" + item.DifferenzpreisInProzentNewPrice + ";" + item.PriceAdjustment + ";" + item.SalesRank + ";" + item.Commission + ";" + item.HasProductDetails);
 
 
                     // The detail part depends only on the HasProductDetails flag, so
@@ -290,16 +299,16 @@ namespace PriceParser.ImportExport
             //Überchriftenzeile
             #region Überschriften
 
-            string Seperator = profile.SeparatorChar;
+            Seperator = profile.SeparatorChar;
 
             // Only the exact word "Tabulator" is turned into a tab character. Any other profile
             // value is used verbatim as the separator.
             if (Seperator == "Tabulator")
                 Seperator = "\t";
 
-            // An empty quoting string writes fields unquoted. Otherwise every field, including
-            // empty ones, is wrapped in double quotes.
-            string AnschlagCharacter = "";
+            // An empty quoting string writes fields unquoted, but for texts that MakeValueCsvFriendly
+            // has to quote. Otherwise every field, including empty ones, is wrapped in double quotes.
+            AnschlagCharacter = "";
             if (profile.ExportWithQuotationMarks == true)
                 AnschlagCharacter = "\"";
 
@@ -621,8 +630,15 @@ namespace PriceParser.ImportExport
 
             // Every other type uses its ToString, so numbers and booleans follow the current
             // culture, for example True/False for booleans and a decimal comma for numbers under
-            // cultures that use one.
-            return value.ToString();
+            // cultures that use one. The text then takes the standard CSV form: in a quoted field
+            // an inner quote is doubled, and an unquoted text that holds the separator, a quote or
+            // a line break is quoted that way.
+            string text = value.ToString();
+            if (AnschlagCharacter != "")
+                return text.Replace("\"", "\"\"");
+            if (text.IndexOfAny((Seperator + "\"\r\n").ToCharArray()) >= 0)
+                return "\"" + text.Replace("\"", "\"\"") + "\"";
+            return text;
         }
 
     }

@@ -147,6 +147,24 @@ public class ImportExportTests
     }
 
     [Fact]
+    public void ExportsQuoteTextsThatHoldTheSeparatorOrAQuote()
+    {
+        var products = TwoProducts();
+        products[0].Name = "Mug; blue";
+        products[0].Verkaeufer = "Shop \"A\"";
+        var export = new CSVExport(products);
+        Assert.Contains(";\"Mug; blue\";12,50;", export.Export(Marketplaces.MarketplaceGermany, false));
+        Assert.Contains(";10,99;\"Shop \"\"A\"\"\";3;", export.Export(Marketplaces.MarketplaceGermany, false));
+        Assert.Contains(";\"Shop \"\"A\"\"\";\"3\";", export.Export(Marketplaces.MarketplaceGermany, true));
+
+        var profile = new ExportCSVProfile { SeparatorChar = ",", ProductSKU = true, ProductName = true, ProductMyPrice = true, ProductSeller = true };
+        Assert.Equal("A-1,Mug; blue,\"12,50\",\"Shop \"\"A\"\"\"", Lines(export.ExportUserDefined(Marketplaces.MarketplaceGermany, profile))[1]);
+        profile.ExportWithQuotationMarks = true;
+        Assert.Equal("\"A-1\",\"Mug; blue\",\"12,50\",\"Shop \"\"A\"\"\"", Lines(export.ExportUserDefined(Marketplaces.MarketplaceGermany, profile))[1]);
+        Assert.Equal("\"B-2\",\"\",\"6\",\"\"", Lines(export.ExportUserDefined(Marketplaces.MarketplaceGermany, profile))[2]);
+    }
+
+    [Fact]
     public void ShortExportStartsWithTheCountLineThatTheDetailsImportSkips()
     {
         string text = new CSVExport(TwoProducts()).Export2();
