@@ -84,8 +84,9 @@ namespace PriceParser.ImportExport
             // Werte
             foreach (T item in Objects)
             {
-                // A row that throws part-way is traced and skipped. Its partial values stay in the
-                // builder with no line break after them, so they run into the next row.
+                // A row that throws part-way is traced and skipped, and its partial values are
+                // removed from the builder.
+                int rowStart = Zeilen.Length;
                 try
                 {
                     foreach (PropertyInfo prop in properties)
@@ -111,6 +112,7 @@ namespace PriceParser.ImportExport
                 }
                 catch (Exception ex)
                 {
+                    Zeilen.Length = rowStart;
                     Trace.WriteLine(DateTime.Now);
                     Trace.WriteLine("Fehler beim Export");
                     Trace.WriteLine(item.ToString());
@@ -309,18 +311,16 @@ namespace PriceParser.ImportExport
                     // Amazon England möchte das Dezimaltrennzeichen als Punkt.
                     if (Marketplace == Marketplaces.MarketplaceEngland)
                     {
-                        // The point-for-comma swap only touches NewPrice. A MyPrice used as the
-                        // fallback keeps the culture's separator, even for the England
-                        // marketplace.
+                        // The point-for-comma swap covers NewPrice and the MyPrice fallback.
                         NewPrice = NewPrice.Replace(',', '.');
+                        Price = Price.Replace(',', '.');
                     }
 
                     Zeilen.Append(cSellerSKU).Append("\t");
                     Zeilen.Append(Asin).Append("\t");
                     Zeilen.Append(Quantity).Append("\t");
-                    // When quotes are on, an empty NewPrice becomes two quote marks, not an empty
-                    // string, so the MyPrice fallback is never taken.
-                    if (NewPrice != "")
+                    // When quotes are on, an empty NewPrice is two quote marks.
+                    if (NewPrice != QuotationMarks + QuotationMarks)
                     {
                         Zeilen.Append(NewPrice);
                     }
