@@ -166,7 +166,7 @@ namespace PriceParser.ImportExport
 
 
                     // Any row that fails to parse, such as a short row, a bad number or a bad
-                    // quantity, is dropped silently, with no trace.
+                    // quantity, is left out and written to the error log with its text.
                     try
                     {
                         Product row = new Product();
@@ -217,8 +217,9 @@ namespace PriceParser.ImportExport
                         //Hinzufügen des eingelesenen Datensatzes
                         importProducts.Add(row);
                     }
-                    catch (Exception)
+                    catch (Exception ex)
                     {
+                        Helpers.Logging.WriteLog(ex, 3, "", "Fehler beim CSV Import bei Zeile: " + DateiZeile);
                     }
                 }
             }
@@ -436,8 +437,9 @@ namespace PriceParser.ImportExport
                             //Hinzufügen des eingelesenen Datensatzes
                             importProducts.Add(row);
                         }
-                        catch (Exception)
+                        catch (Exception ex)
                         {
+                            Helpers.Logging.WriteLog(ex, 3, "", "Fehler beim CSV Import bei Zeile: " + DateiZeile);
                         }
                     }
                 }

@@ -1,4 +1,5 @@
 using System.Collections.ObjectModel;
+using PriceParser.Helpers;
 using PriceParser.ImportExport;
 using PriceParser.Model;
 using PriceParser.Model.Enums;
@@ -74,13 +75,17 @@ public class ImportExportTests
     }
 
     [Fact]
-    public void ImportsDropRowsThatDoNotParse()
+    public void ImportsLeaveOutRowsThatDoNotParseAndLogThem()
     {
-        var products = Import("Artikelnummer;ASIN;VKBruttopreis\nA-1;B001;12,50\nA-2;B002;zwölf\nA-3\nA-4;B004;1,5\n", ImportModeCSV.ImportAsNew, out _);
+        var products = Import("Artikelnummer;ASIN;VKBruttopreis;Quantity\nA-1;B001;12,50;1\nDROP-1;B002;1.234,50;1\nDROP-2\nDROP-3;B003;2,50;\nA-4;B004;1,5;2\n", ImportModeCSV.ImportAsNew, out _);
         Assert.Equal(new[] { "A-1", "A-4" }, products.Select(p => p.cSellerSKU));
 
-        var details = new CSVImport().ImportProductDetailsFromPP2(Write("SKU;ASIN;OptimizeProduct\nA-1;B001;True\nA-2;B002;vielleicht\n"), ImportModeCSV.productdetails);
+        var details = new CSVImport().ImportProductDetailsFromPP2(Write("SKU;ASIN;OptimizeProduct\nA-1;B001;True\nDROP-4;B002;vielleicht\nDROP-5\n"), ImportModeCSV.productdetails);
         Assert.Equal("A-1", Assert.Single(details).SKU);
+
+        lock (Logging.LogEntries)
+            Assert.All(new[] { "DROP-1;B002;1.234,50;1", "DROP-2", "DROP-3;B003;2,50;", "DROP-4;B002;vielleicht", "DROP-5" },
+                row => Assert.Contains(Logging.LogEntries, e => e.Comment1 == "Fehler beim CSV Import bei Zeile: " + row));
     }
 
     [Fact]
