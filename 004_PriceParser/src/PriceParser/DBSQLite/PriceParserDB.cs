@@ -85,9 +85,6 @@ namespace PriceParser.DBSQLite
             {
                 try
                 {
-                    // Set before the write, so an item whose write throws still ends up with
-                    // SavedInDB true.
-                    p.SavedInDB = true;
                     if (p.ID == 0)
                     {
                         // Insert sets the new ID on the caller's own object.
@@ -97,13 +94,15 @@ namespace PriceParser.DBSQLite
                     {
                         ret = UpdateProduct(p);
                     }
+                    // Set after the write, so an item whose write throws keeps SavedInDB false.
+                    p.SavedInDB = true;
                 }
                 catch (Exception)
                 {
                 }
             }
-            // Holds the result of the last product only, or -1 for an empty list; failures on
-            // single products are swallowed and the loop moves on.
+            // Holds the result of the last product only, or -1 for an empty list; a failure on a
+            // single product leaves its SavedInDB false and the loop moves on.
             return ret;
         }
 
