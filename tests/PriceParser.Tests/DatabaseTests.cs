@@ -6,6 +6,7 @@ using Xunit;
 
 namespace PriceParser.Tests;
 
+[Collection("General database")]
 public class DatabaseTests
 {
     [Fact]
@@ -38,7 +39,8 @@ public class DatabaseTests
     [Fact]
     public void InsertedProductsKeepDistinctIdsAndUpdateTouchesOnlyItsRow()
     {
-        var db = new PriceParserDB(TestEnvironment.NewFile(".pp5db"));
+        string path = TestEnvironment.NewFile(".pp5db");
+        var db = new PriceParserDB(path);
         var first = new Product { cSellerSKU = "A", MyPrice = 1m };
         var second = new Product { cSellerSKU = "B", MyPrice = 2m };
         db.InsertProducts(new List<Product> { first, second });
@@ -50,6 +52,12 @@ public class DatabaseTests
         var stored = db.GetProducts().ToDictionary(p => p.cSellerSKU, p => p.MyPrice);
         Assert.Equal(1m, stored["A"]);
         Assert.Equal(9m, stored["B"]);
+
+        // A write that throws (here the project file is gone) leaves the product unsaved.
+        File.Delete(path);
+        var third = new Product { cSellerSKU = "C" };
+        db.InsertProducts(new List<Product> { third });
+        Assert.False(third.SavedInDB);
     }
 
     [Fact]
@@ -86,6 +94,33 @@ public class DatabaseTests
 
         general.DeleteExportCSVProfile(export);
         Assert.DoesNotContain(general.GetExportCSVProfiles(), p => p.ID == export.ID);
+    }
+
+    [Fact]
+    public void LogInsertsKeepEachEntrysOwnKey()
+    {
+        var general = new PriceParserDBGeneral(false);
+        var errors = new List<LogEntry> { new LogEntry { Comment1 = "e1" }, new LogEntry { Comment1 = "e2" } };
+        var actions = new List<ActionLogEntry> { new ActionLogEntry { Action = "a1" }, new ActionLogEntry { Action = "a2" } };
+        var autoActions = new List<AutoProcessActionLogEntry> { new AutoProcessActionLogEntry { Comment = "p1" }, new AutoProcessActionLogEntry { Comment = "p2" } };
+        general.InsertAllErrors(errors);
+        general.InsertUpdateAllActions(actions);
+        general.InsertUpdateAllAutoProcessActions(autoActions);
+        Assert.NotEqual(errors[0].ID, errors[1].ID);
+        Assert.NotEqual(actions[0].ID, actions[1].ID);
+        Assert.NotEqual(autoActions[0].ID, autoActions[1].ID);
+    }
+
+    [Fact]
+    public void FullLogFileIsArchivedAndShrunkSoTheNextStartKeepsItsLog()
+    {
+        string file = Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.ApplicationData), @"PRICEPARSER\PRICEPARSER.pp5");
+        string[] before = Directory.GetFiles(Path.GetDirectoryName(file), "*PRICEPARSER_*.pp5");
+        new PriceParserDBGeneral(false).InsertAllNewErrors(new List<LogEntry> { new LogEntry { StackTrace = new string('x', 10 << 20) } });
+        new PriceParserDBGeneral(true);
+        Assert.Empty(new PriceParserDBGeneral(false).GetAllErrors());
+        Assert.True(new FileInfo(file).Length < 10 << 20);
+        File.Delete(Assert.Single(Directory.GetFiles(Path.GetDirectoryName(file), "*PRICEPARSER_*.pp5").Except(before)));
     }
 
     [Fact]

@@ -7,6 +7,7 @@ using Xunit;
 
 namespace PriceParser.Tests;
 
+[Collection("General database")]
 public class HelpersTests
 {
     private static Product WithDetails(string sku, decimal min, decimal max, decimal middle, bool optimize = true) =>

@@ -46,13 +46,13 @@ namespace PriceParser.DBSQLite
                     // the rollover flag so no tables are dropped below.
                     if (fi.Exists && (fi.Length >= MaxLogSize))
                     {
-                        // The copy is named from the file's creation time, for example a file
-                        // created at 14:05:09 on 3 March 2024 gives
-                        // PRICEPARSER_20240303140509.pp5.
-                        string rolloverFilename = System.IO.Path.Combine(s, string.Format(@"PRICEPARSER\PRICEPARSER_{0}.pp5", fi.CreationTime.ToString("yyyyMMddHHmmss")));
+                        // The copy is named from the time of the rollover, for example a rollover
+                        // at 14:05:09 on 3 March 2024 gives PRICEPARSER_20240303140509.pp5, so a
+                        // later rollover of the same file gets a name of its own.
+                        string rolloverFilename = System.IO.Path.Combine(s, string.Format(@"PRICEPARSER\PRICEPARSER_{0}.pp5", DateTime.Now.ToString("yyyyMMddHHmmss")));
 
-                        // CopyTo throws if that name already exists; the catch then leaves the
-                        // rollover flag set, so the tables are still dropped.
+                        // CopyTo throws if that name already exists; the catch then clears the
+                        // rollover flag, so no table is dropped without its archive copy.
                         fi.CopyTo(rolloverFilename);
                     }
                     else
@@ -60,6 +60,7 @@ namespace PriceParser.DBSQLite
                 }
                 catch (Exception)
                 {
+                    rollover = false;
                 }
             }
 
@@ -68,12 +69,14 @@ namespace PriceParser.DBSQLite
                 if (rollover)
                 {
                     // After archiving, the log, licence and trial tables are emptied by dropping
-                    // and recreating them; the CSV profile tables are kept.
+                    // and recreating them; the CSV profile tables are kept. VACUUM shrinks the
+                    // file, which dropping alone leaves at its size, below the limit again.
                     db.DropTable<LogEntry>();
                     db.DropTable<ActionLogEntry>();
                     db.DropTable<AutoProcessActionLogEntry>();
                     db.DropTable<LicenseData>();
                     db.DropTable<Trial>();
+                    db.Execute("VACUUM");
                 }
                 db.CreateTable<LogEntry>();
                 db.CreateTable<ActionLogEntry>();
