@@ -89,6 +89,7 @@ namespace PriceParser.Helpers
                         v.MaxPrice = pd.MaxPrice;
                         v.MaxPriceOnSoleSeller = pd.MaxPriceOnSoleSeller;
                         v.MinPrice = pd.MinPrice;
+                        v.MiddlePrice = pd.MiddlePrice;
                         v.OptimizeProduct = pd.OptimizeProduct;
                         v.PriceDifferenceFBA = pd.PriceDifferenceFBA;
                         v.PriceDifferenceFBAType = pd.PriceDifferenceFBAType;
@@ -155,7 +156,7 @@ namespace PriceParser.Helpers
                         // 7 = updaten,löschen
 
                         // updaten
-                        if (importMode == ImportMode.ProductdetailsUpdateOnly || importMode == ImportMode.ProductdetailsUpdateAndDelete)
+                        if (importMode == ImportMode.ProductdetailsUpdateOnly || importMode == ImportMode.ProductdetailsUpdateAndDelete || importMode == ImportMode.ProductsInsetUpdateAndDelete)
                         {
                             // With duplicate SKUs in the existing details, only the first one is
                             // updated.
@@ -225,12 +226,13 @@ namespace PriceParser.Helpers
             }
             catch (Exception ex)
             {
-                // Any exception, including one from the database calls, is only logged, so callers
-                // get no signal that the import failed.
+                // Any exception, including one from the database calls, is logged and passed on,
+                // so callers learn that the import failed.
                 Application.Current.Dispatcher.Invoke(new Action(() =>
                 {
                     Logging.WriteLog(ex, LogTyp.Error, ProjectPath, "Fehler beim Synchronisieren der importierten Produktdetails");
                 }), System.Windows.Threading.DispatcherPriority.Background);
+                throw;
             }
         }
         /// <summary>
@@ -249,9 +251,9 @@ namespace PriceParser.Helpers
                 // comparison starts.
                 var db = new PriceParserDB(ProjectPath);
 
-                // Existing products whose SKU is missing from the import are deleted in this mode
-                // only; other modes that include delete do not delete here.
-                if (importMode == ImportMode.ProductsUpdateAndDelete)
+                // Existing products whose SKU is missing from the import are deleted in every mode
+                // that includes delete.
+                if (importMode == ImportMode.ProductsUpdateAndDelete || importMode == ImportMode.ProductsInsetUpdateAndDelete || importMode == ImportMode.ProductsInsertAndDelte)
                 {
                     // erst ander Produkte löschen welche nicht mehr benötigt werden
                     foreach (Product p in existingProducts)
@@ -296,7 +298,7 @@ namespace PriceParser.Helpers
                         // 7 = updaten,löschen
 
                         // updaten
-                        if (importMode == ImportMode.ProductsUpdateOnly || importMode == ImportMode.ProductsUpdateAndDelete)
+                        if (importMode == ImportMode.ProductsUpdateOnly || importMode == ImportMode.ProductsUpdateAndDelete || importMode == ImportMode.ProductsInsetUpdateAndDelete)
                         {                         
                             // Only the first existing product with this SKU is updated.
                             var dbp = v.ToList()[0];
@@ -340,6 +342,7 @@ namespace PriceParser.Helpers
                 {
                     Logging.WriteLog(ex, LogTyp.Error, ProjectPath, "Fehler beim Synchronisieren der importierten Produkte");
                 }), System.Windows.Threading.DispatcherPriority.Background);
+                throw;
             }
         }
     }
