@@ -241,7 +241,7 @@ namespace PriceParser.Helpers
             input = input.Replace("\uFFFD", "ö");
             input = input.Replace("Ã¶", "ö");
             input = input.Replace("Ã¼", "ü");
-            input = input.Replace("Ãoe", "Ü");
+            input = input.Replace("Ãœ", "Ü");
             input = input.Replace("ÃŸ", "ß");
 
             return input;
