@@ -222,10 +222,17 @@ namespace PriceParser.ViewModels
 
         /// <summary>
         /// Deletes the selected profile whatever its ID, then reloads and raises Profiles so the
-        /// bound list is rebuilt from storage.
+        /// bound list is rebuilt from storage. With no profile selected it only shows a warning.
         /// </summary>
         private void Delete()
         {
+            if (this.SelectedProfile == null)
+            {
+                var manager = new ResourceManager("PriceParserV5.Resources.Strings", typeof(ExportCSVDialogViewModel).Assembly);
+                System.Windows.MessageBox.Show(manager.GetString("ExportCSVDialog_MsgSelectProfileFirst", LocalizeDictionary.Instance.Culture),
+                    manager.GetString("ExportCSVDialog_Warning", LocalizeDictionary.Instance.Culture), MessageBoxButton.OK, MessageBoxImage.Warning);
+                return;
+            }
             var database = new DBSQLite.PriceParserDBGeneral(false);
             database.DeleteExportCSVProfile(this.SelectedProfile);
             this.Profiles = LoadProfiles();
@@ -249,6 +256,9 @@ namespace PriceParser.ViewModels
             {
                 if(this.SelectedProfile!.ID > 0)
                 {
+                    // The separator shown in the selector is stored, as the user may have changed
+                    // it after selecting the profile.
+                    this.SelectedProfile.SeparatorChar = this.SelectedSeparatorChar;
                     var database = new DBSQLite.PriceParserDBGeneral(false);
                     database.UpdateExportCSVProfile(this.SelectedProfile);
                 }
@@ -276,10 +286,18 @@ namespace PriceParser.ViewModels
         /// Saves the current settings under a new name by changing the selected object itself and
         /// inserting it. For example, saving "Amazon" (ID -2) as "Mine" renames that built-in
         /// object in memory. The reload then creates fresh built-ins, so the list shows the
-        /// original "Amazon" plus the stored "Mine".
+        /// original "Amazon" plus the stored "Mine". With no profile selected it only shows a
+        /// warning, before any name is asked for.
         /// </summary>
         private void SaveAs()
         {
+            if (this.SelectedProfile == null)
+            {
+                var manager = new ResourceManager("PriceParserV5.Resources.Strings", typeof(ExportCSVDialogViewModel).Assembly);
+                System.Windows.MessageBox.Show(manager.GetString("ExportCSVDialog_MsgSelectProfileFirst", LocalizeDictionary.Instance.Culture),
+                    manager.GetString("ExportCSVDialog_Warning", LocalizeDictionary.Instance.Culture), MessageBoxButton.OK, MessageBoxImage.Warning);
+                return;
+            }
             var dialog = new AskNameDialog();
             dialog.ShowDialog();
 
