@@ -42,13 +42,15 @@ namespace PriceParser.ViewModels
 
         public void SelectedProfileChanged()
         {
+            string[] previousColumns = Columns;
             try
             {
                 // Reads the header line plus up to three data rows for the preview. Any failure in
                 // this method, such as a missing file, an empty file or a row with fewer fields
-                // than the header, lands in the empty catch, so the grids keep whatever they
-                // showed before.
-                StreamReader sr = new StreamReader(ImportPath, System.Text.Encoding.Default);
+                // than the header, lands in the catch, so the grids keep whatever they showed
+                // before, and Columns is put back to match them. The reader is disposed on any
+                // failure too, so the file is not left locked.
+                using StreamReader sr = new StreamReader(ImportPath, System.Text.Encoding.Default);
 
                 string FirstLine = sr.ReadLine();
                 string Separator = SelectedSeparatorChar;
@@ -134,7 +136,7 @@ namespace PriceParser.ViewModels
             }
             catch (Exception)
             {
-
+                Columns = previousColumns;
             }
         }
 
@@ -184,8 +186,9 @@ namespace PriceParser.ViewModels
 
             var assignmentPropertyObject = assignmentGrid.ItemsSource;
 
-            // Columns is only set once a preview has succeeded. Until then the assignment check is
-            // skipped, and only the profile and mode checks apply.
+            // Columns is only set once a preview has succeeded. Until then nothing can be
+            // assigned, so the assignment check fails as well.
+            Boolean CheckAssignmentResult = false;
             if (Columns != null)
             {
                 // This assumes the ItemsSource is still the one-row collection built in
@@ -198,24 +201,24 @@ namespace PriceParser.ViewModels
                     Instance = AssignmentRow
                 };
 
-                Boolean CheckAssignmentResult = CheckAssignment(AssignmentRowObject);
+                CheckAssignmentResult = CheckAssignment(AssignmentRowObject);
+            }
 
-                if (!CheckAssignmentResult)
+            if (!CheckAssignmentResult)
+            {
+                // The import and only-new modes need a different required set than update
+                // mode. Because the messages are appended, each mode that fails adds its own
+                // text.
+                if (ImportChecked || OnlyNewChecked)
                 {
-                    // The import and only-new modes need a different required set than update
-                    // mode. Because the messages are appended, each mode that fails adds its own
-                    // text.
-                    if (ImportChecked || OnlyNewChecked)
-                    {
-                        message += rm.GetString("ImportCSVWizard_ValidationNeedsSKUAndPrice", culture);
-                        Return = false;
-                    }
+                    message += rm.GetString("ImportCSVWizard_ValidationNeedsSKUAndPrice", culture);
+                    Return = false;
+                }
 
-                    if (UpdateChecked)
-                    {
-                        message += rm.GetString("ImportCSVWizard_ValidationNeedsSKUForUpdate", culture);
-                        Return = false;
-                    }
+                if (UpdateChecked)
+                {
+                    message += rm.GetString("ImportCSVWizard_ValidationNeedsSKUForUpdate", culture);
+                    Return = false;
                 }
             }
 

@@ -282,6 +282,11 @@ namespace PriceParser.ViewModels
         {
             var rm = new ResourceManager("PriceParserV5.Resources.Strings", typeof(ImportCSVWizardViewModel).Assembly);
             var culture = LocalizeDictionary.Instance.Culture;
+            if (SelectedProfile == null)
+            {
+                MessageBox.Show(rm.GetString("ImportCSVWizard_MsgSelectProfileFirst", culture), rm.GetString("ImportCSVWizard_Warning", culture), MessageBoxButton.OK, MessageBoxImage.Warning);
+                return;
+            }
             // Built-in profiles and the ID 0 template are not in the database, so only positive
             // IDs can be deleted.
             if (SelectedProfile.ID <= 0)
@@ -308,7 +313,8 @@ namespace PriceParser.ViewModels
                 {
                     int savedID = this.SelectedProfile.ID;
                     this.SelectedProfile.SeparatorChar = this.SelectedSeparatorChar;
-                    this.UpdateProfile();
+                    // Without a successful preview there is no grid mapping to copy.
+                    if (Columns != null) this.UpdateProfile();
                     this.db.UpdateImportCSVProfile(this.SelectedProfile);
                     this.Profiles = db.GetImportCSVProfiles();
                     this.LoadStandardProfiles();
@@ -336,10 +342,17 @@ namespace PriceParser.ViewModels
         }
         /// <summary>
         /// Save As turns the current profile, including a built-in one, into a new user profile. It
-        /// does this by changing the selected object itself.
+        /// does this by changing the selected object itself. With no profile selected it only
+        /// shows a warning, before any name is asked for.
         /// </summary>
         void SaveAs()
         {
+            if (this.SelectedProfile == null)
+            {
+                var rm = new ResourceManager("PriceParserV5.Resources.Strings", typeof(ImportCSVWizardViewModel).Assembly);
+                MessageBox.Show(rm.GetString("ImportCSVWizard_MsgSelectProfileFirst", LocalizeDictionary.Instance.Culture), rm.GetString("ImportCSVWizard_Warning", LocalizeDictionary.Instance.Culture), MessageBoxButton.OK, MessageBoxImage.Warning);
+                return;
+            }
             AskNameDialog dialog = new AskNameDialog();
             dialog.ShowDialog();
             if (dialog.DialogResult == true)
@@ -350,7 +363,7 @@ namespace PriceParser.ViewModels
                 this.SelectedProfile.ProfileName = dialog.ProfileName;
                 this.SelectedProfile.CanBeSaved = true;
                 this.SelectedProfile.SeparatorChar = this.SelectedSeparatorChar;
-                this.UpdateProfile();
+                if (Columns != null) this.UpdateProfile();
                 this.db.InsertImportCSVProfile(this.SelectedProfile);
                 // The list is rebuilt from the database, and the built-ins are appended again so
                 // the new profile appears alongside them.
