@@ -76,8 +76,9 @@ namespace PriceParser.ViewModels
         /// <summary>
         /// Choosing this enables the FBAOnlyFBAElseStandard sub-option and clears the other two FBA
         /// choices, whose setters see this field already true and so do not snap back. Clearing it
-        /// disables and unchecks the sub-option, so the sub-option is not left set once its parent
-        /// is cleared.
+        /// directly is undone, as for the other choices, so the group keeps one; cleared by another
+        /// choice, it disables and unchecks the sub-option, so the sub-option is not left set once
+        /// its parent is cleared.
         /// </summary>
         public bool FBAOnlyFBA
         {
@@ -91,6 +92,10 @@ namespace PriceParser.ViewModels
                     FBAWithLowestGenerally = false;
                     FBAWithStandard = false;
                     
+                }
+                else if (FBAWithLowestGenerally == false && FBAWithStandard == false)
+                {
+                    _fBAOnlyFBA = true;
                 }
                 else
                 {
@@ -264,9 +269,9 @@ namespace PriceParser.ViewModels
                 }
                 else
                 {
-                    // The sub-option counts in this check, so while StandardWithStandardWhenNoFBA
-                    // is true this choice can be cleared without being restored.
-                    if (StandardWithLowestGenerally == false && StandardWithStandard == false && StandardWithStandardWhenNoFBA == false)
+                    // The sub-option does not count in this check, as it is no choice of its own:
+                    // cleared directly, this choice is restored and keeps its sub-option.
+                    if (StandardWithLowestGenerally == false && StandardWithStandard == false)
                     {
                         value = true;
                         _standardWithFBA = value;
