@@ -453,21 +453,17 @@ namespace PriceParser.ViewModels
                     {
                         PriceParserDB PriceParserDB = new PriceParserDB(OpenedProjectPath);
                         // The details are keyed by the selected product's seller SKU before they
-                        // are inserted.
+                        // are inserted. Details with ID 0 are new: they get the inserted ID and are
+                        // linked to the product; stored ones are only updated.
                         SelectedProductdetails.SKU = SelectedProducts[0].cSellerSKU;
+                        bool newDetails = SelectedProductdetails.ID == 0;
                         int lastId = PriceParserDB.InsertProductDetails(SelectedProductdetails);
-                        if (SelectedProductdetails.ID != 0)
+                        if (newDetails)
                         {
+                            SelectedProductdetails.ID = lastId;
                             SelectedProducts[0].ProductDetails = SelectedProductdetails;
                             SelectedProducts[0].HasProductDetails = true;
                             ProductDetails.Add(SelectedProductdetails);
-                        }
-                        else
-                        {
-                            if (ProductDetails.FirstOrDefault(p => p.SKU == SelectedProductdetails.SKU) != null)
-                            {
-                                SelectedProductdetails.ID = lastId;
-                            }
                         }
                     }
                     else
@@ -646,7 +642,7 @@ namespace PriceParser.ViewModels
                         product.ProductDetails = productDetail;
                         product.HasProductDetails = true;
                         int lastInsertedId = PriceParserDB.InsertProductDetails(productDetail);
-                        if (productDetail.ID != 0)
+                        if (productDetail.ID == 0)
                         {
                             productDetail.ID = lastInsertedId;
                         }
