@@ -121,6 +121,11 @@ namespace PriceParser.ViewModels
                 validationMessages.AppendLine("- Keine Daten zum Exportieren vorhanden!");
             }
 
+            if (!ExportNo0NewPrice && !ExportAll0NewPriceAsWithOldPrice && !ExportAll0NewPriceAsWithMyPrice)
+            {
+                validationMessages.AppendLine("- Keine Exportoption für einen neuen Preis von 0 gewählt!");
+            }
+
             if (validationMessages.Length > 0)
             {
                 MessageBox.Show(validationMessages.ToString(), "Achtung", MessageBoxButton.OK, MessageBoxImage.Warning);
@@ -144,9 +149,8 @@ namespace PriceParser.ViewModels
                     ObservableCollection<Product> productsToExport = null;
 
                     // These three filters are checked in order and each one replaces the list set
-                    // by the one before, so the last enabled option wins. If none is enabled, the
-                    // list stays null, the exporters get a null list and the loop below throws;
-                    // the catch then only writes the exception to the log.
+                    // by the one before, so the last enabled option wins. The check above makes
+                    // sure that one of them is enabled.
                     if (ExportNo0NewPrice)
                     {
                         productsToExport = CSVExport.GetListProductsForExportNo0NewPrice(Products, OpenedProjectSettings);
