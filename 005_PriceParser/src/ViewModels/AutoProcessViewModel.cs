@@ -672,7 +672,7 @@ namespace PriceParser.ViewModels
                     OnPropertyChanged("OpenedProjectSettings");
 
                     string[] Namen = OpenedProjectPath.Split('\\');
-                    OpenedProjectName = Namen[Namen.Length - 1].Replace(".pp3db", "");
+                    OpenedProjectName = Path.GetFileNameWithoutExtension(Namen[Namen.Length - 1]);
 
                     OnPropertyChanged("OpenedProjectName");
                     OpenedProject.Settings.ProjectName = OpenedProjectName;

@@ -158,7 +158,7 @@ namespace PriceParser.ViewModels
                         // "C:\Shop\Test.pp3db" gives "Test", so the imported settings keep the
                         // current project's name and not the source's.
                         string[] s = this.OpenedProjectPath.Split('\\');
-                        OpenedProjectName = s[s.Length - 1].Replace(".pp3db", "");
+                        OpenedProjectName = Path.GetFileNameWithoutExtension(s[s.Length - 1]);
                         OpenedProjectSettings.ProjectName = OpenedProjectName;
                         ps.ProjectName = OpenedProjectName;
 
@@ -568,7 +568,7 @@ namespace PriceParser.ViewModels
 
 
             }
-            catch (InvalidOperationException ex)
+            catch (Exception ex)
             {
                 backgroundWorkerImportCSV.ReportProgress(100, new SetWaitScreen(rmloc.GetString("CSV_ImportDone", WPFLocalizeExtension.Engine.LocalizeDictionary.Instance.Culture), ex.Message, "", 100, true, true));
                 Application.Current.Dispatcher.Invoke(() =>
