@@ -40,8 +40,8 @@ namespace PriceParser
 
             InitializeComponent();
 
-            //die Releases nach der Release Nummer (2.40.0.0) absteigend sortieren
-            Releases = new ObservableCollection<Release>(releases.OrderByDescending(r => r.releaseNumber).ToList());
+            //die Releases nach der Release Nummer (2.40.0.0) absteigend sortieren, Teil für Teil als Zahl
+            Releases = new ObservableCollection<Release>(releases.OrderByDescending(r => Version.TryParse(r.releaseNumber, out var v) ? v : null).ToList());
             Changes = changes;
             ViewModel = new UpdateReleaseViewModel(Releases, Changes);
             DataContext = ViewModel;

@@ -16,6 +16,19 @@ namespace PriceParser.Helpers
             return string.Equals(Version1, Version2, StringComparison.OrdinalIgnoreCase);
         }
         /// <summary>
+        /// True when Version1 is later than Version2, part by part as numbers, so "5.10.0.0" is
+        /// later than "5.9.02.03". Text that is no version is compared as text.
+        /// </summary>
+        public static bool IsNewerVersion(string Version1, string Version2)
+        {
+            if (Version.TryParse(Version1, out var v1) && Version.TryParse(Version2, out var v2))
+            {
+                return v1 > v2;
+            }
+            //Fallback
+            return string.Compare(Version1, Version2) > 0;
+        }
+        /// <summary>
         /// Pads each single-digit part after the first with a leading zero. Example: "1.2.10"
         /// becomes "1.02.10".
         /// </summary>

@@ -91,5 +91,7 @@ public class HelpersTests
         Assert.False(VersionHelper.SameVersions("1.2", "1.2.0"));
         Assert.True(VersionHelper.SameVersions("beta", "BETA"));
         Assert.Equal("5.01.10", VersionHelper.CreateCompleteVersion("5.1.10"));
+        Assert.True(VersionHelper.IsNewerVersion("5.10.0.0", "5.9.02.03"));
+        Assert.False(VersionHelper.IsNewerVersion("5.9.2.3", "5.10.0.0"));
     }
 }

@@ -206,7 +206,7 @@ namespace PriceParser.ViewModels
                 //  Wenn eine neuere Version Verfügbar ist, dann Hinweis geben, dass eine neue Version vorhanden ist
                 foreach (Release release in ListReleases)
                 {
-                    if (string.Compare(release.releaseNumber, version2) > 0)
+                    if (VersionHelper.IsNewerVersion(release.releaseNumber, version2))
                     {
                         isNewVersionAviable = true;
                         //  Prüfen ob es ein Update ist, welches notwendig ist.

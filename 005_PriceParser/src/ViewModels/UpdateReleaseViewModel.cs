@@ -18,6 +18,6 @@ namespace PriceParser
 
         public ObservableCollection<Release> Releases { get; }
         public ObservableCollection<Change> Changes { get; }
-        public string NewestVersion => Releases.OrderByDescending(r => r.releaseNumber).FirstOrDefault()?.releaseNumber;
+        public string NewestVersion => Releases.OrderByDescending(r => System.Version.TryParse(r.releaseNumber, out var v) ? v : null).FirstOrDefault()?.releaseNumber;
     }
 }
