@@ -716,14 +716,14 @@ namespace PriceParser.ViewModels
                         DisableMarketplaces();
                         OpenedProjectMartketplace = "England";
                         this.OnPropertyChanged(x => x.OpenedProjectMartketplace);
-                        // This marketplace uses "₤". The same character is written to both
+                        // This marketplace uses "£". The same character is written to both
                         // settings objects below and must be kept in step with this one.
-                        CurrencySymbol = "₤";
+                        CurrencySymbol = "£";
                         DifferenceTyp(CurrencySymbol);
                         OpenedProject.Settings.Marketplace = MarketplaceNames.Amazon_AmazonUk;
                         OpenedProjectSettings.Marketplace = MarketplaceNames.Amazon_AmazonUk;
-                        OpenedProjectSettings.CurrencySymbol = "₤";
-                        OpenedProject.Settings.CurrencySymbol = "₤";
+                        OpenedProjectSettings.CurrencySymbol = "£";
+                        OpenedProject.Settings.CurrencySymbol = "£";
                         SaveProjectSettings();
                     }
                     _marketplaceEngland = value;
