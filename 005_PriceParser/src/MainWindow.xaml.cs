@@ -153,7 +153,10 @@ public partial class MainWindow
                 PriceParserV5.Settings.Default.Save();
             }
         }
-        catch (Exception ex) { }
+        catch (Exception ex)
+        {
+            Logging.WriteLog(ex, 1, "", "Fehler beim Ändern des Themes");
+        }
     }
 
     private void LayoutPanel_SizeChanged(object sender, SizeChangedEventArgs e)
@@ -936,7 +939,10 @@ public partial class MainWindow
                 }
             }
         }
-        catch (Exception ex) { }
+        catch (Exception ex)
+        {
+            Logging.WriteLog(ex, 1, "", "Fehler beim Ändern der Sprache");
+        }
     }
 
     private void ContextMenuDelete_Click(object sender, System.Windows.RoutedEventArgs e)

@@ -22,6 +22,7 @@ namespace PriceParser
         private string? FileName;
         private string? Adress;
         private UpdateReleaseViewModel ViewModel;
+        private WebClient? client;
 
         public delegate void DownloadFinishedEventHandler(object sender, EventArgs e);
 
@@ -88,6 +89,8 @@ namespace PriceParser
 
         private void Window_Closing(object? sender, CancelEventArgs e)
         {
+            // Ein noch laufender Download wird abgebrochen, so startet danach keine Installation
+            client?.CancelAsync();
             // Events entfernen
             foreach (NavBarGroup releaseNavBarGroup in ReleasesNavBar.Groups)
             {
@@ -139,7 +142,7 @@ namespace PriceParser
 
         public void DownLoadFileInBackground(string address)
         {
-            var client = new WebClient();
+            client = new WebClient();
             var uri = new Uri(address);
 
             // Call a function when download has finsihed
@@ -154,11 +157,17 @@ namespace PriceParser
 
         private void DownloadFileCallback(object? sender, AsyncCompletedEventArgs e)
         {
+            client?.Dispose();
+            // A cancelled download also ends with an error; it is not reported, but its file is
+            // deleted too and nothing is installed.
             if (e.Error != null)
             {
                 var rm = new ResourceManager("PriceParserV5.Resources.Strings", typeof(UpdateReleaseView).Assembly);
                 System.Globalization.CultureInfo culture = LocalizeDictionary.Instance.Culture;
-                MessageBox.Show(rm.GetString("UpdateReleaseView_MsgDownloadError", culture) + " " + e.Error.Message, rm.GetString("UpdateReleaseView_MsgDownloadErrorTitle", culture), MessageBoxButton.OK, MessageBoxImage.Error);
+                if (!e.Cancelled)
+                {
+                    MessageBox.Show(rm.GetString("UpdateReleaseView_MsgDownloadError", culture) + " " + e.Error.Message, rm.GetString("UpdateReleaseView_MsgDownloadErrorTitle", culture), MessageBoxButton.OK, MessageBoxImage.Error);
+                }
                 if (File.Exists(FileName))
                 {
                     File.Delete(FileName);

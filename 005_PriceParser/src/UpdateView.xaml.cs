@@ -16,6 +16,7 @@ namespace PriceParser
         public string Adress { get; set; }
         private bool UpdateNecessary;
         private string ReleaseNumber;
+        private WebClient client;
 
         public UpdateView(bool updateNecessary, string releaseNumber)
         {
@@ -27,6 +28,8 @@ namespace PriceParser
             CreateFilePath();
             Adress = "https://updates.example/download/";
             DownLoadFileInBackground(Adress + Path.GetFileName(this.FileName));
+            // A download still running when the window closes is cancelled.
+            Closed += (sender, e) => client.CancelAsync();
         }
 
         private void CreateFilePath()
@@ -50,7 +53,7 @@ namespace PriceParser
         //Download File in Background
         public void DownLoadFileInBackground(string address)
         {
-            WebClient client = new WebClient();
+            client = new WebClient();
             Uri uri = new Uri(address);
 
             client.DownloadFileCompleted += new AsyncCompletedEventHandler(DownloadFileCallback);
@@ -60,13 +63,19 @@ namespace PriceParser
 
         private void DownloadFileCallback(Object sender, AsyncCompletedEventArgs e)
         {
+            client.Dispose();
+            // A cancelled download also ends with an error; it is not reported, but its file is
+            // deleted too.
             if (e.Error != null)
             {
                 var LocalizedMessage = new ResourceManager("PriceParserV5.Resources.Strings", typeof(UpdateView).Assembly);
                 var Culture = LocalizeDictionary.Instance.Culture;
 
-                MessageBox.Show(LocalizedMessage.GetString("UpdateView_MsgDownloadError", Culture) + " " + e.Error.Message,
-                    LocalizedMessage.GetString("UpdateView_MsgDownloadErrorTitle", Culture), MessageBoxButton.OK, MessageBoxImage.Error);
+                if (!e.Cancelled)
+                {
+                    MessageBox.Show(LocalizedMessage.GetString("UpdateView_MsgDownloadError", Culture) + " " + e.Error.Message,
+                        LocalizedMessage.GetString("UpdateView_MsgDownloadErrorTitle", Culture), MessageBoxButton.OK, MessageBoxImage.Error);
+                }
 
                 if (File.Exists(this.FileName))
                 {

@@ -118,7 +118,7 @@ namespace PriceParser.ViewModels
                     {
                         // Catching here lets the product-details block still run after a product
                         // failure; the full exception text follows the localized message.
-                        ImportResult += String.Format(resManager.GetString("ImportCSVWizard_MsgImportDataError", culture) + Environment.NewLine + ex.ToString());
+                        ImportResult += resManager.GetString("ImportCSVWizard_MsgImportDataError", culture) + Environment.NewLine + ex.ToString();
                     }
                 }
 
@@ -148,7 +148,7 @@ namespace PriceParser.ViewModels
                     }
                     catch (Exception ex)
                     {
-                        ImportResult += String.Format(resManager.GetString("ImportCSVWizard_MsgImportDataError", culture) + Environment.NewLine + ex.ToString());
+                        ImportResult += resManager.GetString("ImportCSVWizard_MsgImportDataError", culture) + Environment.NewLine + ex.ToString();
                     }
                 }
             }
@@ -156,7 +156,7 @@ namespace PriceParser.ViewModels
             {
                 // Catches failures outside the two inner blocks, such as constructing
                 // PriceParserDB, so no exception leaves the worker.
-                ImportResult += String.Format(resManager.GetString("ImportCSVWizard_MsgImportDataError", culture) + Environment.NewLine + ex.ToString());
+                ImportResult += resManager.GetString("ImportCSVWizard_MsgImportDataError", culture) + Environment.NewLine + ex.ToString();
             }
         }
 

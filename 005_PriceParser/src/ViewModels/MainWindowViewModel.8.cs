@@ -394,8 +394,9 @@ namespace PriceParser.ViewModels
             CurrentDispatcher.Invoke(() =>
             {
                 // Capped so the text never exceeds the product count, e.g. 102 of 100 becomes 100
-                // of 100.
-                progressProductsCount += (int)e.Steps;
+                // of 100. The negative markers are no steps and are not counted.
+                if (e.Steps > 0)
+                    progressProductsCount += (int)e.Steps;
                 int allProds = this.Products.Count;
                 if (allProds < progressProductsCount)
                 {
@@ -409,7 +410,7 @@ namespace PriceParser.ViewModels
                 // give 100.5, which rounds to 100 and is skipped, so reaching 100 is left to -1 or
                 // FinishProcent.
                 double calcVal = CurrentValueProgressBar + (StepProgressBar * e.Steps);
-                if ((Math.Round(calcVal) >= 0 && Math.Round(calcVal) < 100))
+                if (e.Steps > 0 && Math.Round(calcVal) >= 0 && Math.Round(calcVal) < 100)
                 {
                     CurrentValueProgressBar += (StepProgressBar * e.Steps);
                 }
