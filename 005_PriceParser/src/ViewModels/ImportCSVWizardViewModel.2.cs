@@ -65,6 +65,10 @@ namespace PriceParser.ViewModels
                 {
                     SelectedProfile.ProductLowestPriceShipping = i + 1;
                 }
+                if (columnName != null && columnName == "Günstigster Anbieter FBA")
+                {
+                    SelectedProfile.ProductLowestPriceFBA = i + 1;
+                }
                 if (columnName != null && columnName == "Neuer Preis")
                 {
                     SelectedProfile.ProductNewPrice = i + 1;

@@ -249,6 +249,8 @@ namespace PriceParser.ViewModels
                 dynamicObject.SetProperty(Columns[SelectedProfile.ProductLowestPrice - 1], "Günstigster Anbieter Preis");
             if (SelectedProfile.ProductLowestPriceShipping > 0 && Columns.Length > SelectedProfile.ProductLowestPriceShipping - 1)
                 dynamicObject.SetProperty(Columns[SelectedProfile.ProductLowestPriceShipping - 1], "Günstigster Anbieter Versandkosten");
+            if (SelectedProfile.ProductLowestPriceFBA > 0 && Columns.Length > SelectedProfile.ProductLowestPriceFBA - 1)
+                dynamicObject.SetProperty(Columns[SelectedProfile.ProductLowestPriceFBA - 1], "Günstigster Anbieter FBA");
             if (SelectedProfile.ProductNewPrice > 0 && Columns.Length > SelectedProfile.ProductNewPrice - 1)
                 dynamicObject.SetProperty(Columns[SelectedProfile.ProductNewPrice - 1], "Neuer Preis");
             if (SelectedProfile.ProductCategory > 0 && Columns.Length > SelectedProfile.ProductCategory - 1)
