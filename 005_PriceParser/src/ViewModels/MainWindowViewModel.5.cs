@@ -296,14 +296,16 @@ namespace PriceParser.ViewModels
             {
                 try
                 {
-                    // Every entry in the in-memory log is exported. Any failure to write the file
-                    // is ignored without telling the user.
+                    // Every entry in the in-memory log is exported. A failure to write the file
+                    // is logged and shown to the user.
                     CsvExport<LogEntry> csvExport = new CsvExport<LogEntry>(Logging.LogEntries);
                     string content = csvExport.Export();
                     File.WriteAllText(saveFileDialog.FileName, content, Encoding.UTF8);
                 }
-                catch (Exception)
+                catch (Exception exc)
                 {
+                    Logging.WriteLog(exc, 2, OpenedProjectPath, "Fehler beim Export des Fehler Logs");
+                    MessageBox.Show(rmloc.GetString("AutoProcess_ExportFileError", LocalizeDictionary.Instance.Culture), rmloc.GetString("Attention", LocalizeDictionary.Instance.Culture), MessageBoxButton.OK, MessageBoxImage.Error);
                 }
             }
         }
@@ -501,13 +503,15 @@ namespace PriceParser.ViewModels
                 {
                     products = AmazonService.ImportDataFromAmazon(AmazonConnection, OpenedProjectSettings, OpenedProject.Settings.Marketplace, backgroundWorkerImportAmazon, ref ctsImportAmazon, OpenedProjectPath, importAmazonMode);
                 }
+                // The wait-screen messages below go to the same worker as the progress above.
+                BackgroundWorker progressWorker = AutoProcessOn ? backgroundWorkerAutoProcess : backgroundWorkerImportAmazon;
 
                 // The 250-item cap is checked before anything is written to the database, so an
                 // oversized import leaves the project untouched and only shows the over-limit
                 // message on the wait screen.
                 if (products != null && products.Count > 250 && IsOnly250)
                 {
-                    backgroundWorkerImportAmazon.ReportProgress(100, new SetWaitScreen(rmloc.GetString("ImportAmazon_Title", LocalizeDictionary.Instance.Culture), rmloc.GetString("ImportAmazon_Over250", LocalizeDictionary.Instance.Culture), "", 100, true, true));
+                    progressWorker.ReportProgress(100, new SetWaitScreen(rmloc.GetString("ImportAmazon_Title", LocalizeDictionary.Instance.Culture), rmloc.GetString("ImportAmazon_Over250", LocalizeDictionary.Instance.Culture), "", 100, true, true));
                     return;
                 }
 
@@ -532,9 +536,9 @@ namespace PriceParser.ViewModels
                     }
                     else
                     {
-                        if (backgroundWorkerImportAmazon != null)
+                        if (progressWorker != null)
                         {
-                            backgroundWorkerImportAmazon.ReportProgress(100, new SetWaitScreen(rmloc.GetString("ImportAmazon_Title", LocalizeDictionary.Instance.Culture), rmloc.GetString("ImportAmazon_Syncing", LocalizeDictionary.Instance.Culture), "", 90, false, true));
+                            progressWorker.ReportProgress(100, new SetWaitScreen(rmloc.GetString("ImportAmazon_Title", LocalizeDictionary.Instance.Culture), rmloc.GetString("ImportAmazon_Syncing", LocalizeDictionary.Instance.Culture), "", 90, false, true));
                         }
 
                         ModelHelper.SyncNewProductsWithExistingProducts(products, Products, importAmazonMode, OpenedProject.ProjectPath, ImportTyp.AmazonImport);
@@ -564,18 +568,18 @@ namespace PriceParser.ViewModels
                     OpenedProjectProductCountText = "Anzahl Produkte: " + Products.Count.ToString();
                     this.OnPropertyChanged(x => x.OpenedProjectProductCountText);
 
-                    if (backgroundWorkerImportAmazon != null)
+                    if (progressWorker != null)
                     {
-                        backgroundWorkerImportAmazon.ReportProgress(100, new SetWaitScreen(rmloc.GetString("ImportAmazon_Title", LocalizeDictionary.Instance.Culture), rmloc.GetString("ImportAmazon_Done", LocalizeDictionary.Instance.Culture), "", 100, true, true));
+                        progressWorker.ReportProgress(100, new SetWaitScreen(rmloc.GetString("ImportAmazon_Title", LocalizeDictionary.Instance.Culture), rmloc.GetString("ImportAmazon_Done", LocalizeDictionary.Instance.Culture), "", 100, true, true));
                     }
                 }
                 else if (OpenedProject.Settings.AccessKey == "" || OpenedProject.Settings.AccessKey == null || OpenedProject.Settings.SecretKey == "" || OpenedProject.Settings.SecretKey == null || OpenedProject.Settings.TraderID == "" || OpenedProject.Settings.TraderID == null)
                 {
-                    backgroundWorkerImportAmazon.ReportProgress(100, new SetWaitScreen("Import ASINs von Amazon", "Fehler beim Laden der Daten. Es sind keine Amazon API Zugangsdaten vorhanden...", "", 100, true, true));
+                    progressWorker.ReportProgress(100, new SetWaitScreen("Import ASINs von Amazon", "Fehler beim Laden der Daten. Es sind keine Amazon API Zugangsdaten vorhanden...", "", 100, true, true));
                 }
                 else
                 {
-                    backgroundWorkerImportAmazon.ReportProgress(100, new SetWaitScreen("Import ASINs von Amazon", "Fehler beim Laden der Daten (siehe Fehler Log)", "", 100, true, true));
+                    progressWorker.ReportProgress(100, new SetWaitScreen("Import ASINs von Amazon", "Fehler beim Laden der Daten (siehe Fehler Log)", "", 100, true, true));
                 }
             }
             catch (Exception exc)
