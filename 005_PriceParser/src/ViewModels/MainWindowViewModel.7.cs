@@ -597,7 +597,9 @@ namespace PriceParser.ViewModels
                 
             }
 
-            // Each product has its own try block, so a failing product does not stop the rest.
+            // Each product has its own try block, so a failing product does not stop the rest;
+            // each failure is logged and the user is told once at the end.
+            bool saveFailed = false;
             foreach (var product in DetailsForProducts)
             {
                 try
@@ -648,9 +650,10 @@ namespace PriceParser.ViewModels
                         }
                     }
                 }
-                catch (Exception)
+                catch (Exception ex)
                 {
-
+                    Logging.WriteLog(ex, 2, OpenedProjectPath, "Fehler beim Setzen der Min/Max Preise", product.cSellerSKU);
+                    saveFailed = true;
                 }
             }
 
@@ -660,6 +663,8 @@ namespace PriceParser.ViewModels
             CurrentDispatcher.Invoke(new Action(() =>
             {
                 pleaseWaitScreen.Close();
+                if (saveFailed)
+                    MessageBox.Show(rmloc.GetString("SaveProductDetails_Error", LocalizeDictionary.Instance.Culture), rmloc.GetString("Attention", LocalizeDictionary.Instance.Culture), MessageBoxButton.OK, MessageBoxImage.Error);
             }), DispatcherPriority.Send);
         }
 
