@@ -203,9 +203,10 @@ namespace PriceParser.ViewModels
             }
             catch (Exception Ex)
             {
-                // Any failure in the dialog, the reads or the writes is logged at level 2 and is
-                // not shown to the user.
+                // Any failure in the dialog, the reads or the writes is logged at level 2 and
+                // shown to the user.
                 Logging.WriteLog(Ex, 2, OpenedProjectPath, "Import Settings");
+                MessageBox.Show(rmloc.GetString("ImportCSVWizard_MsgImportDataError", WPFLocalizeExtension.Engine.LocalizeDictionary.Instance.Culture) + Environment.NewLine + Ex.Message, rmloc.GetString("SureImportProjektSettingsTitle", WPFLocalizeExtension.Engine.LocalizeDictionary.Instance.Culture), MessageBoxButton.OK, MessageBoxImage.Error);
             }
 
         }
@@ -410,6 +411,9 @@ namespace PriceParser.ViewModels
                 if (EventArgs.Mode == ImportModeCSV.productdetails)
                 {
                     ObservableCollection<ProductDetail> newProductDetails = new CSVImport().ImportProductDetailsFromPP2(FilePath, EventArgs.Mode);
+                    // Cancel on the wait screen stops the import before anything is written.
+                    if (ctsProject.IsCancellationRequested)
+                        return;
 
                     backgroundWorkerImportCSV.ReportProgress(10, new SetWaitScreen(rmloc.GetString("CSV_ReadingFile", WPFLocalizeExtension.Engine.LocalizeDictionary.Instance.Culture), rmloc.GetString("CSV_AddingData", WPFLocalizeExtension.Engine.LocalizeDictionary.Instance.Culture), "", 30, false, true));
                     PriceParserDB db = new PriceParserDB(OpenedProject.ProjectPath);
@@ -445,6 +449,8 @@ namespace PriceParser.ViewModels
                     // b is an output of the CSV reader; when it is true, price rules from the same
                     // rows are merged once the products are saved.
                     ObservableCollection<Product> csvImport = new CSVImport().Import(FilePath, EventArgs.Mode, out b);
+                    if (ctsProject.IsCancellationRequested)
+                        return;
                     backgroundWorkerImportCSV.ReportProgress(10, new SetWaitScreen(rmloc.GetString("CSV_ReadingFile", WPFLocalizeExtension.Engine.LocalizeDictionary.Instance.Culture), rmloc.GetString("CSV_AddingData", WPFLocalizeExtension.Engine.LocalizeDictionary.Instance.Culture), "", 30, false, true));
                     // Price-rule files only update details of products already in the project;
                     // they add no products.
