@@ -635,7 +635,9 @@ namespace PriceParser.ViewModels
                 {
 
                     selectedExport = (ExportToAmazonData)SelectedItems[0];
-                    SelectionChangedTaskDetails = System.Threading.Tasks.Task.Factory.StartNew(() => { DisplayExportsToAmazonDetails(selectedExport); });
+                    // The export is passed in as state, so a later selection change that clears
+                    // selectedExport does not reach the task.
+                    SelectionChangedTaskDetails = System.Threading.Tasks.Task.Factory.StartNew((state) => { DisplayExportsToAmazonDetails((ExportToAmazonData)state); }, selectedExport);
                 }
                 else
                 {
