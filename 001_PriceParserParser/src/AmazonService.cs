@@ -105,8 +105,8 @@ namespace PriceParser.Parser
                             var s = UseFullMethods.ReplaceSpecialChars(HttpUtility.HtmlDecode(line)).Split('\t');
                             if (s != null && s.Length > 0)
                             {
-                                // Marketplace 2 uses a different column layout.
-                                if (marketplaceId == 2)
+                                // The French marketplace uses a different column layout.
+                                if (marketplaceId == MarketplaceNames.Amazon_AmazonFr)
                                 {
                                     CreateProductFrance(products, s, importMode);
                                 }
@@ -199,7 +199,7 @@ namespace PriceParser.Parser
             products.Add(product);
         }
         /// <summary>
-        /// Layout for marketplace 2: 0 name, 2 SKU, 3 price, 4 quantity, 11 product ID, 13
+        /// Layout for the French marketplace: 0 name, 2 SKU, 3 price, 4 quantity, 11 product ID, 13
         /// fulfilment. This layout has no condition column.
         /// </summary>
         private static void CreateProductFrance(ObservableCollection<Product> products, string[] split, ImportMode importMode)
@@ -286,9 +286,9 @@ namespace PriceParser.Parser
             if (batch.Count == 0)
                 return;
 
-            var orderFulfillmentService = new ConstructJSONFeedService(sellerId, messageTypeVersion: "2.0", language: "en_US");
-            orderFulfillmentService.AddPriceMessage(batch);
-            string jsonPricingFeed = orderFulfillmentService.GetJSON();
+            var feedService = new ConstructJSONFeedService(sellerId, messageTypeVersion: "2.0", language: "en_US");
+            feedService.AddPriceMessage(batch);
+            string jsonPricingFeed = feedService.GetJSON();
             var feedId = amazonConnection.Feed.SubmitFeed(jsonPricingFeed, Constants.FeedType.JSON_LISTINGS_FEED, null, null,
                 Constants.ContentType.JSON, Constants.ContentFormate.AutoDetect);
             FikaAmazonAPI.AmazonSpApiSDK.Models.Feeds.Feed status = amazonConnection.Feed.GetFeed(feedId);
@@ -301,7 +301,7 @@ namespace PriceParser.Parser
                 Thread.Sleep(10000);
                 status = amazonConnection.Feed.GetFeed(feedId);
             }
-            var result = amazonConnection.Feed.GetFeedDocument(status.ResultFeedDocumentId);
+            amazonConnection.Feed.GetFeedDocument(status.ResultFeedDocumentId);
         }
         /// <summary>
         /// The flags are checked in a fixed order and the first one that applies wins. With a

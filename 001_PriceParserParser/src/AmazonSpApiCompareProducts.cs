@@ -18,7 +18,7 @@ public class AmazonSpApiCompareProducts
     public delegate void FinishProcentHandler(object sender, ChangeProcentEventArgs cpea);
 
     private readonly AmazonConnection _amazonConnection;
-    private readonly ObservableCollection<Product> _listboxItems;
+    private readonly ObservableCollection<Product> _products;
     private readonly List<string> _globalPositivFeedbackRatings;
     private readonly List<string> _globalShippingTimeTypes;
     private readonly StringBuilder _loggingSb;
@@ -71,7 +71,7 @@ public class AmazonSpApiCompareProducts
                 _globalPositivFeedbackRatings.Add("Just Launched");
 
             _loggingSb = new StringBuilder();
-            _listboxItems = products;
+            _products = products;
 
             _tokenSource = new CancellationTokenSource();
         }
@@ -93,15 +93,15 @@ public class AmazonSpApiCompareProducts
     public void StartParsing(bool process)
     {
         // The token source is passed as the task state, not as a CancellationToken. Cancelling
-        // therefore does not abort the task; AskAmzonSpApi polls IsCancellationRequested between
+        // therefore does not abort the task; AskAmazonSpApi polls IsCancellationRequested between
         // batches instead.
-        var readFederalGazetteTask = Task.Factory.StartNew(p => { AskAmzonSpApi(); }, _tokenSource);
+        var parsingTask = Task.Factory.StartNew(p => { AskAmazonSpApi(); }, _tokenSource);
         Task.Factory.StartNew(() =>
         {
             try
             {
                 // ParsingFinished becomes true whether the worker ends normally or throws.
-                Task.WaitAll(readFederalGazetteTask);
+                Task.WaitAll(parsingTask);
             }
             catch (Exception)
             {
@@ -113,12 +113,12 @@ public class AmazonSpApiCompareProducts
         });
     }
 
-    public void AskAmzonSpApi()
+    public void AskAmazonSpApi()
     {
         var cancel = false;
         var i = 0;
         var retryCount = 0;
-        while (i < _listboxItems.Count)
+        while (i < _products.Count)
         {
             try
             {
@@ -135,22 +135,22 @@ public class AmazonSpApiCompareProducts
 
                 // These are the up to 20 products of this batch. After the batch is handled they
                 // are passed on so that EveryProductNeedsToCheck runs over them.
-                var productsFrom20 = new List<Product>();
+                var batchProducts = new List<Product>();
                 for (var j = 0; j < 20; ++j)
                 {
-                    if (i + j >= _listboxItems.Count)
+                    if (i + j >= _products.Count)
                         break;
 
-                    productsFrom20.Add(_listboxItems[i + j]);
+                    batchProducts.Add(_products[i + j]);
 
                     var listingOffersRequestPerProduct = new ListingOffersRequest
                     {
                         HttpMethod = HttpMethodEnum.GET,
                         QueryParams = new ParameterGetListingOffers
                         {
-                            SellerSKU = _listboxItems[i + j].cSellerSKU,
+                            SellerSKU = _products[i + j].cSellerSKU,
                             CustomerType = CustomerType.Consumer,
-                            ItemCondition = _listboxItems[i + j].Condition == "Used"
+                            ItemCondition = _products[i + j].Condition == "Used"
                                 ? ItemCondition.Used
                                 : ItemCondition.New,
                             MarketplaceId = UseFullMethods.GetMarketplaceID(_projectSettings.Marketplace)
@@ -158,16 +158,16 @@ public class AmazonSpApiCompareProducts
                     };
 
                     // A SKU that appears twice within the same 20 products is requested only once.
-                    // The product is still added to productsFrom20, so its price checks run twice.
+                    // The product is still added to batchProducts, so its price checks run twice.
                     if (!parameterGetListingOffers.ParameterGetListingOffers.Any(prod =>
-                            prod.QueryParams.SellerSKU == _listboxItems[i + j].cSellerSKU))
+                            prod.QueryParams.SellerSKU == _products[i + j].cSellerSKU))
                         parameterGetListingOffers.ParameterGetListingOffers.Add(listingOffersRequestPerProduct);
                 }
 
                 try
                 {
                     var payloadBatchOffer = _amazonConnection.ProductPricing.GetListingOffersBatch(parameterGetListingOffers);
-                    HandleResponseOfItemOffersBatch(payloadBatchOffer, i, productsFrom20);
+                    HandleResponseOfItemOffersBatch(payloadBatchOffer, i, batchProducts);
 
                     #endregion
 
@@ -268,35 +268,35 @@ public class AmazonSpApiCompareProducts
         }
     }
 
-    private void HandleResponseOfItemOffersBatch(GetBatchOffersResponse data, int j, List<Product> products)
+    private void HandleResponseOfItemOffersBatch(GetBatchOffersResponse data, int batchStart, List<Product> products)
     {
         Thread.Sleep(200);
         foreach (var item in data.Responses)
         {
-            var flagforResponse = true;
+            var calculatePrices = true;
 
             if (item.Body.Payload != null)
             {
                 var mapping = new MappingProductResponse();
 
                 // A response is matched against the same 20-item window that was sent, starting at
-                // index j. The comparison also accepts the SKU with its leading zeros removed,
+                // index batchStart. The comparison also accepts the SKU with its leading zeros removed,
                 // because the payload SKU may come back without them.
-                for (var i = j; i < j + 20; i++)
+                for (var i = batchStart; i < batchStart + 20; i++)
                 {
-                    if (i >= _listboxItems.Count)
+                    if (i >= _products.Count)
                         break;
 
                     try
                     {
                         if (item.Body.Payload != null)
-                            if (_listboxItems[i].cSellerSKU == item.Body.Payload.SKU ||
-                                _listboxItems[i].cSellerSKU.TrimStart('0') == item.Body.Payload.SKU)
+                            if (_products[i].cSellerSKU == item.Body.Payload.SKU ||
+                                _products[i].cSellerSKU.TrimStart('0') == item.Body.Payload.SKU)
                             {
                                 // The single mapping object is reused. If two products in the
                                 // window match one response, the object is added to the list twice
                                 // and ends up holding the last product.
-                                mapping.Product = _listboxItems[i];
+                                mapping.Product = _products[i];
                                 mapping.ProductPricingOffersResponse = item;
                                 _mappingProductResponseList.Add(mapping);
                             }
@@ -309,8 +309,8 @@ public class AmazonSpApiCompareProducts
 
                 var myOfferFound = false;
                 var enoughOffers = false;
-                var mySellerIsIn100 = true;
-                var mebyOwnOfferFound = false;
+                var onlyMyOffers = true;
+                var ownPriceFound = false;
 
                 if (mapping.Product != null)
                 {
@@ -324,10 +324,10 @@ public class AmazonSpApiCompareProducts
 
                         foreach (var offerDetail in item.Body.Payload.Offers)
                         {
-                            // mySellerIsIn100 stays true only when every returned offer belongs to
+                            // onlyMyOffers stays true only when every returned offer belongs to
                             // this trader ID.
                             if (offerDetail.SellerId != _projectSettings.TraderID)
-                                mySellerIsIn100 = false;
+                                onlyMyOffers = false;
 
                             // An own offer counts only if its fulfilment type matches the
                             // product's FBA flag. An offer with a null IsFulfilledByAmazon never
@@ -350,7 +350,7 @@ public class AmazonSpApiCompareProducts
                                 }
 
                                 mapping.Product.MyPrice = offerDetail.ListingPrice.Amount!.Value;
-                                mebyOwnOfferFound = true;
+                                ownPriceFound = true;
                                 myOfferFound = true;
                                 if (offerDetail.IsBuyBoxWinner != null)
                                     if (offerDetail.IsBuyBoxWinner.Value)
@@ -403,7 +403,7 @@ public class AmazonSpApiCompareProducts
 
                                         mapping.Product.MyPrice = result[0].Product.Offers[0].BuyingPrice.ListingPrice
                                             .Amount!.Value;
-                                        mebyOwnOfferFound = true;
+                                        ownPriceFound = true;
                                         Console.WriteLine(result[0].Product.Offers[0].BuyingPrice.Shipping.Amount
                                             .Value);
                                     }
@@ -412,7 +412,7 @@ public class AmazonSpApiCompareProducts
                                 // calculation below is skipped for this response.
                                 if (result[0].Product.Offers == null)
                                 {
-                                    flagforResponse = false;
+                                    calculatePrices = false;
                                 }
                             }
                             else
@@ -430,13 +430,13 @@ public class AmazonSpApiCompareProducts
 
                     // Prices are computed only when the seller's own price is known, either from
                     // the batch or from the GetPricing fallback.
-                    if (flagforResponse && mebyOwnOfferFound)
+                    if (calculatePrices && ownPriceFound)
                     {
                         // The && binds tighter than ||. The product counts as sole seller when
                         // there are no offers, when the only offer is the seller's own, or when
                         // there are two or more offers and all of them are the seller's.
                         if (item.Body.Payload.Offers.Count == 0 || item.Body.Payload.Offers.Count == 1 && myOfferFound ||
-                            item.Body.Payload.Offers.Count >= 2 && mySellerIsIn100)
+                            item.Body.Payload.Offers.Count >= 2 && onlyMyOffers)
                         {
                             HandleSoleSeller(mapping.Product);
                         }
@@ -850,8 +850,8 @@ public class AmazonSpApiCompareProducts
                 {
                     if (p.ProductDetails.PriceDifferenceFBAType.Trim() == "%")
                     {
-                        var twoPercent = p.ProductDetails.PriceDifferenceFBA;
-                        priceDifference = (p.LowestPrice + p.LowestPriceShipping) * twoPercent / 100;
+                        var percent = p.ProductDetails.PriceDifferenceFBA;
+                        priceDifference = (p.LowestPrice + p.LowestPriceShipping) * percent / 100;
                     }
                     else
                     {
@@ -866,8 +866,8 @@ public class AmazonSpApiCompareProducts
                 {
                     if (p.ProductDetails.PriceDifferenceStandardType.Trim() == "%")
                     {
-                        var twoPercent = p.ProductDetails.PriceDifferenceStandard;
-                        priceDifference = (p.LowestPrice + p.LowestPriceShipping) * twoPercent / 100;
+                        var percent = p.ProductDetails.PriceDifferenceStandard;
+                        priceDifference = (p.LowestPrice + p.LowestPriceShipping) * percent / 100;
                     }
                     else
                     {
@@ -902,8 +902,8 @@ public class AmazonSpApiCompareProducts
                         {
                             case "%":
                                 {
-                                    var twoPercent = priceDifferenceFBAFBA;
-                                    priceDifference = (p.LowestPrice + p.LowestPriceShipping) * twoPercent / 100;
+                                    var percent = priceDifferenceFBAFBA;
+                                    priceDifference = (p.LowestPrice + p.LowestPriceShipping) * percent / 100;
                                     break;
                                 }
                             case "€":
@@ -924,8 +924,8 @@ public class AmazonSpApiCompareProducts
                         {
                             case "%":
                                 {
-                                    var twoPercent = priceDifferenceStdFba;
-                                    priceDifference = (p.LowestPrice + p.LowestPriceShipping) * twoPercent / 100;
+                                    var percent = priceDifferenceStdFba;
+                                    priceDifference = (p.LowestPrice + p.LowestPriceShipping) * percent / 100;
                                     break;
                                 }
                             case "€":
@@ -948,8 +948,8 @@ public class AmazonSpApiCompareProducts
                         {
                             case "%":
                                 {
-                                    var twoPercent = priceDifferenceFBAStd;
-                                    priceDifference = (p.LowestPrice + p.LowestPriceShipping) * twoPercent / 100;
+                                    var percent = priceDifferenceFBAStd;
+                                    priceDifference = (p.LowestPrice + p.LowestPriceShipping) * percent / 100;
                                     break;
                                 }
                             case "€":
@@ -969,8 +969,8 @@ public class AmazonSpApiCompareProducts
                         {
                             case "%":
                                 {
-                                    var twoPercent = priceDifferenceStdStd;
-                                    priceDifference = (p.LowestPrice + p.LowestPriceShipping) * twoPercent / 100;
+                                    var percent = priceDifferenceStdStd;
+                                    priceDifference = (p.LowestPrice + p.LowestPriceShipping) * percent / 100;
                                     break;
                                 }
                             case "€":
