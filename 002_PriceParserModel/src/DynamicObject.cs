@@ -40,7 +40,7 @@ namespace PriceParser.Model
             // callers cannot tell the two apart.
             if (dict.ContainsKey(name))
             {
-                return ((IDictionary<string, object>)Instance)[name];
+                return dict[name];
             }
             else
             {

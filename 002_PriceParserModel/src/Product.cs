@@ -29,7 +29,7 @@ namespace PriceParser.Model
         private bool _lowestPriceSellerFBA;
         private decimal _newPrice;
         private string _verkaeufer;
-        private bool _synchronzie;
+        private bool _synchronize;
         private int _quantity;
         private decimal _differenzpreis;
         private decimal _differenzpreisInProzent;
@@ -40,7 +40,7 @@ namespace PriceParser.Model
         private string _category;
         private string _condition;
         private string _subCondition;
-        private bool _fBA;
+        private bool _fba;
         private string _purchasePrice;
         private string _minPrice;
         private string _maxPrice;
@@ -317,18 +317,15 @@ namespace PriceParser.Model
             }
         }
 
-        /// <summary>
-        /// Backed by _synchronzie; the property name and the event string are "Synchronize".
-        /// </summary>
         public bool Synchronize
         {
             get
             {
-                return _synchronzie;
+                return _synchronize;
             }
             set
             {
-                _synchronzie = value;
+                _synchronize = value;
                 RaisePropertyChanged("Synchronize");
             }
         }
@@ -464,11 +461,11 @@ namespace PriceParser.Model
         {
             get
             {
-                return _fBA;
+                return _fba;
             }
             set
             {
-                _fBA = value;
+                _fba = value;
                 RaisePropertyChanged("FBA");
             }
         }
