@@ -27,7 +27,7 @@ namespace PriceParser.ImportExport
         /// text into the standard CSV form.
         /// </summary>
         private string Seperator = ";";
-        private string AnschlagCharacter = "";
+        private string QuoteCharacter = "";
 
         public CSVExport(ObservableCollection<Product> products)
         {
@@ -43,7 +43,7 @@ namespace PriceParser.ImportExport
         {
             StringBuilder sb = new StringBuilder();
             Seperator = ";";
-            AnschlagCharacter = withQuotationMarks ? "\"" : "";
+            QuoteCharacter = withQuotationMarks ? "\"" : "";
 
             // The quoted and unquoted headers must list the same columns in the same order as the
             // row code below. A parser that reads by position depends on this.
@@ -141,7 +141,7 @@ namespace PriceParser.ImportExport
         /// skip one line before the column names. The count is Products.Count, which includes
         /// products that later fail in the loop.
         /// </summary>
-        public string Export2()
+        public string ExportTestformat()
         {
             StringBuilder sb = new StringBuilder();
             sb.AppendLine("Anzahl Produkte: " + Products.Count);
@@ -176,7 +176,7 @@ namespace PriceParser.ImportExport
             {
                 if (product.Synchronize)
                 {
-                    bool test = false;
+                    bool noSellerName = false;
                     // The seller check applies only when both settings are true. With either one
                     // off, every synchronized product is kept, including those without a seller.
                     if (settings.ParseMethodeWebside == true && settings.ExportNoSellerNameNoExport == true)
@@ -187,10 +187,10 @@ namespace PriceParser.ImportExport
                         // caught unless they trim to that resource text.
                         if (product.Verkaeufer == "" || product.Verkaeufer == null || product.Verkaeufer.Trim() == StringResources.NoSellerName)
                         {
-                            test = true;
+                            noSellerName = true;
                         }
                     }
-                    if (!test)
+                    if (!noSellerName)
                         listToBeExported.Add(product);
                 }
             }
@@ -210,15 +210,15 @@ namespace PriceParser.ImportExport
                 // both are plain property reads.
                 if (product.NewPrice != 0 & product.Synchronize)
                 {
-                    bool test = false;
+                    bool noSellerName = false;
                     if (settings.ParseMethodeWebside == true && settings.ExportNoSellerNameNoExport == true)
                     {
                         if (product.Verkaeufer == "" || product.Verkaeufer == null || product.Verkaeufer.Trim() == StringResources.NoSellerName)
                         {
-                            test = true;
+                            noSellerName = true;
                         }
                     }
-                    if (!test)
+                    if (!noSellerName)
                         listToBeExported.Add(product);
                 }
             }
@@ -237,18 +237,18 @@ namespace PriceParser.ImportExport
             {
                 if (product.Synchronize & exportAll0NewPriceAsWithMyPrice == true)
                 {
-                    bool test = false;
+                    bool noSellerName = false;
                     if (settings.ParseMethodeWebside == true && settings.ExportNoSellerNameNoExport == true)
                     {
                         if (product.Verkaeufer == "" || product.Verkaeufer == null || product.Verkaeufer.Trim() == StringResources.NoSellerName)
                         {
-                            test = true;
+                            noSellerName = true;
                         }
                     }
                     // A new Product is built so that the NewPrice substitution below never changes
                     // the caller's product. Fields not copied here keep the defaults of a new
                     // Product.
-                    if (!test)
+                    if (!noSellerName)
                     {
                         Product newProduct = new Product();
                         newProduct.Asin = product.Asin;
@@ -308,106 +308,106 @@ namespace PriceParser.ImportExport
 
             // An empty quoting string writes fields unquoted, but for texts that MakeValueCsvFriendly
             // has to quote. Otherwise every field, including empty ones, is wrapped in double quotes.
-            AnschlagCharacter = "";
+            QuoteCharacter = "";
             if (profile.ExportWithQuotationMarks == true)
-                AnschlagCharacter = "\"";
+                QuoteCharacter = "\"";
 
             if (profile.ProductSKU)
-                sb.Append(AnschlagCharacter + "SKU" + AnschlagCharacter + Seperator);
+                sb.Append(QuoteCharacter + "SKU" + QuoteCharacter + Seperator);
             if (profile.ProductASIN)
-                sb.Append(AnschlagCharacter + "ASIN" + AnschlagCharacter + Seperator);
+                sb.Append(QuoteCharacter + "ASIN" + QuoteCharacter + Seperator);
             if (profile.ProductName)
-                sb.Append(AnschlagCharacter + "Name" + AnschlagCharacter + Seperator);
+                sb.Append(QuoteCharacter + "Name" + QuoteCharacter + Seperator);
             if (profile.ProductMyPrice)
-                sb.Append(AnschlagCharacter + "MyPrice" + AnschlagCharacter + Seperator);
+                sb.Append(QuoteCharacter + "MyPrice" + QuoteCharacter + Seperator);
             if (profile.ProductMyShipping)
-                sb.Append(AnschlagCharacter + "MyShipping" + AnschlagCharacter + Seperator);
+                sb.Append(QuoteCharacter + "MyShipping" + QuoteCharacter + Seperator);
             if (profile.ProductQuantity)
-                sb.Append(AnschlagCharacter + "Quantity" + AnschlagCharacter + Seperator);
+                sb.Append(QuoteCharacter + "Quantity" + QuoteCharacter + Seperator);
             if (profile.ProductLowestPrice)
-                sb.Append(AnschlagCharacter + "LowestPrice" + AnschlagCharacter + Seperator);
+                sb.Append(QuoteCharacter + "LowestPrice" + QuoteCharacter + Seperator);
             if (profile.ProductLowestPriceShipping)
-                sb.Append(AnschlagCharacter + "LowestPriceShipping" + AnschlagCharacter + Seperator);
+                sb.Append(QuoteCharacter + "LowestPriceShipping" + QuoteCharacter + Seperator);
             if (profile.ProductLowestPriceFBA)
-                sb.Append(AnschlagCharacter + "LowestPriceFBA" + AnschlagCharacter + Seperator);
+                sb.Append(QuoteCharacter + "LowestPriceFBA" + QuoteCharacter + Seperator);
             if (profile.ProductNewPrice)
-                sb.Append(AnschlagCharacter + "NewPrice" + AnschlagCharacter + Seperator);
+                sb.Append(QuoteCharacter + "NewPrice" + QuoteCharacter + Seperator);
             if (profile.ProductPriceAdjustment)
-                sb.Append(AnschlagCharacter + "PriceAdjustment" + AnschlagCharacter + Seperator);
+                sb.Append(QuoteCharacter + "PriceAdjustment" + QuoteCharacter + Seperator);
             if (profile.ProductSeller)
-                sb.Append(AnschlagCharacter + "Seller" + AnschlagCharacter + Seperator);
+                sb.Append(QuoteCharacter + "Seller" + QuoteCharacter + Seperator);
             if (profile.ProductSoleSeller)
-                sb.Append(AnschlagCharacter + "SoleSeller" + AnschlagCharacter + Seperator);
+                sb.Append(QuoteCharacter + "SoleSeller" + QuoteCharacter + Seperator);
             if (profile.ProductCategory)
-                sb.Append(AnschlagCharacter + "Category" + AnschlagCharacter + Seperator);
+                sb.Append(QuoteCharacter + "Category" + QuoteCharacter + Seperator);
             if (profile.ProductCondition)
-                sb.Append(AnschlagCharacter + "Condition" + AnschlagCharacter + Seperator);
+                sb.Append(QuoteCharacter + "Condition" + QuoteCharacter + Seperator);
             if (profile.ProductSubCondition)
-                sb.Append(AnschlagCharacter + "SubCondition" + AnschlagCharacter + Seperator);
+                sb.Append(QuoteCharacter + "SubCondition" + QuoteCharacter + Seperator);
             if (profile.ProductSalesRank)
-                sb.Append(AnschlagCharacter + "SalesRank" + AnschlagCharacter + Seperator);
+                sb.Append(QuoteCharacter + "SalesRank" + QuoteCharacter + Seperator);
             if (profile.ProductCommission)
-                sb.Append(AnschlagCharacter + "Commission" + AnschlagCharacter + Seperator);
+                sb.Append(QuoteCharacter + "Commission" + QuoteCharacter + Seperator);
             if (profile.ProductDetailsOptimizeProduct)
-                    sb.Append(AnschlagCharacter + "OptimizeProduct" + AnschlagCharacter + Seperator);
+                    sb.Append(QuoteCharacter + "OptimizeProduct" + QuoteCharacter + Seperator);
             if (profile.ProductDetailsUseFixedPrice)
-                    sb.Append(AnschlagCharacter + "UseFixedPrice" + AnschlagCharacter + Seperator);
+                    sb.Append(QuoteCharacter + "UseFixedPrice" + QuoteCharacter + Seperator);
             if (profile.ProductDetailsFixedPrice)
-                    sb.Append(AnschlagCharacter + "FixedPrice" + AnschlagCharacter + Seperator);
+                    sb.Append(QuoteCharacter + "FixedPrice" + QuoteCharacter + Seperator);
             if (profile.ProductDetailsPurchasePrice)
-                    sb.Append(AnschlagCharacter + "PurchasePrice" + AnschlagCharacter + Seperator);
+                    sb.Append(QuoteCharacter + "PurchasePrice" + QuoteCharacter + Seperator);
             if (profile.ProductDetailsMinPrice)
-                    sb.Append(AnschlagCharacter + "MinPrice" + AnschlagCharacter + Seperator);
+                    sb.Append(QuoteCharacter + "MinPrice" + QuoteCharacter + Seperator);
             if (profile.ProductDetailsMaxPrice)
-                    sb.Append(AnschlagCharacter + "MaxPrice" + AnschlagCharacter + Seperator);
+                    sb.Append(QuoteCharacter + "MaxPrice" + QuoteCharacter + Seperator);
             if (profile.ProductDetailsUseGlobalSettings)
-                sb.Append(AnschlagCharacter + "UseGlobalSettings" + AnschlagCharacter + Seperator);
+                sb.Append(QuoteCharacter + "UseGlobalSettings" + QuoteCharacter + Seperator);
             if (profile.ProductDetailsUseProductSpecificSettings)
-                sb.Append(AnschlagCharacter + "UseProductSpecificSettings" + AnschlagCharacter + Seperator);
+                sb.Append(QuoteCharacter + "UseProductSpecificSettings" + QuoteCharacter + Seperator);
             if (profile.ProductDetailsPriceRule)
-                    sb.Append(AnschlagCharacter + "PriceRule" + AnschlagCharacter + Seperator);
+                    sb.Append(QuoteCharacter + "PriceRule" + QuoteCharacter + Seperator);
             if (profile.ProductDetailsPriceDifferenceStandard)
-                    sb.Append(AnschlagCharacter + "PriceDifferenceStandard" + AnschlagCharacter + Seperator);
+                    sb.Append(QuoteCharacter + "PriceDifferenceStandard" + QuoteCharacter + Seperator);
             if (profile.ProductDetailsPriceDifferenceStandardType)
-                    sb.Append(AnschlagCharacter + "PriceDifferenceStandardType" + AnschlagCharacter + Seperator);
+                    sb.Append(QuoteCharacter + "PriceDifferenceStandardType" + QuoteCharacter + Seperator);
             if (profile.ProductDetailsPriceDifferenceFBA)
-                    sb.Append(AnschlagCharacter + "PriceDifferenceFBA" + AnschlagCharacter + Seperator);
+                    sb.Append(QuoteCharacter + "PriceDifferenceFBA" + QuoteCharacter + Seperator);
             if (profile.ProductDetailsPriceDifferenceFBAType)
-                    sb.Append(AnschlagCharacter + "PriceDifferenceFBAType" + AnschlagCharacter + Seperator);
+                    sb.Append(QuoteCharacter + "PriceDifferenceFBAType" + QuoteCharacter + Seperator);
             if (profile.ProductDetailsShippingStandard)
-                    sb.Append(AnschlagCharacter + "ShippingStandard" + AnschlagCharacter + Seperator);
+                    sb.Append(QuoteCharacter + "ShippingStandard" + QuoteCharacter + Seperator);
             if (profile.ProductDetailsShippingFBA)
-                    sb.Append(AnschlagCharacter + "ShippingFBA" + AnschlagCharacter + Seperator);
+                    sb.Append(QuoteCharacter + "ShippingFBA" + QuoteCharacter + Seperator);
             if (profile.ProductDetailsConsiderSeller0Days)
-                    sb.Append(AnschlagCharacter + "ConsiderSeller0Days" + AnschlagCharacter + Seperator);
+                    sb.Append(QuoteCharacter + "ConsiderSeller0Days" + QuoteCharacter + Seperator);
             if (profile.ProductDetailsConsiderSeller3Days)
-                    sb.Append(AnschlagCharacter + "ConsiderSeller3Days" + AnschlagCharacter + Seperator);
+                    sb.Append(QuoteCharacter + "ConsiderSeller3Days" + QuoteCharacter + Seperator);
             if (profile.ProductDetailsConsiderSeller8Days)
-                    sb.Append(AnschlagCharacter + "ConsiderSeller8Days" + AnschlagCharacter + Seperator);
+                    sb.Append(QuoteCharacter + "ConsiderSeller8Days" + QuoteCharacter + Seperator);
             if (profile.ProductDetailsConsiderSeller14Days)
-                    sb.Append(AnschlagCharacter + "ConsiderSeller14Days" + AnschlagCharacter + Seperator);
+                    sb.Append(QuoteCharacter + "ConsiderSeller14Days" + QuoteCharacter + Seperator);
             if (profile.ProductDetailsConsiderSeller98Percent)
-                    sb.Append(AnschlagCharacter + "ConsiderSeller98Percent" + AnschlagCharacter + Seperator);
+                    sb.Append(QuoteCharacter + "ConsiderSeller98Percent" + QuoteCharacter + Seperator);
             if (profile.ProductDetailsConsiderSeller95Percent)
-                    sb.Append(AnschlagCharacter + "ConsiderSeller95Percent" + AnschlagCharacter + Seperator);
+                    sb.Append(QuoteCharacter + "ConsiderSeller95Percent" + QuoteCharacter + Seperator);
             if (profile.ProductDetailsConsiderSeller90Percent)
-                    sb.Append(AnschlagCharacter + "ConsiderSeller90Percent" + AnschlagCharacter + Seperator);
+                    sb.Append(QuoteCharacter + "ConsiderSeller90Percent" + QuoteCharacter + Seperator);
             if (profile.ProductDetailsConsiderSeller80Percent)
-                    sb.Append(AnschlagCharacter + "ConsiderSeller80Percent" + AnschlagCharacter + Seperator);
+                    sb.Append(QuoteCharacter + "ConsiderSeller80Percent" + QuoteCharacter + Seperator);
             if (profile.ProductDetailsConsiderSeller70Percent)
-                    sb.Append(AnschlagCharacter + "ConsiderSeller70Percent" + AnschlagCharacter + Seperator);
+                    sb.Append(QuoteCharacter + "ConsiderSeller70Percent" + QuoteCharacter + Seperator);
             if (profile.ProductDetailsConsiderSeller69Percent)
-                    sb.Append(AnschlagCharacter + "ConsiderSeller69Percent" + AnschlagCharacter + Seperator);
+                    sb.Append(QuoteCharacter + "ConsiderSeller69Percent" + QuoteCharacter + Seperator);
             if (profile.ProductDetailsConsiderSellerJustLaunched)
-                    sb.Append(AnschlagCharacter + "ConsiderSellerJustLaunched" + AnschlagCharacter + Seperator);
+                    sb.Append(QuoteCharacter + "ConsiderSellerJustLaunched" + QuoteCharacter + Seperator);
             if (profile.ProductDetailsMaxPriceOnSoleSeller)
-                    sb.Append(AnschlagCharacter + "MaxPriceOnSoleSeller" + AnschlagCharacter + Seperator);
+                    sb.Append(QuoteCharacter + "MaxPriceOnSoleSeller" + QuoteCharacter + Seperator);
             if (profile.ProductDetailsMinPriceOnSoleSeller)
-                    sb.Append(AnschlagCharacter + "MinPriceOnSoleSeller" + AnschlagCharacter + Seperator);
+                    sb.Append(QuoteCharacter + "MinPriceOnSoleSeller" + QuoteCharacter + Seperator);
             if (profile.ProductDetailsMiddlePriceOnSoleSeller)
-                    sb.Append(AnschlagCharacter + "MiddlePriceOnSoleSeller" + AnschlagCharacter + Seperator);
+                    sb.Append(QuoteCharacter + "MiddlePriceOnSoleSeller" + QuoteCharacter + Seperator);
             if (profile.ProductDetailsMiddlePrice)
-                    sb.Append(AnschlagCharacter + "MiddlePrice" + AnschlagCharacter + Seperator);
+                    sb.Append(QuoteCharacter + "MiddlePrice" + QuoteCharacter + Seperator);
             // This cuts off the trailing separator after the last header field. It assumes the
             // separator is one character long and that at least one column is enabled. With no
             // column enabled, the builder is empty and Remove is called with a negative start,
@@ -431,164 +431,164 @@ namespace PriceParser.ImportExport
                     // The row fields below mirror the header blocks one for one. Adding a column
                     // means adding it at the same position in both places.
                     if (profile.ProductSKU)
-                        sb.Append(AnschlagCharacter + MakeValueCsvFriendly(item.cSellerSKU) + AnschlagCharacter + Seperator);
+                        sb.Append(QuoteCharacter + MakeValueCsvFriendly(item.cSellerSKU) + QuoteCharacter + Seperator);
                     if (profile.ProductASIN)
-                        sb.Append(AnschlagCharacter + MakeValueCsvFriendly(item.Asin) + AnschlagCharacter + Seperator);
+                        sb.Append(QuoteCharacter + MakeValueCsvFriendly(item.Asin) + QuoteCharacter + Seperator);
                     if (profile.ProductName)
-                        sb.Append(AnschlagCharacter + MakeValueCsvFriendly(item.Name) + AnschlagCharacter + Seperator);
+                        sb.Append(QuoteCharacter + MakeValueCsvFriendly(item.Name) + QuoteCharacter + Seperator);
                     if (profile.ProductMyPrice)
-                        sb.Append(AnschlagCharacter + MakeValueCsvFriendly(item.MyPrice) + AnschlagCharacter + Seperator);
+                        sb.Append(QuoteCharacter + MakeValueCsvFriendly(item.MyPrice) + QuoteCharacter + Seperator);
                     if (profile.ProductMyShipping)
-                        sb.Append(AnschlagCharacter + MakeValueCsvFriendly(item.MyShipping) + AnschlagCharacter + Seperator);
+                        sb.Append(QuoteCharacter + MakeValueCsvFriendly(item.MyShipping) + QuoteCharacter + Seperator);
                     if (profile.ProductQuantity)
-                        sb.Append(AnschlagCharacter + MakeValueCsvFriendly(item.Quantity) + AnschlagCharacter + Seperator);
+                        sb.Append(QuoteCharacter + MakeValueCsvFriendly(item.Quantity) + QuoteCharacter + Seperator);
                     if (profile.ProductLowestPrice)
-                        sb.Append(AnschlagCharacter + MakeValueCsvFriendly(item.LowestPrice) + AnschlagCharacter + Seperator);
+                        sb.Append(QuoteCharacter + MakeValueCsvFriendly(item.LowestPrice) + QuoteCharacter + Seperator);
                     if (profile.ProductLowestPriceShipping)
-                        sb.Append(AnschlagCharacter + MakeValueCsvFriendly(item.LowestPriceShipping) + AnschlagCharacter + Seperator);
+                        sb.Append(QuoteCharacter + MakeValueCsvFriendly(item.LowestPriceShipping) + QuoteCharacter + Seperator);
                     if (profile.ProductLowestPriceFBA)
-                        sb.Append(AnschlagCharacter + MakeValueCsvFriendly(item.LowestPriceSellerFBA) + AnschlagCharacter + Seperator);
+                        sb.Append(QuoteCharacter + MakeValueCsvFriendly(item.LowestPriceSellerFBA) + QuoteCharacter + Seperator);
                     if (profile.ProductNewPrice)
-                        sb.Append(AnschlagCharacter + MakeValueCsvFriendly(item.NewPrice) + AnschlagCharacter + Seperator);
+                        sb.Append(QuoteCharacter + MakeValueCsvFriendly(item.NewPrice) + QuoteCharacter + Seperator);
                     if (profile.ProductPriceAdjustment)
-                        sb.Append(AnschlagCharacter + MakeValueCsvFriendly(item.PriceAdjustment) + AnschlagCharacter + Seperator);
+                        sb.Append(QuoteCharacter + MakeValueCsvFriendly(item.PriceAdjustment) + QuoteCharacter + Seperator);
                     if (profile.ProductSeller)
-                        sb.Append(AnschlagCharacter + MakeValueCsvFriendly(item.Verkaeufer) + AnschlagCharacter + Seperator);
+                        sb.Append(QuoteCharacter + MakeValueCsvFriendly(item.Verkaeufer) + QuoteCharacter + Seperator);
                     if (profile.ProductSoleSeller)
-                        sb.Append(AnschlagCharacter + MakeValueCsvFriendly(item.SoleSeller) + AnschlagCharacter + Seperator);
+                        sb.Append(QuoteCharacter + MakeValueCsvFriendly(item.SoleSeller) + QuoteCharacter + Seperator);
                     if (profile.ProductCategory)
-                        sb.Append(AnschlagCharacter + MakeValueCsvFriendly(item.Category) + AnschlagCharacter + Seperator);
+                        sb.Append(QuoteCharacter + MakeValueCsvFriendly(item.Category) + QuoteCharacter + Seperator);
                     if (profile.ProductCondition)
-                        sb.Append(AnschlagCharacter + MakeValueCsvFriendly(item.Condition) + AnschlagCharacter + Seperator);
+                        sb.Append(QuoteCharacter + MakeValueCsvFriendly(item.Condition) + QuoteCharacter + Seperator);
                     if (profile.ProductSubCondition)
-                        sb.Append(AnschlagCharacter + MakeValueCsvFriendly(item.SubCondition) + AnschlagCharacter + Seperator);
+                        sb.Append(QuoteCharacter + MakeValueCsvFriendly(item.SubCondition) + QuoteCharacter + Seperator);
                     if (profile.ProductSalesRank)
-                        sb.Append(AnschlagCharacter + MakeValueCsvFriendly(item.SalesRank) + AnschlagCharacter + Seperator);
+                        sb.Append(QuoteCharacter + MakeValueCsvFriendly(item.SalesRank) + QuoteCharacter + Seperator);
                     if (profile.ProductCommission)
-                        sb.Append(AnschlagCharacter + MakeValueCsvFriendly(item.Commission) + AnschlagCharacter + Seperator);
+                        sb.Append(QuoteCharacter + MakeValueCsvFriendly(item.Commission) + QuoteCharacter + Seperator);
                     // From here on, a product without ProductDetails still writes an empty field
                     // for every enabled detail column, so the row keeps the same column count as
                     // the header.
                     if (item.ProductDetails != null && profile.ProductDetailsOptimizeProduct)
-                        sb.Append(AnschlagCharacter + MakeValueCsvFriendly(item.ProductDetails.OptimizeProduct) + AnschlagCharacter + Seperator);
+                        sb.Append(QuoteCharacter + MakeValueCsvFriendly(item.ProductDetails.OptimizeProduct) + QuoteCharacter + Seperator);
                     else if (profile.ProductDetailsOptimizeProduct)
-                        sb.Append(AnschlagCharacter + AnschlagCharacter + Seperator);
+                        sb.Append(QuoteCharacter + QuoteCharacter + Seperator);
                     if (item.ProductDetails != null && profile.ProductDetailsUseFixedPrice)
-                        sb.Append(AnschlagCharacter + MakeValueCsvFriendly(item.ProductDetails.UseFixedPrice) + AnschlagCharacter + Seperator);
+                        sb.Append(QuoteCharacter + MakeValueCsvFriendly(item.ProductDetails.UseFixedPrice) + QuoteCharacter + Seperator);
                     else if (profile.ProductDetailsUseFixedPrice)
-                        sb.Append(AnschlagCharacter + AnschlagCharacter + Seperator);
+                        sb.Append(QuoteCharacter + QuoteCharacter + Seperator);
                     if (item.ProductDetails != null && profile.ProductDetailsFixedPrice)
-                        sb.Append(AnschlagCharacter + MakeValueCsvFriendly(item.ProductDetails.FixedPrice) + AnschlagCharacter + Seperator);
+                        sb.Append(QuoteCharacter + MakeValueCsvFriendly(item.ProductDetails.FixedPrice) + QuoteCharacter + Seperator);
                     else if (profile.ProductDetailsFixedPrice)
-                        sb.Append(AnschlagCharacter + AnschlagCharacter + Seperator);
+                        sb.Append(QuoteCharacter + QuoteCharacter + Seperator);
                     if (item.ProductDetails != null && profile.ProductDetailsPurchasePrice)
-                        sb.Append(AnschlagCharacter + MakeValueCsvFriendly(item.ProductDetails.PurchasePrice) + AnschlagCharacter + Seperator);
+                        sb.Append(QuoteCharacter + MakeValueCsvFriendly(item.ProductDetails.PurchasePrice) + QuoteCharacter + Seperator);
                     else if (profile.ProductDetailsPurchasePrice)
-                        sb.Append(AnschlagCharacter + AnschlagCharacter + Seperator);
+                        sb.Append(QuoteCharacter + QuoteCharacter + Seperator);
                     if (item.ProductDetails != null && profile.ProductDetailsMinPrice)
-                        sb.Append(AnschlagCharacter + MakeValueCsvFriendly(item.ProductDetails.MinPrice) + AnschlagCharacter + Seperator);
+                        sb.Append(QuoteCharacter + MakeValueCsvFriendly(item.ProductDetails.MinPrice) + QuoteCharacter + Seperator);
                     else if (profile.ProductDetailsMinPrice)
-                        sb.Append(AnschlagCharacter + AnschlagCharacter + Seperator);
+                        sb.Append(QuoteCharacter + QuoteCharacter + Seperator);
                     if (item.ProductDetails != null && profile.ProductDetailsMaxPrice)
-                        sb.Append(AnschlagCharacter + MakeValueCsvFriendly(item.ProductDetails.MaxPrice) + AnschlagCharacter + Seperator);
+                        sb.Append(QuoteCharacter + MakeValueCsvFriendly(item.ProductDetails.MaxPrice) + QuoteCharacter + Seperator);
                     else if (profile.ProductDetailsMaxPrice)
-                        sb.Append(AnschlagCharacter + AnschlagCharacter + Seperator);
+                        sb.Append(QuoteCharacter + QuoteCharacter + Seperator);
                     if (item.ProductDetails != null && profile.ProductDetailsUseGlobalSettings)
-                        sb.Append(AnschlagCharacter + MakeValueCsvFriendly(item.ProductDetails.UseGlobalSettings) + AnschlagCharacter + Seperator);
+                        sb.Append(QuoteCharacter + MakeValueCsvFriendly(item.ProductDetails.UseGlobalSettings) + QuoteCharacter + Seperator);
                     else if (profile.ProductDetailsUseGlobalSettings)
-                        sb.Append(AnschlagCharacter + AnschlagCharacter + Seperator);
+                        sb.Append(QuoteCharacter + QuoteCharacter + Seperator);
                     if (item.ProductDetails != null && profile.ProductDetailsUseProductSpecificSettings)
-                        sb.Append(AnschlagCharacter + MakeValueCsvFriendly(item.ProductDetails.UseProductSpecificSettings) + AnschlagCharacter + Seperator);
+                        sb.Append(QuoteCharacter + MakeValueCsvFriendly(item.ProductDetails.UseProductSpecificSettings) + QuoteCharacter + Seperator);
                     else if (profile.ProductDetailsUseProductSpecificSettings)
-                        sb.Append(AnschlagCharacter + AnschlagCharacter + Seperator);
+                        sb.Append(QuoteCharacter + QuoteCharacter + Seperator);
                     if (item.ProductDetails != null && profile.ProductDetailsPriceRule)
-                        sb.Append(AnschlagCharacter + MakeValueCsvFriendly(item.ProductDetails.PriceRule) + AnschlagCharacter + Seperator);
+                        sb.Append(QuoteCharacter + MakeValueCsvFriendly(item.ProductDetails.PriceRule) + QuoteCharacter + Seperator);
                     else if (profile.ProductDetailsPriceRule)
-                        sb.Append(AnschlagCharacter + AnschlagCharacter + Seperator);
+                        sb.Append(QuoteCharacter + QuoteCharacter + Seperator);
                     if (item.ProductDetails != null && profile.ProductDetailsPriceDifferenceStandard)
-                        sb.Append(AnschlagCharacter + MakeValueCsvFriendly(item.ProductDetails.PriceDifferenceStandard) + AnschlagCharacter + Seperator);
+                        sb.Append(QuoteCharacter + MakeValueCsvFriendly(item.ProductDetails.PriceDifferenceStandard) + QuoteCharacter + Seperator);
                     else if (profile.ProductDetailsPriceDifferenceStandard)
-                        sb.Append(AnschlagCharacter + AnschlagCharacter + Seperator);
+                        sb.Append(QuoteCharacter + QuoteCharacter + Seperator);
                     if (item.ProductDetails != null && profile.ProductDetailsPriceDifferenceStandardType)
-                        sb.Append(AnschlagCharacter + MakeValueCsvFriendly(item.ProductDetails.PriceDifferenceStandardType) + AnschlagCharacter + Seperator);
+                        sb.Append(QuoteCharacter + MakeValueCsvFriendly(item.ProductDetails.PriceDifferenceStandardType) + QuoteCharacter + Seperator);
                     else if (profile.ProductDetailsPriceDifferenceStandardType)
-                        sb.Append(AnschlagCharacter + AnschlagCharacter + Seperator);
+                        sb.Append(QuoteCharacter + QuoteCharacter + Seperator);
                     if (item.ProductDetails != null && profile.ProductDetailsPriceDifferenceFBA)
-                        sb.Append(AnschlagCharacter + MakeValueCsvFriendly(item.ProductDetails.PriceDifferenceFBA) + AnschlagCharacter + Seperator);
+                        sb.Append(QuoteCharacter + MakeValueCsvFriendly(item.ProductDetails.PriceDifferenceFBA) + QuoteCharacter + Seperator);
                     else if (profile.ProductDetailsPriceDifferenceFBA)
-                        sb.Append(AnschlagCharacter + AnschlagCharacter + Seperator);
+                        sb.Append(QuoteCharacter + QuoteCharacter + Seperator);
                     if (item.ProductDetails != null && profile.ProductDetailsPriceDifferenceFBAType)
-                        sb.Append(AnschlagCharacter + MakeValueCsvFriendly(item.ProductDetails.PriceDifferenceFBAType) + AnschlagCharacter + Seperator);
+                        sb.Append(QuoteCharacter + MakeValueCsvFriendly(item.ProductDetails.PriceDifferenceFBAType) + QuoteCharacter + Seperator);
                     else if (profile.ProductDetailsPriceDifferenceFBAType)
-                        sb.Append(AnschlagCharacter + AnschlagCharacter + Seperator);
+                        sb.Append(QuoteCharacter + QuoteCharacter + Seperator);
                     if (item.ProductDetails != null && profile.ProductDetailsShippingStandard)
-                        sb.Append(AnschlagCharacter + MakeValueCsvFriendly(item.ProductDetails.ShippingStandard) + AnschlagCharacter + Seperator);
+                        sb.Append(QuoteCharacter + MakeValueCsvFriendly(item.ProductDetails.ShippingStandard) + QuoteCharacter + Seperator);
                     else if (profile.ProductDetailsShippingStandard)
-                        sb.Append(AnschlagCharacter + AnschlagCharacter + Seperator);
+                        sb.Append(QuoteCharacter + QuoteCharacter + Seperator);
                     if (item.ProductDetails != null && profile.ProductDetailsShippingFBA)
-                        sb.Append(AnschlagCharacter + MakeValueCsvFriendly(item.ProductDetails.ShippingFBA) + AnschlagCharacter + Seperator);
+                        sb.Append(QuoteCharacter + MakeValueCsvFriendly(item.ProductDetails.ShippingFBA) + QuoteCharacter + Seperator);
                     else if (profile.ProductDetailsShippingFBA)
-                        sb.Append(AnschlagCharacter + AnschlagCharacter + Seperator);
+                        sb.Append(QuoteCharacter + QuoteCharacter + Seperator);
                     if (item.ProductDetails != null && profile.ProductDetailsConsiderSeller0Days)
-                        sb.Append(AnschlagCharacter + MakeValueCsvFriendly(item.ProductDetails.ConsiderSeller0Days) + AnschlagCharacter + Seperator);
+                        sb.Append(QuoteCharacter + MakeValueCsvFriendly(item.ProductDetails.ConsiderSeller0Days) + QuoteCharacter + Seperator);
                     else if (profile.ProductDetailsConsiderSeller0Days)
-                        sb.Append(AnschlagCharacter + AnschlagCharacter + Seperator);
+                        sb.Append(QuoteCharacter + QuoteCharacter + Seperator);
                     if (item.ProductDetails != null && profile.ProductDetailsConsiderSeller3Days)
-                        sb.Append(AnschlagCharacter + MakeValueCsvFriendly(item.ProductDetails.ConsiderSeller3Days) + AnschlagCharacter + Seperator);
+                        sb.Append(QuoteCharacter + MakeValueCsvFriendly(item.ProductDetails.ConsiderSeller3Days) + QuoteCharacter + Seperator);
                     else if (profile.ProductDetailsConsiderSeller3Days)
-                        sb.Append(AnschlagCharacter + AnschlagCharacter + Seperator);
+                        sb.Append(QuoteCharacter + QuoteCharacter + Seperator);
                     if (item.ProductDetails != null && profile.ProductDetailsConsiderSeller8Days)
-                        sb.Append(AnschlagCharacter + MakeValueCsvFriendly(item.ProductDetails.ConsiderSeller8Days) + AnschlagCharacter + Seperator);
+                        sb.Append(QuoteCharacter + MakeValueCsvFriendly(item.ProductDetails.ConsiderSeller8Days) + QuoteCharacter + Seperator);
                     else if (profile.ProductDetailsConsiderSeller8Days)
-                        sb.Append(AnschlagCharacter + AnschlagCharacter + Seperator);
+                        sb.Append(QuoteCharacter + QuoteCharacter + Seperator);
                     if (item.ProductDetails != null && profile.ProductDetailsConsiderSeller14Days)
-                        sb.Append(AnschlagCharacter + MakeValueCsvFriendly(item.ProductDetails.ConsiderSeller14Days) + AnschlagCharacter + Seperator);
+                        sb.Append(QuoteCharacter + MakeValueCsvFriendly(item.ProductDetails.ConsiderSeller14Days) + QuoteCharacter + Seperator);
                     else if (profile.ProductDetailsConsiderSeller14Days)
-                        sb.Append(AnschlagCharacter + AnschlagCharacter + Seperator);
+                        sb.Append(QuoteCharacter + QuoteCharacter + Seperator);
                     if (item.ProductDetails != null && profile.ProductDetailsConsiderSeller98Percent)
-                        sb.Append(AnschlagCharacter + MakeValueCsvFriendly(item.ProductDetails.ConsiderSeller98Percent) + AnschlagCharacter + Seperator);
+                        sb.Append(QuoteCharacter + MakeValueCsvFriendly(item.ProductDetails.ConsiderSeller98Percent) + QuoteCharacter + Seperator);
                     else if (profile.ProductDetailsConsiderSeller98Percent)
-                        sb.Append(AnschlagCharacter + AnschlagCharacter + Seperator);
+                        sb.Append(QuoteCharacter + QuoteCharacter + Seperator);
                     if (item.ProductDetails != null && profile.ProductDetailsConsiderSeller95Percent)
-                        sb.Append(AnschlagCharacter + MakeValueCsvFriendly(item.ProductDetails.ConsiderSeller95Percent) + AnschlagCharacter + Seperator);
+                        sb.Append(QuoteCharacter + MakeValueCsvFriendly(item.ProductDetails.ConsiderSeller95Percent) + QuoteCharacter + Seperator);
                     else if (profile.ProductDetailsConsiderSeller95Percent)
-                        sb.Append(AnschlagCharacter + AnschlagCharacter + Seperator);
+                        sb.Append(QuoteCharacter + QuoteCharacter + Seperator);
                     if (item.ProductDetails != null && profile.ProductDetailsConsiderSeller90Percent)
-                        sb.Append(AnschlagCharacter + MakeValueCsvFriendly(item.ProductDetails.ConsiderSeller90Percent) + AnschlagCharacter + Seperator);
+                        sb.Append(QuoteCharacter + MakeValueCsvFriendly(item.ProductDetails.ConsiderSeller90Percent) + QuoteCharacter + Seperator);
                     else if (profile.ProductDetailsConsiderSeller90Percent)
-                        sb.Append(AnschlagCharacter + AnschlagCharacter + Seperator);
+                        sb.Append(QuoteCharacter + QuoteCharacter + Seperator);
                     if (item.ProductDetails != null && profile.ProductDetailsConsiderSeller80Percent)
-                        sb.Append(AnschlagCharacter + MakeValueCsvFriendly(item.ProductDetails.ConsiderSeller80Percent) + AnschlagCharacter + Seperator);
+                        sb.Append(QuoteCharacter + MakeValueCsvFriendly(item.ProductDetails.ConsiderSeller80Percent) + QuoteCharacter + Seperator);
                     else if (profile.ProductDetailsConsiderSeller80Percent)
-                        sb.Append(AnschlagCharacter + AnschlagCharacter + Seperator);
+                        sb.Append(QuoteCharacter + QuoteCharacter + Seperator);
                     if (item.ProductDetails != null && profile.ProductDetailsConsiderSeller70Percent)
-                        sb.Append(AnschlagCharacter + MakeValueCsvFriendly(item.ProductDetails.ConsiderSeller70Percent) + AnschlagCharacter + Seperator);
+                        sb.Append(QuoteCharacter + MakeValueCsvFriendly(item.ProductDetails.ConsiderSeller70Percent) + QuoteCharacter + Seperator);
                     else if (profile.ProductDetailsConsiderSeller70Percent)
-                        sb.Append(AnschlagCharacter + AnschlagCharacter + Seperator);
+                        sb.Append(QuoteCharacter + QuoteCharacter + Seperator);
                     if (item.ProductDetails != null && profile.ProductDetailsConsiderSeller69Percent)
-                        sb.Append(AnschlagCharacter + MakeValueCsvFriendly(item.ProductDetails.ConsiderSeller69Percent) + AnschlagCharacter + Seperator);
+                        sb.Append(QuoteCharacter + MakeValueCsvFriendly(item.ProductDetails.ConsiderSeller69Percent) + QuoteCharacter + Seperator);
                     else if (profile.ProductDetailsConsiderSeller69Percent)
-                        sb.Append(AnschlagCharacter + AnschlagCharacter + Seperator);
+                        sb.Append(QuoteCharacter + QuoteCharacter + Seperator);
                     if (item.ProductDetails != null && profile.ProductDetailsConsiderSellerJustLaunched)
-                        sb.Append(AnschlagCharacter + MakeValueCsvFriendly(item.ProductDetails.ConsiderSellerJustLaunched) + AnschlagCharacter + Seperator);
+                        sb.Append(QuoteCharacter + MakeValueCsvFriendly(item.ProductDetails.ConsiderSellerJustLaunched) + QuoteCharacter + Seperator);
                     else if (profile.ProductDetailsConsiderSellerJustLaunched)
-                        sb.Append(AnschlagCharacter + AnschlagCharacter + Seperator);
+                        sb.Append(QuoteCharacter + QuoteCharacter + Seperator);
                     if (item.ProductDetails != null && profile.ProductDetailsMaxPriceOnSoleSeller)
-                        sb.Append(AnschlagCharacter + MakeValueCsvFriendly(item.ProductDetails.MaxPriceOnSoleSeller) + AnschlagCharacter + Seperator);
+                        sb.Append(QuoteCharacter + MakeValueCsvFriendly(item.ProductDetails.MaxPriceOnSoleSeller) + QuoteCharacter + Seperator);
                     else if (profile.ProductDetailsMaxPriceOnSoleSeller)
-                        sb.Append(AnschlagCharacter + AnschlagCharacter + Seperator);
+                        sb.Append(QuoteCharacter + QuoteCharacter + Seperator);
                     if (item.ProductDetails != null && profile.ProductDetailsMinPriceOnSoleSeller)
-                        sb.Append(AnschlagCharacter + MakeValueCsvFriendly(item.ProductDetails.MinPriceOnSoleSeller) + AnschlagCharacter + Seperator);
+                        sb.Append(QuoteCharacter + MakeValueCsvFriendly(item.ProductDetails.MinPriceOnSoleSeller) + QuoteCharacter + Seperator);
                     else if (profile.ProductDetailsMinPriceOnSoleSeller)
-                        sb.Append(AnschlagCharacter + AnschlagCharacter + Seperator);
+                        sb.Append(QuoteCharacter + QuoteCharacter + Seperator);
                     if (item.ProductDetails != null && profile.ProductDetailsMiddlePriceOnSoleSeller)
-                        sb.Append(AnschlagCharacter + MakeValueCsvFriendly(item.ProductDetails.MiddlePriceOnSoleSeller) + AnschlagCharacter + Seperator);
+                        sb.Append(QuoteCharacter + MakeValueCsvFriendly(item.ProductDetails.MiddlePriceOnSoleSeller) + QuoteCharacter + Seperator);
                     else if (profile.ProductDetailsMiddlePriceOnSoleSeller)
-                        sb.Append(AnschlagCharacter + AnschlagCharacter + Seperator);
+                        sb.Append(QuoteCharacter + QuoteCharacter + Seperator);
                     if (item.ProductDetails != null && profile.ProductDetailsMiddlePrice)
-                        sb.Append(AnschlagCharacter + MakeValueCsvFriendly(item.ProductDetails.MiddlePrice) + AnschlagCharacter + Seperator);
+                        sb.Append(QuoteCharacter + MakeValueCsvFriendly(item.ProductDetails.MiddlePrice) + QuoteCharacter + Seperator);
                     else if (profile.ProductDetailsMiddlePrice)
-                        sb.Append(AnschlagCharacter + AnschlagCharacter + Seperator);
+                        sb.Append(QuoteCharacter + QuoteCharacter + Seperator);
                     // As in the header, this drops the separator that follows the last field and
                     // relies on a one-character separator.
                     sb.Remove(sb.Length - 1, 1);
@@ -612,7 +612,7 @@ namespace PriceParser.ImportExport
             if (value == null) return "";
             // The INullable cast is only reached after the first type test succeeds, because &&
             // short-circuits.
-            if (value is Nullable && ((INullable)value).IsNull) return "";
+            if (value is INullable && ((INullable)value).IsNull) return "";
 
             if (value is Collection<string>) return "";
             if (value is ProductDetail) return ""; 
@@ -634,7 +634,7 @@ namespace PriceParser.ImportExport
             // an inner quote is doubled, and an unquoted text that holds the separator, a quote or
             // a line break is quoted that way.
             string text = value.ToString();
-            if (AnschlagCharacter != "")
+            if (QuoteCharacter != "")
                 return text.Replace("\"", "\"\"");
             if (text.IndexOfAny((Seperator + "\"\r\n").ToCharArray()) >= 0)
                 return "\"" + text.Replace("\"", "\"\"") + "\"";

@@ -96,9 +96,7 @@ namespace PriceParser.ImportExport
                         // current culture.
                         if (prop.PropertyType.FullName == typeof(decimal).FullName || prop.PropertyType.FullName == typeof(double).FullName)
                         {
-                            var value = MakeValueCsvFriendly(prop.GetValue(item, null));
-
-                            Zeilen.Append(value).Append(";");
+                            Zeilen.Append(MakeValueCsvFriendly(prop.GetValue(item, null))).Append(";");
                         }
                         else
                         {

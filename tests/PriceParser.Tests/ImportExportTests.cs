@@ -172,7 +172,7 @@ public class ImportExportTests
     [Fact]
     public void ShortExportStartsWithTheCountLineThatTheDetailsImportSkips()
     {
-        string text = new CSVExport(TwoProducts()).Export2();
+        string text = new CSVExport(TwoProducts()).ExportTestformat();
         Assert.Equal(new[] { "Anzahl Produkte: 2", "SKU;ASIN;MyPrice;MyShipping;LowestPrice;LowestPriceShipping;NewPrice", "A-1;B001;12,50;0;11,00;2;10,99", "B-2;B002;6;0;0;0;5,00", "" }, Lines(text));
 
         var details = new CSVImport().ImportProductDetailsFromPP2(Write(text), ImportModeCSV.productdetails);

@@ -193,7 +193,7 @@ namespace PriceParser.ViewModels
 
                     if (mode == ExportModeCSV.StandardExtended)
                     {
-                        File.WriteAllText(fileName, productExport.Export2());
+                        File.WriteAllText(fileName, productExport.ExportTestformat());
                     }
 
                     // Copying NewPrice into MyPrice runs only after the file write has returned
