@@ -50,9 +50,9 @@ namespace PriceParser.DBSQLite
 
             // Makes the table mirror the given list: stored rows whose ID is missing from the list
             // are deleted, and the rest are updated.
-            var toDelete = db.Table<AutoProcessProject>().ToList();
+            var storedProjects = db.Table<AutoProcessProject>().ToList();
 
-            foreach (var item in toDelete)
+            foreach (var item in storedProjects)
             {
                 if (!projects.Any(x => x.ID == item.ID))
                 {
@@ -64,7 +64,7 @@ namespace PriceParser.DBSQLite
             {
                 // Checked against the snapshot taken before deletion, so an item whose ID was
                 // never stored is inserted, even with a nonzero ID.
-                if (toDelete.Any(x => x.ID == item.ID))
+                if (storedProjects.Any(x => x.ID == item.ID))
                 {
                     db.Update(item);
                 }
@@ -117,8 +117,7 @@ namespace PriceParser.DBSQLite
             {
                 using var db = new SQLiteConnection(Path, SQLiteOpenFlags.Create | SQLiteOpenFlags.ReadWrite | SQLiteOpenFlags.FullMutex, true);
                 db.CreateTable<AutoProcessSettings>();
-                var ret = db.Table<AutoProcessSettings>().FirstOrDefault();
-                return ret;
+                return db.Table<AutoProcessSettings>().FirstOrDefault();
             }
             catch (Exception)
             {

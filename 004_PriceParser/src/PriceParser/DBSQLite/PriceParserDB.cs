@@ -66,8 +66,7 @@ namespace PriceParser.DBSQLite
             // connection on the same file.
             if (p.ID == 0)
             {
-                int ret = db.Insert(p);
-                return ret;
+                return db.Insert(p);
             }
             else
             {
@@ -166,9 +165,7 @@ namespace PriceParser.DBSQLite
             db.CreateTable<Product>();
 
             // Creates the table first, so an empty file gives an empty collection.
-            ObservableCollection<Product> finalList = new ObservableCollection<Product>(db.Table<Product>().ToList());
-
-            return finalList;
+            return new ObservableCollection<Product>(db.Table<Product>().ToList());
         }
         #endregion Products
 
@@ -240,14 +237,14 @@ namespace PriceParser.DBSQLite
         public int InsertProjectSettings(ProjectSettings ps)
         {
             using var db = new SQLiteConnection(Path, SQLiteOpenFlags.Create | SQLiteOpenFlags.ReadWrite | SQLiteOpenFlags.FullMutex, true);
-            ObservableCollection<ProjectSettings> retorno = new ObservableCollection<ProjectSettings>();
+            ObservableCollection<ProjectSettings> projectsSettings = new ObservableCollection<ProjectSettings>();
             // Counts the rows only to decide between insert and update; the first save inserts and
             // every later one updates.
             foreach (var p in db.Table<ProjectSettings>())
             {
-                retorno.Add(p);
+                projectsSettings.Add(p);
             }
-            if (retorno.Count == 0)
+            if (projectsSettings.Count == 0)
             {
                 return db.Insert(ps);
             }
@@ -362,12 +359,12 @@ namespace PriceParser.DBSQLite
             using var db = new SQLiteConnection(Path, SQLiteOpenFlags.Create | SQLiteOpenFlags.ReadWrite | SQLiteOpenFlags.FullMutex, true);
 
             db.CreateTable<ExportToAmazonData>();
-            var products = new ObservableCollection<ExportToAmazonData>();
+            var exports = new ObservableCollection<ExportToAmazonData>();
             foreach (var p in db.Table<ExportToAmazonData>())
             {
-                products.Add(p);
+                exports.Add(p);
             }
-            return products;
+            return exports;
         }
         #endregion ExportsToAmazonData
     }
