@@ -46,7 +46,7 @@ public partial class MainWindow
             Logging.InitializeLog();
             Activate();
 
-            ViewModel = new MainWindowViewModel((DevExpress.Xpf.Grid.GridControl)GridProducts);
+            ViewModel = new MainWindowViewModel(GridProducts);
             ViewModel.CurrentDispatcher = Dispatcher;
             DataContext = ViewModel;
             // The base name must match the embedded resource name of the Strings file inside this
@@ -166,10 +166,10 @@ public partial class MainWindow
         // inside a LayoutPanel.
         if (((System.Windows.FrameworkElement)LayoutPanelProductDetails.Parent).GetType() == typeof(System.Windows.Controls.StackPanel))
         {
-            var stack = (System.Windows.Controls.StackPanel)((System.Windows.FrameworkElement)LayoutPanelProductDetails.Parent);
+            var stack = (System.Windows.Controls.StackPanel)LayoutPanelProductDetails.Parent;
             if (((System.Windows.FrameworkElement)stack.Parent).GetType() == typeof(DevExpress.Xpf.Docking.LayoutPanel))
             {
-                System.Windows.Size layoutsize = ((System.Windows.UIElement)((DevExpress.Xpf.Docking.LayoutPanel)((System.Windows.FrameworkElement)stack.Parent))).RenderSize;
+                System.Windows.Size layoutsize = ((DevExpress.Xpf.Docking.LayoutPanel)stack.Parent).RenderSize;
                 if (layoutsize.Width > layoutsize.Height)
                 {
                     LayoutPanelProductDetails.Orientation = System.Windows.Controls.Orientation.Horizontal;
@@ -426,7 +426,7 @@ public partial class MainWindow
         e.Handled = true;
     }
 
-    private void gridControl1_CustomUnboundColumnData(object sender,
+    private void GridProducts_CustomUnboundColumnData(object sender,
         DevExpress.Xpf.Grid.GridColumnDataEventArgs e)
     {
         if (e.IsGetData)
@@ -462,7 +462,7 @@ public partial class MainWindow
         LayoutGroup parent = ConnectionSettingsPanel.Parent;
         // The panel's TabIndex within its parent group serves as the tab position to select, so it
         // has to line up with the order of the tabs in the group.
-        int index = ((DevExpress.Xpf.Docking.BaseLayoutItem)parent.Items[ConnectionSettingsPanel.Name]).TabIndex;
+        int index = parent.Items[ConnectionSettingsPanel.Name].TabIndex;
 
         // This implements a three-way toggle. A hidden or collapsed panel is shown and selected; a
         // visible panel that is already the selected tab is collapsed; and a visible panel that
@@ -502,7 +502,7 @@ public partial class MainWindow
     private void LicensePanel_ItemClick(object sender, ItemClickEventArgs e)
     {
         LayoutGroup parent = LicensePanel.Parent;
-        int index = ((DevExpress.Xpf.Docking.BaseLayoutItem)parent.Items[LicensePanel.Name]).TabIndex;
+        int index = parent.Items[LicensePanel.Name].TabIndex;
 
         if (LicensePanel.Visibility == System.Windows.Visibility.Hidden)
         {
@@ -539,7 +539,7 @@ public partial class MainWindow
     private void ShowLogFile_ItemClick(object sender, ItemClickEventArgs e)
     {
         LayoutGroup parent = ErrorLogPanel.Parent;
-        int index = ((DevExpress.Xpf.Docking.BaseLayoutItem)parent.Items[ErrorLogPanel.Name]).TabIndex;
+        int index = parent.Items[ErrorLogPanel.Name].TabIndex;
 
         if (ErrorLogPanel.Visibility == System.Windows.Visibility.Hidden)
         {
@@ -579,7 +579,7 @@ public partial class MainWindow
     private void ShowProductDetails_ItemClick(object sender, ItemClickEventArgs e)
     {
         LayoutGroup parent = ProductDetailsPanel.Parent;
-        int index = ((DevExpress.Xpf.Docking.BaseLayoutItem)parent.Items[ProductDetailsPanel.Name]).TabIndex;
+        int index = parent.Items[ProductDetailsPanel.Name].TabIndex;
 
         if (ProductDetailsPanel.Visibility == System.Windows.Visibility.Hidden)
         {
@@ -621,7 +621,7 @@ public partial class MainWindow
     private void ShowExportsToAmazon_ItemClick(object sender, ItemClickEventArgs e)
     {
         LayoutGroup parent = ExportsToAmazonPanel.Parent;
-        int index = ((DevExpress.Xpf.Docking.BaseLayoutItem)parent.Items[ExportsToAmazonPanel.Name]).TabIndex;
+        int index = parent.Items[ExportsToAmazonPanel.Name].TabIndex;
 
         if (ExportsToAmazonPanel.Visibility == System.Windows.Visibility.Hidden)
         {
@@ -664,7 +664,7 @@ public partial class MainWindow
     private void ShowExportsToAmazonAll_ItemClick(object sender, ItemClickEventArgs e)
     {
         LayoutGroup parent = ExportsToAmazonPanel.Parent;
-        int index = ((DevExpress.Xpf.Docking.BaseLayoutItem)parent.Items[ExportsToAmazonPanel.Name]).TabIndex;
+        int index = parent.Items[ExportsToAmazonPanel.Name].TabIndex;
 
         if (ExportsToAmazonPanel.Visibility == System.Windows.Visibility.Hidden)
         {
@@ -734,13 +734,13 @@ public partial class MainWindow
 
     private void ButtonInfo_Click(object sender, System.Windows.RoutedEventArgs e)
     {
-        System.Windows.Forms.FolderBrowserDialog openFileDialog1 = new System.Windows.Forms.FolderBrowserDialog();
-        if (openFileDialog1.ShowDialog() == System.Windows.Forms.DialogResult.OK)
+        System.Windows.Forms.FolderBrowserDialog folderBrowserDialog = new System.Windows.Forms.FolderBrowserDialog();
+        if (folderBrowserDialog.ShowDialog() == System.Windows.Forms.DialogResult.OK)
         {
             // Column 6 of the projects grid receives the chosen folder path. The value is posted
             // and the editor closed so the edit is committed to the bound item before the row is
             // refreshed.
-            GridProjects.SetFocusedRowCellValue(GridProjects.Columns[6], openFileDialog1.SelectedPath);
+            GridProjects.SetFocusedRowCellValue(GridProjects.Columns[6], folderBrowserDialog.SelectedPath);
             GridProjects.View.PostEditor();
             GridProjects.View.CloseEditor();
             GridProjects.RefreshRow(GridProjects.View.FocusedRowHandle);
@@ -755,7 +755,7 @@ public partial class MainWindow
     private void ShowSettingsProcessPane()
     {
         LayoutGroup parent = AutoProzessPanel.Parent;
-        int index = ((DevExpress.Xpf.Docking.BaseLayoutItem)parent.Items[AutoProzessPanel.Name]).TabIndex;
+        int index = parent.Items[AutoProzessPanel.Name].TabIndex;
 
         if (AutoProzessPanel.Visibility == System.Windows.Visibility.Hidden)
         {
@@ -964,7 +964,6 @@ public partial class MainWindow
 
     private void GridProjects_SelectedItemChanged(object sender, SelectedItemChangedEventArgs e)
     {
-        object resultItem = GridProjects.SelectedItems;
     }
 
     private void SaveConnectionSettings_Click(object sender, System.Windows.RoutedEventArgs e)
@@ -981,8 +980,7 @@ public partial class MainWindow
     {
         // The count of rows visible after filtering is passed to the view model so that it can
         // update its totals.
-        int rowCount = GridProducts.VisibleRowCount;
-        ViewModel.FilterChanged(rowCount);
+        ViewModel.FilterChanged(GridProducts.VisibleRowCount);
     }
 
     private void UseGlobalSettingsCheckBox_Checked(object sender, RoutedEventArgs e)

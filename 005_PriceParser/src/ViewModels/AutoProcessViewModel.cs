@@ -265,12 +265,11 @@ namespace PriceParser.ViewModels
 
                                 Console.WriteLine("Autoprozess-Start: " + DateTime.Now.ToString());
                                 List<ResultPlausibilityCheck> ResultsPC = PausibilityCheck.CheckMinMaxMiddlePrice(Products.ToList());
-                                var resultsPC = new ObservableCollection<ResultPlausibilityCheck>(ResultsPC);
-                                int countPC = ResultsPC.FindAll(r => r.Typ == ResultTypsPlausibilityCheck.Fehler).Count;
+                                int countPC = ResultsPC.FindAll(r => r.Typ == ResultTypsPlausibilityCheck.Error).Count;
                                 string strPC = "";
                                 foreach (var erg in ResultsPC)
                                 {
-                                    if (erg.Typ == ResultTypsPlausibilityCheck.Fehler)
+                                    if (erg.Typ == ResultTypsPlausibilityCheck.Error)
                                     {
                                         strPC = strPC + erg.Asin + ";" + erg.Sku + ";" + erg.Comment + "\n";
                                     }
@@ -478,7 +477,6 @@ namespace PriceParser.ViewModels
                         }
                         Thread.Sleep(1000);
                         start = DateTime.Now - startTransition;
-                        TimeSpan end = wait - start;
 
                         if (CancellationToken.IsCancellationRequested)
                         {
@@ -792,7 +790,7 @@ namespace PriceParser.ViewModels
                         ProductDetail pd;
                         if (prod.ProductDetails != null)
                         {
-                            pd = (ProductDetail)prod.ProductDetails;
+                            pd = prod.ProductDetails;
                             pd.MinPrice = MinPrice;
                             pd.MaxPrice = MaxPrice;
                             pd.MiddlePrice = MiddlePrice;
@@ -866,7 +864,7 @@ namespace PriceParser.ViewModels
 
                             if (firstProduct.ProductDetails != null)
                             {
-                                pd = (ProductDetail)firstProduct.ProductDetails;
+                                pd = firstProduct.ProductDetails;
                                 pd.MinPrice = MinPrice;
                                 pd.MaxPrice = MaxPrice;
                                 pd.MiddlePrice = MiddlePrice;
@@ -1009,7 +1007,7 @@ namespace PriceParser.ViewModels
             {
                 if (OpenedProjectSettings != null && OpenedProjectSettings.Marketplace >= 1)
                 {
-                    string Marketplace = UseFullMethods.GetMarketplaceID(OpenedProjectSettings.Marketplace);
+                    string marketplaceID = UseFullMethods.GetMarketplaceID(OpenedProjectSettings.Marketplace);
                     StringBuilder sb = new StringBuilder();
                     sb.Append("sku\tprice\n");
                     int Quantity;
@@ -1022,17 +1020,17 @@ namespace PriceParser.ViewModels
                         }
                     }
 
-                    Quantity = CreateExportStringForAmazon(Marketplace, sb);
+                    Quantity = CreateExportStringForAmazon(marketplaceID, sb);
 
                     if (Quantity > 0)
                     {
                         AmazonService.ExportToAmazon(amazonConnection, OpenedProjectSettings, OpenedProjectSettings.TraderID, "", Products);
                         PriceParserDB db = new PriceParserDB(OpenedProject.ProjectPath);
                         byte[] Zip = UseFullMethods.Compress(UseFullMethods.StringToByteArray(sb.ToString()));
-                        exportID = db.InsertExportToAmazonData(Zip, DateTime.Now, OpenedProjectSettings.TraderID, Marketplace, "", 1);
+                        exportID = db.InsertExportToAmazonData(Zip, DateTime.Now, OpenedProjectSettings.TraderID, marketplaceID, "", 1);
 
                         Thread.Sleep(5000);
-                        UpdateMyPriceAfterExportToAmazon(Marketplace);
+                        UpdateMyPriceAfterExportToAmazon(marketplaceID);
 
                         if (backgroundWorkerAutoProcess != null && !AutoProcessOn)
                         {
@@ -1086,7 +1084,7 @@ namespace PriceParser.ViewModels
             }
         }
 
-        private int CreateExportStringForAmazon(string Marketplace, StringBuilder sb)
+        private int CreateExportStringForAmazon(string marketplaceID, StringBuilder sb)
         {
             int Quantity = 0;
 
@@ -1100,7 +1098,7 @@ namespace PriceParser.ViewModels
                         p.Verkaeufer != "" && p.Verkaeufer != null && p.Verkaeufer.Trim() != StringResources.NoSellerName)
                     {
                         string NeuerPreis = "";
-                        if (Marketplace == Marketplaces.MarketplaceEngland || Marketplace == Marketplaces.MarketplaceUSA)
+                        if (marketplaceID == Marketplaces.MarketplaceEngland || marketplaceID == Marketplaces.MarketplaceUSA)
                         {
                             NeuerPreis = p.NewPrice.ToString("F", CultureInfo.CreateSpecificCulture("en-GB"));
                         }
@@ -1140,7 +1138,7 @@ namespace PriceParser.ViewModels
                             else
                             {
                                 string PreisExport = "";
-                                if (Marketplace == Marketplaces.MarketplaceEngland || Marketplace == Marketplaces.MarketplaceUSA)
+                                if (marketplaceID == Marketplaces.MarketplaceEngland || marketplaceID == Marketplaces.MarketplaceUSA)
                                 {
                                     PreisExport = p.MyPrice.ToString("F", CultureInfo.CreateSpecificCulture("en-GB"));
                                 }
@@ -1159,7 +1157,7 @@ namespace PriceParser.ViewModels
             return Quantity;
         }
 
-        private void UpdateMyPriceAfterExportToAmazon(string Marketplace)
+        private void UpdateMyPriceAfterExportToAmazon(string marketplaceID)
         {
             ObservableCollection<Product> updateSynchronizedProducts = new ObservableCollection<Product>();
 
@@ -1173,7 +1171,7 @@ namespace PriceParser.ViewModels
                         p.Verkaeufer != "" && p.Verkaeufer != null && p.Verkaeufer.Trim() != StringResources.NoSellerName)
                     {
                         string PreisNeu = "";
-                        if (Marketplace == Marketplaces.MarketplaceEngland || Marketplace == Marketplaces.MarketplaceUSA)
+                        if (marketplaceID == Marketplaces.MarketplaceEngland || marketplaceID == Marketplaces.MarketplaceUSA)
                         {
                             PreisNeu = p.NewPrice.ToString("F", CultureInfo.CreateSpecificCulture("en-GB"));
                         }
@@ -1377,8 +1375,7 @@ namespace PriceParser.ViewModels
 
         private void OnPropertyChanged(string propertyName)
         {
-            var h = PropertyChanged;
-            h?.Invoke(this, new PropertyChangedEventArgs(propertyName));
+            PropertyChanged?.Invoke(this, new PropertyChangedEventArgs(propertyName));
         }
     }
 }

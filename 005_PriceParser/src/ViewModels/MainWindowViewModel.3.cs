@@ -85,7 +85,7 @@ namespace PriceParser.ViewModels
         public double MaxValueProgressBar { get; set; }
         public double StepProgressBar { get; set; }
         public string ProcentProgressBar { get; set; }
-        public AutoProcessView apv { get; set; }
+        public AutoProcessView AutoProcessWindow { get; set; }
         public GridControl GridProducts { get; set; }
         public bool ShowAutoProcessIsEnabled { get; set; }
         /// <summary>

@@ -517,16 +517,16 @@ namespace PriceParser.ViewModels
 
                 if (products != null)
                 {
-                    PriceParserDB dB = new PriceParserDB(OpenedProject.ProjectPath);
-                    dB.InsertMarketplace(new Marketplace() { ID = SelectedMarketPlace });
+                    PriceParserDB db = new PriceParserDB(OpenedProject.ProjectPath);
+                    db.InsertMarketplace(new Marketplace() { ID = SelectedMarketPlace });
 
                     // An empty project gets a bulk insert. Otherwise the new data is merged into
                     // the existing products and the list, together with its details, is reloaded
                     // from the database.
                     if (Products == null || Products.Count() == 0)
                     {
-                        dB.InsertAllProducts(products);
-                        Products = dB.GetProducts();
+                        db.InsertAllProducts(products);
+                        Products = db.GetProducts();
                         OnPropertyChanged(nameof(Products));
 
                         CurrentDispatcher.Invoke(new Action(() =>
@@ -542,8 +542,8 @@ namespace PriceParser.ViewModels
                         }
 
                         ModelHelper.SyncNewProductsWithExistingProducts(products, Products, importAmazonMode, OpenedProject.ProjectPath, ImportTyp.AmazonImport);
-                        Products = dB.GetProducts();
-                        ProductDetails = dB.GetProductsDetails();
+                        Products = db.GetProducts();
+                        ProductDetails = db.GetProductsDetails();
                         ModelHelper.AssignDetailsToProduct(Products, ProductDetails);
 
                         OnPropertyChanged(nameof(Products));
@@ -635,8 +635,7 @@ namespace PriceParser.ViewModels
         {
             try
             {
-                var count = ExportDataToAmazon("");
-                e.Result = count;
+                e.Result = ExportDataToAmazon("");
             }
             catch (Exception exc)
             {
@@ -693,11 +692,11 @@ namespace PriceParser.ViewModels
                         backgroundWorkerExportAmazon.ReportProgress(0, new SetWaitScreen { ProgressBar = 90, MessageBottom = rmloc.GetString("ExportAmazon_Processing", LocalizeDictionary.Instance.Culture) });
                     }
 
-                    PriceParserDB dB = new PriceParserDB(OpenedProject.ProjectPath);
+                    PriceParserDB db = new PriceParserDB(OpenedProject.ProjectPath);
                     // The history entry stores the export text compressed. The CSV export of past
                     // exports reads it back in this same form.
                     byte[] data = PriceParser.Helpers.UseFullMethods.Compress(PriceParser.Helpers.UseFullMethods.StringToByteArray(sb.ToString()));
-                    dB.InsertExportToAmazonData(data, DateTime.Now, OpenedProjectSettings.TraderID, marketplaceID, "", 1);
+                    db.InsertExportToAmazonData(data, DateTime.Now, OpenedProjectSettings.TraderID, marketplaceID, "", 1);
 
                     // The fixed five-second pause runs between the upload and the price update, so
                     // the export worker always blocks for at least this long once anything was

@@ -38,7 +38,7 @@ namespace PriceParser.ViewModels
         /// Writes one "SKU&lt;TAB&gt;price" line per exported row into sb and returns the number of
         /// lines counted. exportProducts gets a Product for every row that passed the filters.
         /// </summary>
-        private int CreateExportStringForAmazon(string Marketplace, StringBuilder sb, out List<Product> exportProducts)
+        private int CreateExportStringForAmazon(string marketplaceID, StringBuilder sb, out List<Product> exportProducts)
         {
             int count = 0;
             exportProducts = new List<Product>();
@@ -60,7 +60,7 @@ namespace PriceParser.ViewModels
                         // England and USA prices are formatted with en-GB, so a decimal point is
                         // used; every other marketplace uses de-DE with a decimal comma. With "F",
                         // a NewPrice of 12.5 becomes "12.50" for en-GB and "12,50" for de-DE.
-                        if ((Marketplace == Marketplaces.MarketplaceEngland || Marketplace == Marketplaces.MarketplaceUSA))
+                        if ((marketplaceID == Marketplaces.MarketplaceEngland || marketplaceID == Marketplaces.MarketplaceUSA))
                         {
                             newPrice = item.NewPrice.ToString("F", CultureInfo.CreateSpecificCulture("en-GB"));
                         }
@@ -92,7 +92,7 @@ namespace PriceParser.ViewModels
                             else
                             {
                                 product.NewPrice = item.MyPrice;
-                                sb.Append(item.cSellerSKU + "\t" + item.MyPrice.ToString("F", CultureInfo.CreateSpecificCulture(Marketplace == Marketplaces.MarketplaceEngland || Marketplace == Marketplaces.MarketplaceUSA ? "en-GB" : "de-DE")) + Environment.NewLine);
+                                sb.Append(item.cSellerSKU + "\t" + item.MyPrice.ToString("F", CultureInfo.CreateSpecificCulture(marketplaceID == Marketplaces.MarketplaceEngland || marketplaceID == Marketplaces.MarketplaceUSA ? "en-GB" : "de-DE")) + Environment.NewLine);
                             }
                             count++;
                         }
@@ -107,7 +107,7 @@ namespace PriceParser.ViewModels
                             {
                                 string myPrice = "";
                                 // As the NewPrice formatting above, England and the USA get en-GB.
-                                if (Marketplace == Marketplaces.MarketplaceEngland || Marketplace == Marketplaces.MarketplaceUSA)
+                                if (marketplaceID == Marketplaces.MarketplaceEngland || marketplaceID == Marketplaces.MarketplaceUSA)
                                 {
                                     myPrice = item.MyPrice.ToString("F", CultureInfo.CreateSpecificCulture("en-GB"));
                                 }
@@ -136,7 +136,7 @@ namespace PriceParser.ViewModels
         /// the export, and only where NewPrice is not 0. This keeps a zero price from overwriting
         /// the stored own price.
         /// </summary>
-        private void UpdateMyPriceAfterExportToAmazon(string Marketplace)
+        private void UpdateMyPriceAfterExportToAmazon(string marketplaceID)
         {
             ObservableCollection<Product> exportedProducts = new ObservableCollection<Product>();
             foreach (var item in Products)
@@ -149,7 +149,7 @@ namespace PriceParser.ViewModels
                     {
                         // newPrice is computed but not used in this method.
                         string newPrice = "";
-                        if (Marketplace == Marketplaces.MarketplaceEngland)
+                        if (marketplaceID == Marketplaces.MarketplaceEngland)
                         {
                             newPrice = item.NewPrice.ToString("F", CultureInfo.CreateSpecificCulture("en-GB"));
                         }
@@ -195,15 +195,15 @@ namespace PriceParser.ViewModels
         {
             try
             {
-                if (apv != null && !apv.IsClosed)
+                if (AutoProcessWindow != null && !AutoProcessWindow.IsClosed)
                 {
-                    apv.Activate();
+                    AutoProcessWindow.Activate();
                 }
                 else
                 {
-                    apv = new AutoProcessView(AmazonConnection);
-                    apv.WindowStartupLocation = WindowStartupLocation.CenterOwner;
-                    apv.Show();
+                    AutoProcessWindow = new AutoProcessView(AmazonConnection);
+                    AutoProcessWindow.WindowStartupLocation = WindowStartupLocation.CenterOwner;
+                    AutoProcessWindow.Show();
                 }
 
             }
@@ -611,7 +611,7 @@ namespace PriceParser.ViewModels
                     SelectionChangedTaskDetailsCounter++;
                     SelectionChangedTaskCompetitorsCounter++;
                     SelectionChangedTaskNameCounter++;
-                    SelectionChangedTaskDetails = System.Threading.Tasks.Task.Factory.StartNew((state) => { int myCounterCopy = (int)state; DisplayProductDetails(SelectedProduct, myCounterCopy); }, SelectionChangedTaskDetailsCounter);
+                    SelectionChangedTaskDetails = System.Threading.Tasks.Task.Factory.StartNew((state) => { DisplayProductDetails(SelectedProduct, (int)state); }, SelectionChangedTaskDetailsCounter);
                 }
             }
             catch (Exception ex)

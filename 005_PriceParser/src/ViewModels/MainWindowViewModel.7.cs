@@ -40,11 +40,11 @@ namespace PriceParser.ViewModels
         /// </summary>
         public void DeleteRowsFromProductsGrid(ObservableCollection<Product> ProductsToDelete)
         {
-            PriceParserDB PriceParserDB;
+            PriceParserDB db;
             //confirm row delete
             if (MessageBox.Show(string.Format(rmloc.GetString("DeleteEntries_Confirm", LocalizeDictionary.Instance.Culture), ProductsToDelete.Count), rmloc.GetString("DeleteEntries_Title", LocalizeDictionary.Instance.Culture), MessageBoxButton.YesNo, MessageBoxImage.Question) == MessageBoxResult.Yes)
             {
-                PriceParserDB = new PriceParserDB(OpenedProject.ProjectPath);
+                db = new PriceParserDB(OpenedProject.ProjectPath);
                 #region Delete rows
                 //show please wait screen
                 pleaseWaitScreen = new PleaseWaitScreen();
@@ -242,7 +242,7 @@ namespace PriceParser.ViewModels
         /// </summary>
         public void LoadExportsToAmazonDataList(bool allProjects)
         {
-            PriceParserDB PriceParserDB;
+            PriceParserDB db;
             if (allProjects)
             {
                 ExportsToAmazonDataList = new ObservableCollection<ExportToAmazonData>();
@@ -252,8 +252,8 @@ namespace PriceParser.ViewModels
                     {
                         // Each project gets its own database handle. A project whose database
                         // fails is logged and skipped, so the remaining projects still load.
-                        PriceParserDB = new PriceParserDB(project.ProjectPath);
-                        ObservableCollection<ExportToAmazonData> exportToAmazonDataListTemp = PriceParserDB.GetExportsToAmazonData();      
+                        db = new PriceParserDB(project.ProjectPath);
+                        ObservableCollection<ExportToAmazonData> exportToAmazonDataListTemp = db.GetExportsToAmazonData();      
                         // Concat builds a new collection for each project instead of adding to the
                         // existing one, so the bound grid is notified on the next line.
                         ExportsToAmazonDataList = new ObservableCollection<ExportToAmazonData>(ExportsToAmazonDataList.Concat(exportToAmazonDataListTemp));
@@ -267,8 +267,8 @@ namespace PriceParser.ViewModels
             }
             else
             {
-                PriceParserDB = new PriceParserDB(OpenedProjectPath);
-                ExportsToAmazonDataList = PriceParserDB.GetExportsToAmazonData();
+                db = new PriceParserDB(OpenedProjectPath);
+                ExportsToAmazonDataList = db.GetExportsToAmazonData();
                 this.OnPropertyChanged(x => x.ExportsToAmazonDataList);
             }
         }
@@ -331,8 +331,7 @@ namespace PriceParser.ViewModels
                         // The DevExpress grid serializes its layout into the stream, and the
                         // resulting bytes are stored in the settings as LayoutString.
                         GridProducts.SaveLayoutToStream(memoryStream);
-                        byte[] layoutData = memoryStream.ToArray();
-                        OpenedProjectSettings.LayoutString = layoutData;
+                        OpenedProjectSettings.LayoutString = memoryStream.ToArray();
                     }), DispatcherPriority.Send);
 
                     SaveColumnIndex();
@@ -345,8 +344,8 @@ namespace PriceParser.ViewModels
                 }
                 // Outside the try block, so the settings are written even when the connection,
                 // layout or column steps above failed and were logged.
-                PriceParserDB PriceParserDB = new PriceParserDB(OpenedProjectPath);
-                PriceParserDB.InsertProjectSettings(OpenedProjectSettings);
+                PriceParserDB db = new PriceParserDB(OpenedProjectPath);
+                db.InsertProjectSettings(OpenedProjectSettings);
             }
         }
         /// <summary>
@@ -448,16 +447,16 @@ namespace PriceParser.ViewModels
 
                     // An empty string from the validation means the input is valid. Any other text
                     // is the list of problems shown to the user.
-                    string CheckInputProductDetails = CheckInputOfProductDetails();
-                    if(CheckInputProductDetails == "")
+                    string inputErrors = CheckInputOfProductDetails();
+                    if(inputErrors == "")
                     {
-                        PriceParserDB PriceParserDB = new PriceParserDB(OpenedProjectPath);
+                        PriceParserDB db = new PriceParserDB(OpenedProjectPath);
                         // The details are keyed by the selected product's seller SKU before they
                         // are inserted. Details with ID 0 are new: they get the inserted ID and are
                         // linked to the product; stored ones are only updated.
                         SelectedProductdetails.SKU = SelectedProducts[0].cSellerSKU;
                         bool newDetails = SelectedProductdetails.ID == 0;
-                        int lastId = PriceParserDB.InsertProductDetails(SelectedProductdetails);
+                        int lastId = db.InsertProductDetails(SelectedProductdetails);
                         if (newDetails)
                         {
                             SelectedProductdetails.ID = lastId;
@@ -468,7 +467,7 @@ namespace PriceParser.ViewModels
                     }
                     else
                     {
-                        MessageBox.Show(CheckInputProductDetails, "Achtung", MessageBoxButton.OK, MessageBoxImage.Error);
+                        MessageBox.Show(inputErrors, "Achtung", MessageBoxButton.OK, MessageBoxImage.Error);
                     }
                 }
             }
@@ -551,11 +550,11 @@ namespace PriceParser.ViewModels
         {
             // MinMaxDialog is modal. Only OK, when ShowDialog returns true, starts the background
             // update, and the entered values travel to the worker inside MinMaxEventArgs.
-            MinMaxDialog MinMaxDialog = new MinMaxDialog();
-            MinMaxDialog.Owner = Application.Current.MainWindow;
-            if (MinMaxDialog.ShowDialog() == true)
+            MinMaxDialog minMaxDialog = new MinMaxDialog();
+            minMaxDialog.Owner = Application.Current.MainWindow;
+            if (minMaxDialog.ShowDialog() == true)
             {
-                MinMaxEventArgs minMaxEventArgs = new MinMaxEventArgs(MinMaxDialog.viewModel.Min, MinMaxDialog.viewModel.Max, MinMaxDialog.viewModel.SelectedMinType, MinMaxDialog.viewModel.SelectedMaxType, DetailsForProduct);
+                MinMaxEventArgs minMaxEventArgs = new MinMaxEventArgs(minMaxDialog.viewModel.Min, minMaxDialog.viewModel.Max, minMaxDialog.viewModel.SelectedMinType, minMaxDialog.viewModel.SelectedMaxType, DetailsForProduct);
                 //show please wait screen
                 pleaseWaitScreen = new PleaseWaitScreen();
                 pleaseWaitScreen.Owner = Application.Current.MainWindow;
@@ -580,7 +579,7 @@ namespace PriceParser.ViewModels
         {
             // Runs on the worker thread. Products are first copied into a local collection, so the
             // loop below works on that copy rather than on the caller's collection.
-            PriceParserDB PriceParserDB = new PriceParserDB(OpenedProjectPath);
+            PriceParserDB db = new PriceParserDB(OpenedProjectPath);
             MinMaxEventArgs minMaxEventArgs = (MinMaxEventArgs)e.Argument;
             ObservableCollection<Product> DetailsForProducts = new ObservableCollection<Product>();
 
@@ -635,7 +634,7 @@ namespace PriceParser.ViewModels
                     {
                         product.ProductDetails.MinPrice = Min;
                         product.ProductDetails.MaxPrice = Max;
-                        PriceParserDB.UpdateProductDetails(product.ProductDetails);
+                        db.UpdateProductDetails(product.ProductDetails);
                     }
                     else
                     {
@@ -643,7 +642,7 @@ namespace PriceParser.ViewModels
                         ProductDetail productDetail = new ProductDetail(product.Asin, product.cSellerSKU, Min, Max, 0, 0);
                         product.ProductDetails = productDetail;
                         product.HasProductDetails = true;
-                        int lastInsertedId = PriceParserDB.InsertProductDetails(productDetail);
+                        int lastInsertedId = db.InsertProductDetails(productDetail);
                         if (productDetail.ID == 0)
                         {
                             productDetail.ID = lastInsertedId;
@@ -681,7 +680,7 @@ namespace PriceParser.ViewModels
             // ProductDeletedEvent.
             try
             {
-                PriceParserDB PriceParserDB = new PriceParserDB(OpenedProject.ProjectPath);
+                PriceParserDB db = new PriceParserDB(OpenedProject.ProjectPath);
                 ObservableCollection<Product> ProductsToDelete = (ObservableCollection<Product>)e.Argument;
                 for (int x = 0; x < ProductsToDelete.Count; x++)
                 {
@@ -691,7 +690,7 @@ namespace PriceParser.ViewModels
                         // the loop.
                         if (ProductsToDelete[x] != null)
                         {
-                            PriceParserDB.DeleteProduct(ProductsToDelete[x]);
+                            db.DeleteProduct(ProductsToDelete[x]);
                             // Updates the wait text only every 100th index, to limit cross-thread
                             // calls. For 250 products it shows 0, 100 and 200 of 250.
                             if (x % 100 == 0)
@@ -708,7 +707,7 @@ namespace PriceParser.ViewModels
 
                 // The list is reloaded from the database instead of removing items in memory, and
                 // details are then reattached to the fresh product objects.
-                Products = PriceParserDB.GetProducts();
+                Products = db.GetProducts();
                 ModelHelper.AssignDetailsToProduct(Products, ProductDetails);
                 
                 this.OnPropertyChanged(x => x.Products);

@@ -185,7 +185,7 @@ namespace PriceParser.ViewModels
             {
                 // Version ermitteln
                 var version = Assembly.GetExecutingAssembly().GetName().Version;
-                string softwareVersion = version.Major.ToString();
+                string priceParserReleaseNummerMajor = version.Major.ToString();
                 String priceParserReleaseNummerMinor = version.Minor.ToString();
                 String priceParserReleaseNummerBuild = version.Build.ToString();
                 String priceParserReleaseNummerRevision = version.Revision.ToString();
@@ -198,17 +198,17 @@ namespace PriceParser.ViewModels
                     priceParserReleaseNummerBuild = "0" + priceParserReleaseNummerBuild;
                 }
 
-                String version2 = softwareVersion + "." + priceParserReleaseNummerMinor + "." + priceParserReleaseNummerBuild + "." + priceParserReleaseNummerRevision;
+                String currentVersion = priceParserReleaseNummerMajor + "." + priceParserReleaseNummerMinor + "." + priceParserReleaseNummerBuild + "." + priceParserReleaseNummerRevision;
                 //  Informieren ob überhaupt eine neuere Version vorhanden ist.
                 bool isVersionMustUpdate = false;
-                bool isNewVersionAviable = false;
+                bool isNewVersionAvailable = false;
 
                 //  Wenn eine neuere Version Verfügbar ist, dann Hinweis geben, dass eine neue Version vorhanden ist
                 foreach (Release release in ListReleases)
                 {
-                    if (VersionHelper.IsNewerVersion(release.releaseNumber, version2))
+                    if (VersionHelper.IsNewerVersion(release.releaseNumber, currentVersion))
                     {
-                        isNewVersionAviable = true;
+                        isNewVersionAvailable = true;
                         //  Prüfen ob es ein Update ist, welches notwendig ist.
                         if (release.upgradeNecessary)
                         {
@@ -218,7 +218,7 @@ namespace PriceParser.ViewModels
                         }
                     }
                 }
-                if (isNewVersionAviable)
+                if (isNewVersionAvailable)
                 {
                     MessageBoxResult result;
                     if (isVersionMustUpdate)
@@ -291,7 +291,7 @@ namespace PriceParser.ViewModels
                 // the user declines the sync.
                 List<ResultPlausibilityCheck> results = PausibilityCheck.CheckMinMaxMiddlePrice(Products.ToList());
                 PausibilityResults = new ObservableCollection<ResultPlausibilityCheck>(results);
-                int countWarnings = results.FindAll(r => r.Typ == ResultTypsPlausibilityCheck.warning).Count();
+                int countWarnings = results.FindAll(r => r.Typ == ResultTypsPlausibilityCheck.Warning).Count();
                 //Wenn Warnungen existieren
                 if (countWarnings > 0)
                 {
@@ -303,17 +303,17 @@ namespace PriceParser.ViewModels
                     else
                     {
                         //Warnungen Loggen
-                        string logWarinigs = "";
+                        string logWarnings = "";
                         // Each warning becomes one line "Asin;Sku;Comment" so the log records
                         // which products were synced despite it.
                         foreach (ResultPlausibilityCheck result in results)
                         {
-                            if (result.Typ == ResultTypsPlausibilityCheck.warning)
+                            if (result.Typ == ResultTypsPlausibilityCheck.Warning)
                             {
-                                logWarinigs += result.Asin + ";" + result.Sku + ";" + result.Comment + "\n";
+                                logWarnings += result.Asin + ";" + result.Sku + ";" + result.Comment + "\n";
                             }
                         }
-                        Helpers.Logging.WriteLog(null, 1, OpenedProjectPath, "Trotz Fehler im Plausibilitätscheck wurden Daten mit Amazon abgeglichen und neue Preise berechnet", logWarinigs);
+                        Helpers.Logging.WriteLog(null, 1, OpenedProjectPath, "Trotz Fehler im Plausibilitätscheck wurden Daten mit Amazon abgeglichen und neue Preise berechnet", logWarnings);
                     }
                 }
 

@@ -95,7 +95,7 @@ namespace PriceParser.Views
             }
         }
 
-        private void gridControl1_CustomUnboundColumnData(object sender, DevExpress.Xpf.Grid.GridColumnDataEventArgs e)
+        private void GridProducts_CustomUnboundColumnData(object sender, DevExpress.Xpf.Grid.GridColumnDataEventArgs e)
         {
             if (e.IsGetData)
                 e.Value = e.ListSourceRowIndex + 1;

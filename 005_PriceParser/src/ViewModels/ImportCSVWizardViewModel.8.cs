@@ -1,9 +1,0 @@
-using System.ComponentModel;
-
-namespace PriceParser.ViewModels
-{
-    public partial class ImportCSVWizardViewModel : INotifyPropertyChanged
-    {
-
-    }
-}
