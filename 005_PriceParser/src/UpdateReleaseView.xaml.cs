@@ -190,8 +190,8 @@ namespace PriceParser
         private void DownloadProgressCallback(object? sender, DownloadProgressChangedEventArgs e)
         {
             ProgressPercentage.Content = e.ProgressPercentage.ToString() + "%";
-            double MByte = Math.Round((double)(e.BytesReceived / 1048576F), 2);
-            double MByteMax = Math.Round((double)(e.TotalBytesToReceive / 1048576F), 2);
+            double MByte = Math.Round(e.BytesReceived / 1048576F, 2);
+            double MByteMax = Math.Round(e.TotalBytesToReceive / 1048576F, 2);
             var rm = new ResourceManager("PriceParserV5.Resources.Strings", typeof(UpdateReleaseView).Assembly);
             System.Globalization.CultureInfo culture = LocalizeDictionary.Instance.Culture;
             string? fmt = rm.GetString("UpdateReleaseView_ProgressMBFormat", culture);

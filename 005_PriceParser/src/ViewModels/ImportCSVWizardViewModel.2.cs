@@ -20,7 +20,7 @@ namespace PriceParser.ViewModels
         /// </summary>
         private void UpdateProfile()
         {
-            DynamicObject dataRow = new DynamicObject(((ObservableCollection<ExpandoObject>)((DataControlBase)assignmentGrid).ItemsSource)[0]);
+            DynamicObject dataRow = new DynamicObject(((ObservableCollection<ExpandoObject>)assignmentGrid.ItemsSource)[0]);
 
             // The loop index over Columns is taken as the file column order, so Columns[0] is
             // stored as position 1.

@@ -27,15 +27,15 @@ namespace PriceParser.ViewModels
             ResourceManager rm = new ResourceManager("PriceParserV5.Resources.Strings", typeof(ImportCSVWizardViewModel).Assembly);
             System.Globalization.CultureInfo culture = LocalizeDictionary.Instance.Culture;
 
-            OpenFileDialog OpenFileDialog1 = new OpenFileDialog();
-            OpenFileDialog1.Filter = "csv-Datei|*.csv|txt-Datei|*.txt";
-            OpenFileDialog1.Title = rm.GetString("ImportCSVWizard_OpenFileDialogTitle", culture);
-            OpenFileDialog1.RestoreDirectory = true;
-            OpenFileDialog1.ShowDialog();
+            OpenFileDialog openFileDialog = new OpenFileDialog();
+            openFileDialog.Filter = "csv-Datei|*.csv|txt-Datei|*.txt";
+            openFileDialog.Title = rm.GetString("ImportCSVWizard_OpenFileDialogTitle", culture);
+            openFileDialog.RestoreDirectory = true;
+            openFileDialog.ShowDialog();
 
-            if (OpenFileDialog1.FileName != "")
+            if (openFileDialog.FileName != "")
             {
-                ImportPath = OpenFileDialog1.FileName;
+                ImportPath = openFileDialog.FileName;
                 OnPropertyChanged(x => x.ImportPath);
             }
         }
@@ -146,7 +146,7 @@ namespace PriceParser.ViewModels
         /// </summary>
         private ObservableCollection<AssignMent> CreateSourceForAssignmentComboBox()
         {
-            ObservableCollection<AssignMent> AssignmentColumnsCollection = new ObservableCollection<AssignMent>()
+            return new ObservableCollection<AssignMent>()
             {
                 new AssignMent() {ColumnName = "SKU" },
                 new AssignMent() {ColumnName = "ASIN" },
@@ -166,8 +166,6 @@ namespace PriceParser.ViewModels
                 new AssignMent() {ColumnName = "Maximal Preis" },
                 new AssignMent() {ColumnName = "Mittel Preis" },
             };
-
-            return AssignmentColumnsCollection;
         }
 
         /// <summary>
@@ -181,8 +179,6 @@ namespace PriceParser.ViewModels
 
             Boolean Return = true;
             String message = "";
-
-            Dictionary<string, string> CSVAssignment = new Dictionary<string, string>();
 
             var assignmentPropertyObject = assignmentGrid.ItemsSource;
 

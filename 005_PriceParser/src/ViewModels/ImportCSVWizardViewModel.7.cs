@@ -90,23 +90,23 @@ namespace PriceParser.ViewModels
                     try
                     {
                         // The existing products are loaded once and shared by every mode below.
-                        ObservableCollection<PriceParser.Model.Product> _Products = db.GetProducts();
+                        ObservableCollection<PriceParser.Model.Product> products = db.GetProducts();
                         // The three flags are tested separately, so if more than one is set, the
                         // sync runs once per mode in the order Standard, UpdateExternProducts,
                         // OnlyMatchingTitle.
                         if (ImportChecked == true)
                         {
-                            ModelHelper.SyncNewProductsWithExistingProducts(ImportTestProducts, _Products, ImportMode.Standard, ProjectPath, ImportTyp.StandardWithoutDialog);
+                            ModelHelper.SyncNewProductsWithExistingProducts(ImportTestProducts, products, ImportMode.Standard, ProjectPath, ImportTyp.StandardWithoutDialog);
                         }
 
                         if (UpdateChecked == true)
                         {
-                            ModelHelper.SyncNewProductsWithExistingProducts(ImportTestProducts, _Products, ImportMode.UpdateExternProducts, ProjectPath, ImportTyp.StandardWithoutDialog);
+                            ModelHelper.SyncNewProductsWithExistingProducts(ImportTestProducts, products, ImportMode.UpdateExternProducts, ProjectPath, ImportTyp.StandardWithoutDialog);
                         }
 
                         if (OnlyNewChecked == true)
                         {
-                            ModelHelper.SyncNewProductsWithExistingProducts(ImportTestProducts, _Products, ImportMode.OnlyMatchingTitle, ProjectPath, ImportTyp.StandardWithoutDialog);
+                            ModelHelper.SyncNewProductsWithExistingProducts(ImportTestProducts, products, ImportMode.OnlyMatchingTitle, ProjectPath, ImportTyp.StandardWithoutDialog);
                         }
 
 
@@ -177,8 +177,7 @@ namespace PriceParser.ViewModels
         {
             // The cast only succeeds when the lambda body is a plain property or field access; any
             // other expression throws InvalidCastException.
-            var  memberExpression = (System.Linq.Expressions.MemberExpression)projection.Body;
-            return memberExpression.Member.Name;
+            return ((System.Linq.Expressions.MemberExpression)projection.Body).Member.Name;
         }
         private void OnPropertyChanged(string propertyName)
         {

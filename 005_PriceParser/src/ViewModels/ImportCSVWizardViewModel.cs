@@ -157,7 +157,7 @@ namespace PriceParser.ViewModels
             this.FirstImportPossible = firstImportPossible;
             // The checkbox for the first import can only be used when the caller reports that a
             // first import is possible.
-            this.ImportCheckedIsEnabled = firstImportPossible ? true : false;
+            this.ImportCheckedIsEnabled = firstImportPossible;
 
             // Database profiles are loaded first and the built-in ones are appended, so built-ins
             // always appear after the saved profiles.
