@@ -11,8 +11,7 @@ using PriceParser.Model.Enums;
 namespace PriceParser.ImportExport
 {
     /// <summary>
-    /// Export formats the caller can choose from. The main window's menu and its ExportCSV use
-    /// other names for the same five formats; they are aliases of the first five members.
+    /// Export formats the caller can choose from. This file only uses ImportModeCSV, not this enum.
     /// </summary>
     public enum ExportModeCSV
     {
@@ -20,18 +19,7 @@ namespace PriceParser.ImportExport
         ExportCSVAmazonWOQuantity,
         ExportCSVLagerbestand,
         ExportCSVAllData,
-        ExportCSVTestformat,
-
-        AmazonAll = ExportCSVAmazon,
-        AmazonPriceQuantity = ExportCSVAmazon,
-        AmazonWOQuantity = ExportCSVAmazonWOQuantity,
-        AmazonPrice = ExportCSVAmazonWOQuantity,
-        Inventory = ExportCSVLagerbestand,
-        Stock = ExportCSVLagerbestand,
-        AllData = ExportCSVAllData,
-        Standard = ExportCSVAllData,
-        Testformat = ExportCSVTestformat,
-        StandardExtended = ExportCSVTestformat
+        ExportCSVTestformat
     }
 
     public class CSVImport

@@ -13,15 +13,12 @@ namespace PriceParser.Model
     }
 
     /// <summary>
-    /// Weight of a finding; Fehler and warning are the German and lower-case names of Error and
-    /// Warning under which some callers read them.
+    /// Weight of a finding.
     /// </summary>
     public enum ResultTypsPlausibilityCheck
     {
         Info,
         Warning,
-        Error,
-        Fehler = Error,
-        warning = Warning
+        Error
     }
 }

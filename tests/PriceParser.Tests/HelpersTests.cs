@@ -29,8 +29,8 @@ public class HelpersTests
         ILookup<string, ResultTypsPlausibilityCheck> bySku = results.ToLookup(r => r.Sku, r => r.Typ);
         Assert.Empty(bySku["ok"]);
         Assert.Empty(bySku["nodetails"]);
-        Assert.Equal(new[] { ResultTypsPlausibilityCheck.warning }, bySku["nomiddle"]);
-        Assert.Equal(new[] { ResultTypsPlausibilityCheck.Warning, ResultTypsPlausibilityCheck.Fehler }, bySku["inverted"]);
+        Assert.Equal(new[] { ResultTypsPlausibilityCheck.Warning }, bySku["nomiddle"]);
+        Assert.Equal(new[] { ResultTypsPlausibilityCheck.Warning, ResultTypsPlausibilityCheck.Error }, bySku["inverted"]);
         Assert.Equal(new[] { ResultTypsPlausibilityCheck.Info, ResultTypsPlausibilityCheck.Error, ResultTypsPlausibilityCheck.Error }, bySku["unset"]);
         Assert.Equal(new[] { ResultTypsPlausibilityCheck.Error }, bySku["order"]);
     }

@@ -690,23 +690,23 @@ namespace PriceParser.ViewModels
         /// </summary>
         private void ExportCSVAmazon()
         {
-            ExportCSV(ExportModeCSV.AmazonAll);
+            ExportCSV(ExportModeCSV.ExportCSVAmazon);
         }
         private void ExportCSVAmazonWOQuantity()
         {
-            ExportCSV(ExportModeCSV.AmazonWOQuantity);
+            ExportCSV(ExportModeCSV.ExportCSVAmazonWOQuantity);
         }
         private void ExportCSVLagerbestand()
         {
-            ExportCSV(ExportModeCSV.Inventory);
+            ExportCSV(ExportModeCSV.ExportCSVLagerbestand);
         }
         private void ExportCSVAllData()
         {
-            ExportCSV(ExportModeCSV.AllData);
+            ExportCSV(ExportModeCSV.ExportCSVAllData);
         }
         private void ExportCSVTestformat()
         {
-            ExportCSV(ExportModeCSV.Testformat);
+            ExportCSV(ExportModeCSV.ExportCSVTestformat);
         }
         #endregion
     }

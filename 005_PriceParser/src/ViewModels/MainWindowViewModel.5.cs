@@ -135,7 +135,7 @@ namespace PriceParser.ViewModels
             SaveFileDialog saveFileDialog = new SaveFileDialog();
             saveFileDialog.Filter = "CSV-Datei (*.csv)|*.csv";
 
-            if (mode == ExportModeCSV.Stock)
+            if (mode == ExportModeCSV.ExportCSVLagerbestand)
             {
                 saveFileDialog.Filter = "TXT-Datei (*.txt)|*.txt";
             }
@@ -171,27 +171,27 @@ namespace PriceParser.ViewModels
                     CSVExport productExport = new CSVExport(productsToExport);
                     string fileName = saveFileDialog.FileName;
 
-                    if (mode == ExportModeCSV.AmazonPrice)
+                    if (mode == ExportModeCSV.ExportCSVAmazonWOQuantity)
                     {
                         File.WriteAllText(fileName, csvExport.ExportAmazon(true, PriceParser.Helpers.UseFullMethods.GetMarketplaceID(OpenedProject.Settings.Marketplace), false, false), Encoding.UTF8);
                     }
 
-                    if (mode == ExportModeCSV.AmazonPriceQuantity)
+                    if (mode == ExportModeCSV.ExportCSVAmazon)
                     {
                         File.WriteAllText(fileName, csvExport.ExportAmazon(true, PriceParser.Helpers.UseFullMethods.GetMarketplaceID(OpenedProject.Settings.Marketplace), true, false), Encoding.UTF8);
                     }
 
-                    if (mode == ExportModeCSV.Stock)
+                    if (mode == ExportModeCSV.ExportCSVLagerbestand)
                     {
                         File.WriteAllText(fileName, csvExport.ExportLagerbestand(true, PriceParser.Helpers.UseFullMethods.GetMarketplaceID(OpenedProject.Settings.Marketplace), false), Encoding.UTF8);
                     }
 
-                    if (mode == ExportModeCSV.Standard)
+                    if (mode == ExportModeCSV.ExportCSVAllData)
                     {
                         File.WriteAllText(fileName, productExport.Export(PriceParser.Helpers.UseFullMethods.GetMarketplaceID(OpenedProject.Settings.Marketplace), false), Encoding.UTF8);
                     }
 
-                    if (mode == ExportModeCSV.StandardExtended)
+                    if (mode == ExportModeCSV.ExportCSVTestformat)
                     {
                         File.WriteAllText(fileName, productExport.ExportTestformat());
                     }
