@@ -499,17 +499,17 @@ namespace PriceParser.ViewModels
             get
             {
                 if (MarketplaceGermany)
-                    return 1;
+                    return MarketplaceNames.Amazon_AmazonDe;
                 if (MarketplaceFrance)
-                    return 2;
+                    return MarketplaceNames.Amazon_AmazonFr;
                 if (MarketplaceSpain)
-                    return 3;
+                    return MarketplaceNames.Amazon_AmazonEs;
                 if (MarketplaceItaly)
-                    return 4;
+                    return MarketplaceNames.Amazon_AmazonIt;
                 if (MarketplaceEngland)
-                    return 5;
+                    return MarketplaceNames.Amazon_AmazonUk;
                 if (MarketplaceUSA)
-                    return 6;
+                    return MarketplaceNames.Amazon_AmazonUsa;
                 if (MarketplaceAustralia)
                     return 7;
                 if (MarketplaceBrazil)
@@ -533,15 +533,15 @@ namespace PriceParser.ViewModels
                 // clears these flags. They must stay aligned with the Marketplace values written
                 // by the setters.
                 if (MarketplaceNetherlands)
-                    return 16;
+                    return MarketplaceNames.Amazon_AmazonNl;
                 if (MarketplaceSweden)
-                    return 17;
+                    return MarketplaceNames.Amazon_AmazonSe;
                 if (MarketplacePoland)
-                    return 18;
+                    return MarketplaceNames.Amazon_AmazonPl;
                 if (MarketplaceBelgium)
-                    return 19;
+                    return MarketplaceNames.Amazon_AmazonBe;
                 if (MarketplaceIreland)
-                    return 20;
+                    return MarketplaceNames.Amazon_AmazonIe;
                 return 0;
             }
         }

@@ -277,7 +277,7 @@ namespace PriceParser.ViewModels
         {
             try
             {
-                PriceParserDB DB = new PriceParserDB(this.OpenedProject.ProjectPath);
+                PriceParserDB db = new PriceParserDB(this.OpenedProject.ProjectPath);
                     // Cancellation is checked only between steps; a step that has started runs to
                     // its end.
                     if (!ctsOther.IsCancellationRequested)
@@ -286,13 +286,13 @@ namespace PriceParser.ViewModels
                         // Each pause keeps the step's message on screen for 300 ms before the work
                         // starts.
                         System.Threading.Thread.Sleep(300);
-                        LoadProducts(DB);
+                        LoadProducts(db);
                     }
                     if (!ctsOther.IsCancellationRequested)
                     {
                         backgroundWorkerImportAmazon.ReportProgress(0, new SetWaitScreen("Laden der...", "Produktdetails", "", 40, false, true));
                         System.Threading.Thread.Sleep(300);
-                        LoadProductDetails(DB);
+                        LoadProductDetails(db);
                     }
                     if (!ctsOther.IsCancellationRequested)
                     {
@@ -401,16 +401,16 @@ namespace PriceParser.ViewModels
             backgroundWorkerImportCSV.ReportProgress(10, new SetWaitScreen("CSV-Datei wird eingelesen", "Daten aus der Festplatte werden in den Hauptspeicher geladen", "", 10, false, true));
             // The argument is always set by the mode-based ImportCSV, so the cast is expected to
             // yield a value.
-            ImportCSVEventArgs EventArgs = e.Argument as ImportCSVEventArgs;
+            ImportCSVEventArgs importArgs = e.Argument as ImportCSVEventArgs;
 
             int RecordsImported = 0;
-            bool b = false;
-            string FilePath = EventArgs.FilePath;
+            bool priceRulesInImport = false;
+            string FilePath = importArgs.FilePath;
             try
             {
-                if (EventArgs.Mode == ImportModeCSV.productdetails)
+                if (importArgs.Mode == ImportModeCSV.productdetails)
                 {
-                    ObservableCollection<ProductDetail> newProductDetails = new CSVImport().ImportProductDetailsFromPP2(FilePath, EventArgs.Mode);
+                    ObservableCollection<ProductDetail> newProductDetails = new CSVImport().ImportProductDetailsFromPP2(FilePath, importArgs.Mode);
                     // Cancel on the wait screen stops the import before anything is written.
                     if (ctsProject.IsCancellationRequested)
                         return;
@@ -422,7 +422,7 @@ namespace PriceParser.ViewModels
                     // imported.
                     if (OpenedProject.ProductDetails.Count > 0)
                     {
-                        ObservableCollection<ProductDetail> inDb = new ObservableCollection<ProductDetail>();
+                        ObservableCollection<ProductDetail> inDb;
                         var listForNew = ModelHelper.SynchronizeProductDetails(newProductDetails, this.ProductDetails, out inDb);
 
                         db.InsertAllProductDetails(listForNew);
@@ -446,15 +446,15 @@ namespace PriceParser.ViewModels
                 }
                 else
                 {
-                    // b is an output of the CSV reader; when it is true, price rules from the same
+                    // priceRulesInImport is an output of the CSV reader; when it is true, price rules from the same
                     // rows are merged once the products are saved.
-                    ObservableCollection<Product> csvImport = new CSVImport().Import(FilePath, EventArgs.Mode, out b);
+                    ObservableCollection<Product> csvImport = new CSVImport().Import(FilePath, importArgs.Mode, out priceRulesInImport);
                     if (ctsProject.IsCancellationRequested)
                         return;
                     backgroundWorkerImportCSV.ReportProgress(10, new SetWaitScreen(rmloc.GetString("CSV_ReadingFile", WPFLocalizeExtension.Engine.LocalizeDictionary.Instance.Culture), rmloc.GetString("CSV_AddingData", WPFLocalizeExtension.Engine.LocalizeDictionary.Instance.Culture), "", 30, false, true));
                     // Price-rule files only update details of products already in the project;
                     // they add no products.
-                    if (EventArgs.Mode == ImportModeCSV.PriceRule)
+                    if (importArgs.Mode == ImportModeCSV.PriceRule)
                     {
                         ImportPriceRules(csvImport, PriceRuleImportMode.add_only);
                         RecordsImported = csvImport.Count;
@@ -508,7 +508,7 @@ namespace PriceParser.ViewModels
                             // Counts use integer division: with 100 rows, reports start after row
                             // 50 (100 / 2) and after row 75 (100 / 4 * 3); with 10 rows the second
                             // threshold is 10 / 4 * 3 = 6.
-                            if (b)
+                            if (priceRulesInImport)
                             {
                                 // When price rules follow, the bar stops at 60 here, leaving room
                                 // for the merge step to go on to 75 and 87.
@@ -549,7 +549,7 @@ namespace PriceParser.ViewModels
                         ModelHelper.AssignDetailsToProduct(Products, ProductDetails);
 
 
-                        if (b)
+                        if (priceRulesInImport)
                         {
                             ImportPriceRules(csvImport, PriceRuleImportMode.merge_prices);
                         }

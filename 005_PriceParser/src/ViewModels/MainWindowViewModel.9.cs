@@ -176,11 +176,11 @@ namespace PriceParser.ViewModels
         {
             switch (marketplace)
             {
-                case 2: MarketplaceFrance = true; break;
-                case 3: MarketplaceSpain = true; break;
-                case 4: MarketplaceItaly = true; break;
-                case 5: MarketplaceEngland = true; break;
-                case 6: MarketplaceUSA = true; break;
+                case MarketplaceNames.Amazon_AmazonFr: MarketplaceFrance = true; break;
+                case MarketplaceNames.Amazon_AmazonEs: MarketplaceSpain = true; break;
+                case MarketplaceNames.Amazon_AmazonIt: MarketplaceItaly = true; break;
+                case MarketplaceNames.Amazon_AmazonUk: MarketplaceEngland = true; break;
+                case MarketplaceNames.Amazon_AmazonUsa: MarketplaceUSA = true; break;
                 case 7: MarketplaceAustralia = true; break;
                 case 8: MarketplaceBrazil = true; break;
                 case 9: MarketplaceCanada = true; break;
@@ -190,11 +190,11 @@ namespace PriceParser.ViewModels
                 case 13: MarketplaceMexico = true; break;
                 case 14: MarketplaceTurkey = true; break;
                 case 15: MarketplaceUnitedArabEmirates = true; break;
-                case 16: MarketplaceNetherlands = true; break;
-                case 17: MarketplaceSweden = true; break;
-                case 18: MarketplacePoland = true; break;
-                case 19: MarketplaceBelgium = true; break;
-                case 20: MarketplaceIreland = true; break;
+                case MarketplaceNames.Amazon_AmazonNl: MarketplaceNetherlands = true; break;
+                case MarketplaceNames.Amazon_AmazonSe: MarketplaceSweden = true; break;
+                case MarketplaceNames.Amazon_AmazonPl: MarketplacePoland = true; break;
+                case MarketplaceNames.Amazon_AmazonBe: MarketplaceBelgium = true; break;
+                case MarketplaceNames.Amazon_AmazonIe: MarketplaceIreland = true; break;
                 default: MarketplaceGermany = true; break;
             }
         }
