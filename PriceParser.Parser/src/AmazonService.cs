@@ -349,17 +349,17 @@ namespace PriceParser.Parser
         {
             switch (Marketplace)
             {
-                case 1:
+                case MarketplaceNames.Amazon_AmazonDe:
                     return BaseCurrencyCode.EUR.ToString();
-                case 2:
+                case MarketplaceNames.Amazon_AmazonFr:
                     return BaseCurrencyCode.EUR.ToString();
-                case 3:
+                case MarketplaceNames.Amazon_AmazonEs:
                     return BaseCurrencyCode.EUR.ToString();
-                case 4:
+                case MarketplaceNames.Amazon_AmazonIt:
                     return BaseCurrencyCode.EUR.ToString();
-                case 5:
+                case MarketplaceNames.Amazon_AmazonUk:
                     return BaseCurrencyCode.GBP.ToString();
-                case 6:
+                case MarketplaceNames.Amazon_AmazonUsa:
                     return BaseCurrencyCode.USD.ToString();
                 case 7:
                     return BaseCurrencyCode.AUD.ToString();
@@ -379,13 +379,13 @@ namespace PriceParser.Parser
                     return BaseCurrencyCode.TRY.ToString();
                 case 15:
                     return BaseCurrencyCode.AED.ToString();
-                case 16:
+                case MarketplaceNames.Amazon_AmazonNl:
                     return BaseCurrencyCode.EUR.ToString();
-                case 17:
+                case MarketplaceNames.Amazon_AmazonSe:
                     return BaseCurrencyCode.SEK.ToString();
-                case 18:
+                case MarketplaceNames.Amazon_AmazonPl:
                     return BaseCurrencyCode.PLN.ToString();
-                case 19:
+                case MarketplaceNames.Amazon_AmazonBe:
                     return BaseCurrencyCode.EUR.ToString();
                 default:
                     return BaseCurrencyCode.EUR.ToString();
