@@ -88,17 +88,17 @@ namespace PriceParser.Helpers
             // Only IDs 1 to 20 are mapped; keep this switch in step with GetMarketplaceName.
             switch (ID)
             {
-                case 1:
+                case Model.MarketplaceNames.Amazon_AmazonDe:
                     return Marketplaces.MarketplaceGermany;
-                case 2:
+                case Model.MarketplaceNames.Amazon_AmazonFr:
                     return Marketplaces.MarketplaceFrance;
-                case 3:
+                case Model.MarketplaceNames.Amazon_AmazonEs:
                     return Marketplaces.MarketplaceSpain;
-                case 4:
+                case Model.MarketplaceNames.Amazon_AmazonIt:
                     return Marketplaces.MarketplaceItaly;
-                case 5:
+                case Model.MarketplaceNames.Amazon_AmazonUk:
                     return Marketplaces.MarketplaceEngland;
-                case 6:
+                case Model.MarketplaceNames.Amazon_AmazonUsa:
                     return Marketplaces.MarketplaceUSA;
                 case 7:
                     return Marketplaces.MarketplaceAustralia;
@@ -118,15 +118,15 @@ namespace PriceParser.Helpers
                     return Marketplaces.MarketplaceTurkey;
                 case 15:
                     return Marketplaces.MarketplaceUnitedArabEmirates;
-                case 16:
+                case Model.MarketplaceNames.Amazon_AmazonNl:
                     return Marketplaces.MarketplaceNetherlands;
-                case 17:
+                case Model.MarketplaceNames.Amazon_AmazonSe:
                     return Marketplaces.MarketplaceSweden;
-                case 18:
+                case Model.MarketplaceNames.Amazon_AmazonPl:
                     return Marketplaces.MarketplacePoland;
-                case 19:
+                case Model.MarketplaceNames.Amazon_AmazonBe:
                     return Marketplaces.MarketplaceBelgium;
-                case 20:
+                case Model.MarketplaceNames.Amazon_AmazonIe:
                     return Marketplaces.MarketplaceIreland;
 
             }
@@ -144,17 +144,17 @@ namespace PriceParser.Helpers
         {
             switch (ID)
             {
-                case 1:
+                case Model.MarketplaceNames.Amazon_AmazonDe:
                     return "Deutschland";
-                case 2:
+                case Model.MarketplaceNames.Amazon_AmazonFr:
                     return "Frankreich";
-                case 3:
+                case Model.MarketplaceNames.Amazon_AmazonEs:
                     return "Spanien";
-                case 4:
+                case Model.MarketplaceNames.Amazon_AmazonIt:
                     return "Italien";
-                case 5:
+                case Model.MarketplaceNames.Amazon_AmazonUk:
                     return "England";
-                case 6:
+                case Model.MarketplaceNames.Amazon_AmazonUsa:
                     return "USA";
                 case 7:
                     return "Australien";
@@ -174,15 +174,15 @@ namespace PriceParser.Helpers
                     return "Türkei";
                 case 15:
                     return "Vereinigte Arabische Emirate";
-                case 16:
+                case Model.MarketplaceNames.Amazon_AmazonNl:
                     return "Niederlande";
-                case 17:
+                case Model.MarketplaceNames.Amazon_AmazonSe:
                     return "Schweden";
-                case 18:
+                case Model.MarketplaceNames.Amazon_AmazonPl:
                     return "Polen";
-                case 19:
+                case Model.MarketplaceNames.Amazon_AmazonBe:
                     return "Belgien";
-                case 20:
+                case Model.MarketplaceNames.Amazon_AmazonIe:
                     return "Irland";
 
             }
