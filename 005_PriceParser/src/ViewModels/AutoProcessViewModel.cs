@@ -65,7 +65,7 @@ namespace PriceParser.ViewModels
 
         public bool AutoProcessOn { get; set; }
 
-        public System.Threading.CancellationTokenSource CancellationToken { get; set; }
+        public System.Threading.CancellationTokenSource CancellationTokenSource { get; set; }
         public BackgroundWorker backgroundWorkerAutoProcess { get; set; }
 
         private int progressProductsCount;
@@ -155,7 +155,7 @@ namespace PriceParser.ViewModels
         {
             if (AutoProcessProjects.Count > 0)
             {
-                CancellationToken = new CancellationTokenSource();
+                CancellationTokenSource = new CancellationTokenSource();
 
                 IsBatchMode = batchMode;
                 OnPropertyChanged(x => x.IsBatchMode);
@@ -190,7 +190,7 @@ namespace PriceParser.ViewModels
                 Task.Factory.StartNew((t) =>
                 {
                     DateTime startTime = DateTime.Now;
-                    while (!CancellationToken.IsCancellationRequested)
+                    while (!CancellationTokenSource.IsCancellationRequested)
                     {
                         Thread.Sleep(1000);
 
@@ -200,7 +200,7 @@ namespace PriceParser.ViewModels
                         OnPropertyChanged(x => x.TimeTotal);
                     }
 
-                }, CancellationToken);
+                }, CancellationTokenSource);
 
                 IOrderedEnumerable<AutoProcessProject> appsOrdered = AutoProcessProjects.OrderBy(x => x.OrderNumber);
 
@@ -208,7 +208,7 @@ namespace PriceParser.ViewModels
                 Transition = 0;
 
                 //Autoprozess Schleife
-                while (!CancellationToken.IsCancellationRequested)
+                while (!CancellationTokenSource.IsCancellationRequested)
                 {
                     DateTime startTransition = DateTime.Now;
 
@@ -279,7 +279,7 @@ namespace PriceParser.ViewModels
                                     Helpers.Logging.WriteLog(null, 1, OpenedProjectPath, "Im Autoprozess hatte die Projektdatei noch " + countPC.ToString() + " Fehler beim Plausibilitätscheck!", strPC);
                                 }
 
-                                if (!CancellationToken.IsCancellationRequested)
+                                if (!CancellationTokenSource.IsCancellationRequested)
                                 {
                                     backgroundWorkerAutoProcess.ReportProgress(5,
                                         new SetAutoProcess(rmloc.GetString("AutoProcessView_ProjectColon", LocalizeDictionary.Instance.Culture) + AutoProject.ProjectName,
@@ -287,7 +287,7 @@ namespace PriceParser.ViewModels
                                         40));
                                     Parse(amazonAPI);
 
-                                    if (OpenedProject.Settings.ParseMethodeAmazon && amazonAPI != null && !CancellationToken.IsCancellationRequested)
+                                    if (OpenedProject.Settings.ParseMethodeAmazon && amazonAPI != null && !CancellationTokenSource.IsCancellationRequested)
                                     {
 
                                         while (!amazonAPI.ParsingFinished)
@@ -297,7 +297,7 @@ namespace PriceParser.ViewModels
                                     }
 
                                     Console.WriteLine("Autoprozess-Export: " + DateTime.Now.ToString());
-                                    if (!CancellationToken.IsCancellationRequested)
+                                    if (!CancellationTokenSource.IsCancellationRequested)
                                     {
                                         ExportCSVProfile profile = string.IsNullOrEmpty(AutoProject.ExportProfile)
                                             ? null
@@ -478,7 +478,7 @@ namespace PriceParser.ViewModels
                         Thread.Sleep(1000);
                         start = DateTime.Now - startTransition;
 
-                        if (CancellationToken.IsCancellationRequested)
+                        if (CancellationTokenSource.IsCancellationRequested)
                         {
                             break;
                         }
@@ -579,7 +579,7 @@ namespace PriceParser.ViewModels
         private void StopAutoProcess()
         {
             AutoProcessOn = false;
-            CancellationToken.Cancel();
+            CancellationTokenSource.Cancel();
         }
 
         private bool OpenProject(AutoProcessProject app)
@@ -600,7 +600,7 @@ namespace PriceParser.ViewModels
 
                 if (IsBatchMode)
                 {
-                    if (AutoProcessOn && !CancellationToken.IsCancellationRequested)
+                    if (AutoProcessOn && !CancellationTokenSource.IsCancellationRequested)
                     {
                         backgroundWorkerAutoProcess.ReportProgress(0,
                         new SetAutoProcess(rmloc.GetString("AutoProcessView_ProjectColon", LocalizeDictionary.Instance.Culture) + app.ProjectName,
@@ -613,7 +613,7 @@ namespace PriceParser.ViewModels
 
                 else
                 {
-                    if (AutoProcessOn && !CancellationToken.IsCancellationRequested)
+                    if (AutoProcessOn && !CancellationTokenSource.IsCancellationRequested)
                     {
                         backgroundWorkerAutoProcess.ReportProgress(0,
                         new SetAutoProcess(rmloc.GetString("AutoProcessView_ProjectColon", LocalizeDictionary.Instance.Culture) + app.ProjectName,
@@ -623,7 +623,7 @@ namespace PriceParser.ViewModels
                         LoadProducts(db);
                     }
 
-                    if (AutoProcessOn && !CancellationToken.IsCancellationRequested)
+                    if (AutoProcessOn && !CancellationTokenSource.IsCancellationRequested)
                     {
                         backgroundWorkerAutoProcess.ReportProgress(0,
                         new SetAutoProcess(rmloc.GetString("AutoProcessView_ProjectColon", LocalizeDictionary.Instance.Culture) + app.ProjectName,
@@ -633,7 +633,7 @@ namespace PriceParser.ViewModels
                         LoadProductDetails(db);
                     }
 
-                    if (AutoProcessOn && !CancellationToken.IsCancellationRequested)
+                    if (AutoProcessOn && !CancellationTokenSource.IsCancellationRequested)
                     {
                         backgroundWorkerAutoProcess.ReportProgress(0,
                         new SetAutoProcess(rmloc.GetString("AutoProcessView_ProjectColon", LocalizeDictionary.Instance.Culture) + app.ProjectName,
@@ -644,7 +644,7 @@ namespace PriceParser.ViewModels
                         OnPropertyChanged(x => x.Products);
                     }
 
-                    if (AutoProcessOn && !CancellationToken.IsCancellationRequested && app.ImportPriceRules)
+                    if (AutoProcessOn && !CancellationTokenSource.IsCancellationRequested && app.ImportPriceRules)
                     {
                         backgroundWorkerAutoProcess.ReportProgress(0,
                         new SetAutoProcess(rmloc.GetString("AutoProcessView_ProjectColon", LocalizeDictionary.Instance.Culture) + app.ProjectName,
@@ -655,7 +655,7 @@ namespace PriceParser.ViewModels
                     }
                 }
 
-                if (AutoProcessOn && !CancellationToken.IsCancellationRequested)
+                if (AutoProcessOn && !CancellationTokenSource.IsCancellationRequested)
                 {
                     backgroundWorkerAutoProcess.ReportProgress(0,
                         new SetAutoProcess(rmloc.GetString("AutoProcessView_ProjectColon", LocalizeDictionary.Instance.Culture) + app.ProjectName,
@@ -688,7 +688,7 @@ namespace PriceParser.ViewModels
                         OpenedProject.Settings.Marketplace = (int)p;
                 }
 
-                if (AutoProcessOn && !CancellationToken.IsCancellationRequested)
+                if (AutoProcessOn && !CancellationTokenSource.IsCancellationRequested)
                 {
                     backgroundWorkerAutoProcess.ReportProgress(0,
                     new SetAutoProcess(rmloc.GetString("AutoProcessView_ProjectColon", LocalizeDictionary.Instance.Culture) + app.ProjectName,

@@ -153,15 +153,15 @@ namespace PriceParser.Views
         private void DXRibbonWindow_Closing(object sender, CancelEventArgs e)
         {
             IsClosed = true;
-            if (ViewModel.CancellationToken != null)
-                ViewModel.CancellationToken.Cancel();
+            if (ViewModel.CancellationTokenSource != null)
+                ViewModel.CancellationTokenSource.Cancel();
         }
 
         private void DXRibbonWindow_Closed(object sender, EventArgs e)
         {
             IsClosed = true;
-            if (ViewModel.CancellationToken != null)
-                ViewModel.CancellationToken.Cancel();
+            if (ViewModel.CancellationTokenSource != null)
+                ViewModel.CancellationTokenSource.Cancel();
         }
 
         private void DXRibbonWindow_Loaded(object sender, RoutedEventArgs e)
